@@ -1,0 +1,160 @@
+namespace GameEngineLib
+{
+	/// <summary>
+	/// Error codes are grouped in hundreds by area; the numeric values may be sent as-is in error
+	/// responses, so an existing value should not be renumbered or reused.
+	/// </summary>
+	public enum EnumErrorIds
+	{
+		g_ERROR_NONE 									= 0,
+		//	0-99 - Generic Server Errors					
+		g_ERROR_DB_GENERIC								= 10,
+		/// <summary>
+		/// Gaps between codes are left as they are; a new code should take a free value inside its
+		/// area's range.
+		/// </summary>
+		g_ERROR_DB_NOT_FOUND							= 11,
+		g_ERROR_DB_NOT_ALLOWED							= 12,
+		g_ERROR_DB_INSERT_FAIL							= 14,
+		g_ERROR_DB_PLAYER_NAME_NOT_FREE					= 19,
+		g_ERROR_DB_USERNAME_NOT_FREE					= 20,
+		g_ERROR_SERVER_BUSY								= 25,
+		g_ERROR_GAME_ENGINE_PAUSED						= 30,
+
+		g_ERROR_GAME_PLAYER_BANNED						= 90,
+		// 100-199 - Town Operation Errors				
+		g_ERROR_TOWN_XY_OUT_OF_RANGE					= 100,
+		g_ERROR_TOWN_SLOT_OUT_OF_RANGE					= 102,
+		g_ERROR_TOWN_NO_RESOURCES						= 103,
+		g_ERROR_TOWN_PLAYER_NOT_OWNER					= 104,
+		g_ERROR_TOWN_NO_TOWN							= 105,
+		g_ERROR_TOWN_NO_FOOD							= 106,
+		g_ERROR_TOWN_INVALID_SETTING					= 107,
+		g_ERROR_TOWN_INVALID_SETTING_VALUE				= 108,
+
+		g_ERROR_TOWN_BUILD_TYPE_UNKNOWN					= 200,
+		g_ERROR_TOWN_BUILD_MAX_LEVEL					= 201,
+		/// <summary>
+		/// Raised when the construction queue already holds as many entries as the queue limit
+		/// allows.
+		/// </summary>
+		g_ERROR_TOWN_CONSTRUCTION_QUEUE_FULL			= 202,  // currentlyBuilding.counter >= MAX_CONSTRUCTION_QUEUE
+		g_ERROR_TOWN_BUILD_IN_PROGRESS					= 203,
+		g_ERROR_TOWN_BUILD_TYPE_MAX						= 204,
+		g_ERROR_TOWN_BUILD_DEPENDENCY_MISSING			= 205,
+		g_ERROR_TOWN_BUILD_LEVEL_MISMATCH				= 206,
+		g_ERROR_TOWN_BUILD_SLOT_MISMATCH				= 207,
+		g_ERROR_TOWN_BUILD_NOT_ALLOWED					= 208,
+		g_ERROR_TOWN_BUILD_MODE_UNKNOWN					= 209,
+		g_ERROR_TOWN_BUILD_INSTANT_NOT_POSSIBLE			= 210,
+		/// <summary>
+		/// Raised when both under-construction slots are taken, even if the queue itself still has
+		/// room.
+		/// </summary>
+		g_ERROR_TOWN_CONSTRUCTION_SLOTS_FULL			= 211,	// currentlyBuilding.counter >= TOWN_UNDER_CONSTRUCTION_MAX (both slots are reserved)
+		g_ERROR_TOWN_TRADE_INVALID_USER_ID				= 212,
+		g_ERROR_TOWN_TRADE_INVALID_ACTION_ID			= 213,
+		g_ERROR_TOWN_TRADE_INVALID_ITEM_ID				= 214,
+		g_ERROR_TOWN_TRADE_NOT_ENOUGH_CARAVANS			= 215,
+		g_ERROR_TOWN_TRADE_NOTHING_TO_TRADE				= 216,
+		g_ERROR_TOWN_BUILD_ONLY_IN_CAMPAIGN				= 217,
+		g_ERROR_TOWN_BUILD_INSTANT_NOT_ALLOWED			= 218,
+
+
+		// 300-399 - World Operation Errors			
+		g_ERROR_WORLD_TILES_XY_OUT_OF_RANGE				= 300,
+		g_ERROR_WORLD_TILES_COUNT_XY_ZERO				= 301,
+		g_ERROR_WORLD_TOO_BIG_AREA						= 302,
+
+		// 400-499 - Barrack Operation Errors			
+		g_ERROR_TOWN_RECRUIT_NO_SOLDIERS				= 400,
+		g_ERROR_TOWN_RECRUIT_NO_BARRACK					= 401,
+		g_ERROR_TOWN_RECRUIT_TOO_MANY_SOLDIERS			= 402,
+		g_ERROR_TOWN_RECRUIT_INVALID_SOL_TYPE			= 403,
+																		
+		// 500-599 - Player Operation Errors			
+		g_ERROR_PLAYER_OUT_OF_RANGE						= 500,
+		g_ERROR_PLAYER_SERVER_FULL						= 501,
+		g_ERROR_PLAYER_NOT_ENOUGH_MANA					= 502,
+		g_ERROR_PLAYER_NOT_ENOUGH_GOLD					= 503,
+		g_ERROR_PLAYER_INVALID_MISSION					= 504,
+		g_ERROR_PLAYER_MISSION_CLAIM_FAILED				= 505,
+		g_ERROR_PLAYER_ALREADY_CASTING_SPELL			= 506,
+		g_ERROR_PLAYER_MISSION_ACCEPT_FAILED			= 507,
+		g_ERROR_PLAYER_PURCHASE_INVALID_USER_ID			= 508,
+		g_ERROR_PLAYER_PURCHASE_INVALID_TYPE			= 509,
+		g_ERROR_PLAYER_PURCHASE_ALREADY_DONE			= 510,
+
+		// 600-699 - Army Operation Errors				
+		g_ERROR_ARMY_MOVE_UNKNOWN_MODE				    = 600,
+		g_ERROR_ARMY_MOVE_OUT_OF_SOLDIERS		        = 601,
+		g_ERROR_ARMY_HEROS_NOT_IN_SAME_TOWN		        = 602,	
+		g_ERROR_ARMY_INVALID_HERO_ID					= 603,	
+		g_ERROR_ARMY_CANNOT_ATTACK_OWN					= 604,	
+		g_ERROR_ARMY_CANNOT_MOVE_TO_EMPTY				= 605,	
+		g_ERROR_ARMY_MOVE_NOT_ALLOWED					= 606,
+		g_ERROR_ARMY_MOVE_NO_UNITS						= 607,
+		g_ERROR_ARMY_MAX_COUNT							= 608,
+		g_ERROR_ARMY_TARGET_PROTECTED					= 609,	
+		g_ERROR_ARMY_TOWN_UNDER_ATTACK					= 610,
+		g_ERROR_ARMY_NO_ATTACK_WHEN_PROTECTED			= 611,
+		g_ERROR_ARMY_INVALID_ARMY_STRUCTURE				= 612,
+		g_ERROR_ARMY_INVALID_MISSION					= 613,
+		g_ERROR_ARMY_MISSON_NO_HERO						= 614,
+		g_ERROR_ARMY_NOT_IN_WAR							= 615,
+		g_ERROR_ARMY_MISSION_ARRIVAL_TOO_LATE			= 616,
+		g_ERROR_ARMY_INVALID_ARMY_ID					= 617,
+		g_ERROR_ARMY_INVALID_USER_ID					= 618,
+
+		// 700-799 - Hero Operation Errors				
+		g_ERROR_HERO_MAX_COUNT					        = 700,
+		g_ERROR_HERO_NO_BARRACK					        = 701,	
+		g_ERROR_HERO_INVALID_HERO_CLASS					= 702,	
+		g_ERROR_HERO_INVALID_ID							= 703,	
+		g_ERROR_HERO_NOT_THE_MASTER						= 704,	
+		g_ERROR_HERO_NOT_IDLE							= 707,	
+		g_ERROR_HERO_MOVE_BUT_SPEED_ZERO				= 709,	
+		g_ERROR_HERO_MOVE_SPEED_TOO_FAST				= 710,	
+		g_ERROR_HERO_NOT_DEAD							= 715,	
+		g_ERROR_HERO_NOT_AT_HOME						= 717,
+		g_ERROR_HERO_EQUIPMENT_INVALID					= 718,
+		g_ERROR_HERO_DEAD								= 719,
+		g_ERROR_HERO_RECRUIT_LEVEL_TOO_HIGH				= 720,
+		g_ERROR_HERO_MOVE_NOT_IN_SAME_XY				= 722,
+		g_ERROR_HERO_MOVE_SPEED_TOO_HIGH				= 723,
+
+		// 800-899 - Alliance Operation Errors			
+		g_ERROR_ALLIANCE_MAX_COUNT				        = 800,
+		g_ERROR_ALLIANCE_ID_OUT_OF_RANGE		        = 801,
+		g_ERROR_ALLIANCE_ALREADY_IN_ALLIANCE	        = 802,
+		g_ERROR_ALLIANCE_NOT_LEADER				        = 803,
+		g_ERROR_ALLIANCE_MEMBER_MAX				        = 804,
+		g_ERROR_ALLIANCE_NO_DEPUTY				        = 805,
+		g_ERROR_ALLIANCE_INVALID_LEADER_INDEX	        = 806,
+		g_ERROR_ALLIANCE_NOT_IN_ALLIANCE		        = 807,
+		g_ERROR_ALLIANCE_MAX_WARS				        = 808,
+		g_ERROR_ALLIANCE_ALREADY_IN_WAR			        = 809,
+		g_ERROR_ALLIANCE_NO_MEMBERS				        = 810,
+		g_ERROR_ALLIANCE_INVALID_ALLIANCE_ID	        = 811,
+// Campaign Errors
+		g_ERROR_CAMPAIGN_MAX_COUNT				= 900,
+		g_ERROR_CAMPAIGN_NOT_FOUND				= 901,
+		g_ERROR_CAMPAIGN_NOT_ENOUGH_RESOURCES	= 903,
+		g_ERROR_CAMPAIGN_MAX_CLAIMS_ALREADY		= 904,
+		g_ERROR_CAMPAIGN_CLAIM_NOT_ALLOWED		= 905,
+// Spelll Errors
+		// 1000-2000 - Spell Operation Errors			
+		g_ERROR_NO_VIRTUAL_MONEY				= 1000,
+
+// Maintenance Errors
+		g_ERROR_MAINTENANCE_INVALID_PLAYER_ID	= 50000,
+		g_ERROR_MAINTENANCE_INVALID_TYPE		= 50001,
+		g_ERROR_MAINTENANCE_INVALID_KEY			= 50002,
+		g_ERROR_MAINTENANCE_INVALID_VALUE		= 50003,
+		g_ERROR_MAINTENANCE_INVALID_INDEX		= 50004,
+
+		//	Server Time Speed/Access Errors					
+		g_ERROR_SERVER_ACCESS_DENIED			= 60000,
+		g_ERROR_SERVER_SPEED_OUT_OF_RANGE		= 60001,
+	};
+}

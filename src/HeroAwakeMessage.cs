@@ -1,0 +1,42 @@
+using System;
+using GameMessages.Messages;
+using GameMessages.Constraints;
+
+public class HeroAwakeMessage : GameEngineMsgBase
+{
+    public byte heroId;
+    public byte instantBuild;
+    public uint timeAtReady;
+
+    private ushort HeroAwakeMessageId = 18581;
+
+    public HeroAwakeMessage(byte p_heroId, 
+        byte p_instantBuild)
+    {
+        messageId = HeroAwakeMessageId;
+
+        // 6 bytes: 4 header, hero id, instant build flag.
+        InitCode(6);
+        SetNextItem(p_heroId);
+        SetNextItem(p_instantBuild);
+    }
+
+    public HeroAwakeMessage(Byte[] response)
+    {
+        Decode(response);
+    }
+
+    protected override Byte[] Code()
+    {
+        return BinaryData();
+    }
+
+    public override void Decode(byte[] resp)
+    {
+        InitDecode(resp);
+        GetNextItem(ref heroId);
+        GetNextItem(ref instantBuild);
+        // No padding is skipped, so the 32-bit time is read at offset 8.
+        GetNextItem(ref timeAtReady);
+    }
+}

@@ -1,0 +1,61 @@
+using System;
+using GameMessages.Messages;
+using GameMessages.Constraints;
+
+public class HeroListGetMessage : GameEngineMsgBase
+{
+    /// <summary>
+    /// Request is header only; the reply lists the player's heroes.
+    /// </summary>
+    private const ushort HeroListGetMessageId = 18567;
+
+    public byte heroCount;
+    public HeroDataItem[] heroList;
+
+    public struct HeroDataItem
+    {
+        public ushort homeTownX;
+        public ushort homeTownY;
+        public byte heroId;
+        public byte state;
+        public ushort armyId;
+    }
+
+    public HeroListGetMessage()
+    {
+        messageId = HeroListGetMessageId;
+        InitCode(4);
+    }
+
+    public HeroListGetMessage(byte[] response)
+    {
+        Decode(response);
+    }
+
+    protected override Byte[] Code()
+    {
+        return BinaryData();
+    }
+
+    public override void Decode(byte[] resp)
+    {
+        byte pad = 0;
+
+        InitDecode(resp);
+        GetNextItem(ref heroCount);
+        // One padding byte after the count puts the first entry at offset 8.
+        GetNextItem(ref pad);
+
+        // heroCount comes from the reply, so the reply must hold that many 8-byte entries.
+        heroList = new HeroDataItem[heroCount];
+
+        for (int i = 0; i < heroCount; i++)
+        {
+            GetNextItem(ref heroList[i].homeTownX);
+            GetNextItem(ref heroList[i].homeTownY);
+            GetNextItem(ref heroList[i].heroId);
+            GetNextItem(ref heroList[i].state);
+            GetNextItem(ref heroList[i].armyId);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+
+public class PurchaseSuccessDialogScript : Popup
+{    
+    public UILabel descriptionLabel;
+    public UILabel productLabel;
+    public UILabel titleLabel;
+    
+    public UILabel buttonLabel;
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class T4MBillBObjSC : MonoBehaviour {
+	/// <summary>
+	/// Hidden from the inspector but still public.
+	/// </summary>
+	[HideInInspector]
+	public Renderer Render;
+	[HideInInspector]
+	public Transform Transf;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no members; it works only as a marker on a GameObject.
+/// </summary>
+public class T4MPartSC : MonoBehaviour {
+}

@@ -1,0 +1,40 @@
+/// <summary>
+/// Constains details about the capacity of a Warehouse of a certain level
+/// </summary>
+public class WarehouseProducts : BuildingProductionBase
+{
+    public override void Init()
+    {
+        base.Init();
+    }
+
+    public override void InitBuildingProduct(int currentLevel)
+    {
+        //we dont need to set table upkeep and needed resources as they are added from the Buildingsoptions.json
+
+        int benefitsMax = GameEngine.Instance().buildingProducts.MaxBenefitsAtLevel(3, currentLevel);
+        // One row per level from the current level up, counted from the table for type 3.
+        benefitList = new BuildingBenefit[benefitsMax];
+        ushort levelTmp = (ushort) currentLevel;
+        for (int benefit_index = 0; benefit_index < benefitsMax; benefit_index++)
+        {
+            uint benefit = GameEngine.Instance().buildingProducts.WarehouseCapacityAtLevel(levelTmp);
+            BuildingBenefit nextBenefit = new BuildingBenefit();
+            nextBenefit.level = levelTmp;
+            nextBenefit.benefitValue = benefit;
+            // The current level gets its own label; later rows show the level number.
+            if (levelTmp == currentLevel)
+            {
+                nextBenefit.description = Language.Get("%%PROD_WAREHOUSE_CURRENT");
+            }
+            else
+            {
+                nextBenefit.description = string.Format(Language.Get("%%PROD_AT_LEVEL"), levelTmp);
+            }
+            // Shows capacity, not production, through the warehouse format string.
+            nextBenefit.valueDescription = string.Format(Language.Get("%%PROD_WAREHOUSE_VALUE"), benefit);
+            benefitList[benefit_index] = nextBenefit;
+            levelTmp++;
+        }
+    }
+}
