@@ -54,6 +54,12 @@ namespace UnityEngine
 			return objects.FindAll(go => !go.destroyed && !go.isPrefab);
 		}
 
+		/// <summary>The root objects of the loaded levels, active or not, in the order they were made.</summary>
+		public static List<GameObject> RootObjects()
+		{
+			return AllObjects().FindAll(go => go.transform.parent == null);
+		}
+
 		/// <summary>Makes an object an asset as a prefab is: kept out of the scene, its scripts not run.</summary>
 		public static GameObject MakePrefab(GameObject go)
 		{
@@ -823,9 +829,30 @@ namespace UnityEngine
 				}
 				Application.loadedLevelIndex = index;
 			}
-			if (LevelLoader != null)
+			// As a level's objects are all made before any of them wakes, the loader builds them
+			// first, and then each active one gets Awake and OnEnable.
+			List<GameObject> before = AllObjects();
+			building++;
+			try
 			{
-				LevelLoader(index);
+				if (LevelLoader != null)
+				{
+					LevelLoader(index);
+				}
+			}
+			finally
+			{
+				building--;
+			}
+			foreach (GameObject go in AllObjects())
+			{
+				if (!before.Contains(go) && go.activeInHierarchy)
+				{
+					foreach (Component c in go.components.ToArray())
+					{
+						Wake(c);
+					}
+				}
 			}
 			SendLevelLoaded(index);
 		}
