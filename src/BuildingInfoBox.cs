@@ -1,5 +1,4 @@
 using UnityEngine;
-using AssemblyCSharp; 
 
 /// <summary>
 /// Floating level label over one building slot. It shows only in the player's own town, while no

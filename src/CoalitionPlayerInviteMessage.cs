@@ -1,6 +1,5 @@
 using System;
 using GameMessages.Messages;
-using GameMessages.Constraints;
 
 /// <summary>
 /// Class for inviting a player to a coalition.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 
-using AssemblyCSharp; 
 
 public class CompareConstructQueue : IComparer
 {

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using GameEngineLib;
-using ZENSADEX.Core;
 using UnityEngine;
 
 public class DailyMissions : Popup

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Constants.Upgrade;
-using Constants.Exception;
 
 public class EmptySlotDetails : BuildingDetails
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using AeLa.Utilities;
 
 /// <summary>
 /// Forge dialog showing claimed campaign points and the resource cost of claiming the next level.

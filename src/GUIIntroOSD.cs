@@ -1,6 +1,5 @@
 using System;
 using GameEngineLib;
-using ZENSADEX.Core;
 using UnityEngine;
 
 public class GUIIntroOSD : Popup {

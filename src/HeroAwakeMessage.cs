@@ -1,6 +1,5 @@
 using System;
 using GameMessages.Messages;
-using GameMessages.Constraints;
 
 public class HeroAwakeMessage : GameEngineMsgBase
 {

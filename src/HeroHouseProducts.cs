@@ -1,4 +1,3 @@
-using Constants.Upgrade;
 using UnityEngine;
 
 public class HeroHouseProducts : BuildingProductionBase

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using GameEngineLib;
-using companyname.obtatra;
 
 /// <summary>
 /// Control for inbox message panel.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using GameEngineLib;
-using ZENSADEX.Core;
 
 public class IntroMessageOSD : Popup {
 

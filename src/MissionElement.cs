@@ -1,6 +1,4 @@
 using UnityEngine;
-using ZENSADEX.Core;
-using ZENSADEX.Lanradex.Logger;
 
 public class MissionElement : GameBaseObject {
 	

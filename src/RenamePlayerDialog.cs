@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using GameEngineLib;
-using ZENSADEX.Core;
 
 public class RenamePlayerDialog: Popup
 {

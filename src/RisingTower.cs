@@ -1,4 +1,3 @@
-using EffectsLib;
 using GameEngineLib;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using UnifiedLogic;
 
 public class TroopsOSD : OSD {
 	public UILabel labelTroops;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using GameMessages.Server;
 using UnityEngine;
 using GameMessages.Messages;
 using RegExp = System.Text.RegularExpressions;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Loading;
 
 /** 
  * Button used in the new building dialog.
