@@ -118,6 +118,10 @@ public class iTween : MonoBehaviour
 	// The start and end values are taken when the tween begins, in its first frame.
 	void Start()
 	{
+		if (!running)
+		{
+			return;
+		}
 		isLocal = args.Contains("islocal") && (bool)args["islocal"];
 		easeType = args.Contains("easetype") ? (EaseType)args["easetype"] : EaseType.easeOutExpo;
 		loopType = args.Contains("looptype") ? (LoopType)args["looptype"] : LoopType.none;
