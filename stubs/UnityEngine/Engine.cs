@@ -313,6 +313,10 @@ namespace UnityEngine
 
 		static void Wake(Component c)
 		{
+			if (c.destroyed)
+			{
+				return;
+			}
 			if (!c.awoken)
 			{
 				c.awoken = true;
@@ -814,31 +818,15 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Loads a level now: drops the objects a non-additive load drops, builds the level
-		/// through LevelLoader, then sends OnLevelWasLoaded.</summary>
-		public static void LoadLevel(int index, bool additive)
+		/// <summary>Makes objects as a level's are made: all of them first, then each active one gets
+		/// Awake and OnEnable.</summary>
+		public static void Build(Action build)
 		{
-			if (!additive)
-			{
-				foreach (GameObject go in AllObjects())
-				{
-					if (go.transform.parent == null && !go.keepOnLoad)
-					{
-						DestroyNow(go);
-					}
-				}
-				Application.loadedLevelIndex = index;
-			}
-			// As a level's objects are all made before any of them wakes, the loader builds them
-			// first, and then each active one gets Awake and OnEnable.
-			List<GameObject> before = AllObjects();
+			HashSet<GameObject> before = new HashSet<GameObject>(AllObjects());
 			building++;
 			try
 			{
-				if (LevelLoader != null)
-				{
-					LevelLoader(index);
-				}
+				build();
 			}
 			finally
 			{
@@ -854,6 +842,30 @@ namespace UnityEngine
 					}
 				}
 			}
+		}
+
+		/// <summary>Loads a level now: drops the objects a non-additive load drops, builds the level
+		/// through LevelLoader, then sends OnLevelWasLoaded.</summary>
+		public static void LoadLevel(int index, bool additive)
+		{
+			if (!additive)
+			{
+				foreach (GameObject go in AllObjects())
+				{
+					if (go.transform.parent == null && !go.keepOnLoad)
+					{
+						DestroyNow(go);
+					}
+				}
+				Application.loadedLevelIndex = index;
+			}
+			Build(() =>
+			{
+				if (LevelLoader != null)
+				{
+					LevelLoader(index);
+				}
+			});
 			SendLevelLoaded(index);
 		}
 	}

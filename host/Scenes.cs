@@ -1,0 +1,232 @@
+// The host's stand-in for the scenes and the engine prefab, which the repository does not hold: a short
+// table of each level's root objects (name, tag, scripts), built as Unity builds a scene. Every
+// inspector field of a UnityEngine.Object type that a scene would have filled gets a blank placeholder of
+// the field's type, named after the field; the placeholders' own fields get the same, a few levels deep.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+namespace Host
+{
+	public class Scenes
+	{
+		class SceneObject
+		{
+			public string name;
+			public string tag;
+			public string[] scripts;
+
+			public SceneObject(string name, string tag, params string[] scripts)
+			{
+				this.name = name;
+				this.tag = tag;
+				this.scripts = scripts;
+			}
+		}
+
+		// Levels by index: 0 Login, 1 UIManager (loaded additively), 2 Intro, 3 Village, 4 World.
+		static readonly SceneObject[][] levels =
+		{
+			new[] { new SceneObject("Login", "Untagged", "NewLoginScript") },
+			new[] { new SceneObject("UIManager", "Untagged", "UIManager") },
+			new[] { new SceneObject("Intro", "Untagged", "IntroScript") },
+			new[] { new SceneObject("Landscape", "Landscape", "TownGameServer") },
+			new[] { new SceneObject("WorldMapEngine", "Untagged", "WorldMapEngine") },
+		};
+
+		// The engine prefab that the login script instantiates, with the components the engine looks up on itself.
+		static readonly string[] engineScripts =
+		{
+			"GameEngine", "ServerConnector", "PlayerData", "GameTime", "MissionEngine", "WorldTownEngine",
+			"AudioManager", "FontManager", "GUIStateManager", "HeroEngine", "Definitions"
+		};
+
+		const int PlaceholderDepth = 3;
+
+		static readonly Assembly game = Assembly.Load("Game");
+		readonly int loginServerPort;
+		readonly string loginServerAddress;
+		GameObject enginePrefab;
+
+		public Scenes(string loginServerAddress, int loginServerPort)
+		{
+			this.loginServerAddress = loginServerAddress;
+			this.loginServerPort = loginServerPort;
+		}
+
+		static Type GameType(string name)
+		{
+			return game.GetType(name, true);
+		}
+
+		/// <summary>Builds a level's root objects; the engine stand-in calls it as its level loader.</summary>
+		public void BuildLevel(int index)
+		{
+			List<GameObject> roots = new List<GameObject>();
+			foreach (SceneObject entry in levels[index])
+			{
+				GameObject go = new GameObject(entry.name);
+				go.tag = entry.tag;
+				foreach (string script in entry.scripts)
+				{
+					go.AddComponent(GameType(script));
+				}
+				roots.Add(go);
+			}
+			foreach (GameObject go in roots)
+			{
+				foreach (MonoBehaviour script in go.GetComponents<MonoBehaviour>())
+				{
+					SetInspectorValues(script);
+					FillFields(script, go.transform, 0);
+				}
+			}
+		}
+
+		// The inspector values that a scene sets and a blank placeholder would not do for.
+		void SetInspectorValues(MonoBehaviour script)
+		{
+			switch (script.GetType().Name)
+			{
+				case "NewLoginScript":
+					Set(script, "gameEnginePrefab", EnginePrefab());
+					break;
+			}
+		}
+
+		static void Set(object target, string field, object value)
+		{
+			target.GetType().GetField(field).SetValue(target, value);
+		}
+
+		GameObject EnginePrefab()
+		{
+			if (enginePrefab != null)
+			{
+				return enginePrefab;
+			}
+			Engine.Build(() =>
+			{
+				enginePrefab = new GameObject("GameEngine");
+				Engine.MakePrefab(enginePrefab);
+				foreach (string script in engineScripts)
+				{
+					enginePrefab.AddComponent(GameType(script));
+				}
+				foreach (MonoBehaviour script in enginePrefab.GetComponents<MonoBehaviour>())
+				{
+					FillFields(script, enginePrefab.transform, 0);
+				}
+				string version = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "version.txt"));
+				Set(enginePrefab.GetComponent(GameType("GameEngine")), "versionFile", new TextAsset(version));
+				Set(enginePrefab.GetComponent(GameType("ServerConnector")), "loginServerPort", loginServerPort);
+				Engine.MakePrefab(enginePrefab);
+			});
+			return enginePrefab;
+		}
+
+		static bool IsEngineScript(Type type)
+		{
+			return Array.IndexOf(engineScripts, type.Name) >= 0;
+		}
+
+		// Fills the empty inspector fields of a component with placeholders parented under owner.
+		void FillFields(Component component, Transform owner, int depth)
+		{
+			bool package = packageTypes.Contains(component.GetType().Name);
+			foreach (FieldInfo field in InspectorFields(component.GetType()))
+			{
+				Type type = field.FieldType;
+				if (!typeof(Object).IsAssignableFrom(type) || type.IsAbstract || field.GetValue(component) as Object != null)
+				{
+					continue;
+				}
+				// A package's own object references (an NGUI widget's event receiver or tween target) fall back to
+				// the widget itself when left empty, as a scene leaves them.
+				if (package && type == typeof(GameObject))
+				{
+					continue;
+				}
+				Object value = ExistingSceneScript(type) ?? Placeholder(type, field.Name, owner, depth);
+				if (value != null)
+				{
+					field.SetValue(component, value);
+				}
+			}
+		}
+
+		// NGUI's replacements, compiled with the scripts (stubs/Plugins/NGUI).
+		static readonly HashSet<string> packageTypes = new HashSet<string>
+		{
+			"UIWidget", "UILabel", "UISprite", "UISlicedSprite", "UIFilledSprite", "UITexture", "UIPanel", "UIButton",
+			"UIButtonMessage", "UIButtonTween", "UICamera", "UIEventListener", "UIInput", "UICheckbox", "UIPopupList",
+			"UISlider", "UIScrollBar", "UIDraggablePanel", "UIGrid", "UITable", "UIRoot", "UIAnchor", "UIStretch",
+			"UIFont", "UISpriteAnimation", "UIInputValidator"
+		};
+
+		static IEnumerable<FieldInfo> InspectorFields(Type type)
+		{
+			for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+			{
+				foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					bool serialized = (field.IsPublic && !field.IsNotSerialized) || field.IsDefined(typeof(SerializeField), false);
+					if (serialized && !field.IsInitOnly && !field.IsDefined(typeof(HideInInspector), false))
+					{
+						yield return field;
+					}
+				}
+			}
+		}
+
+		// A field typed as a script that the loaded levels already hold points at that object, as in a scene.
+		static Object ExistingSceneScript(Type type)
+		{
+			if (!typeof(MonoBehaviour).IsAssignableFrom(type))
+			{
+				return null;
+			}
+			foreach (GameObject root in Engine.RootObjects())
+			{
+				Component found = root.GetComponent(type);
+				if (found != null)
+				{
+					return found;
+				}
+			}
+			return null;
+		}
+
+		Object Placeholder(Type type, string name, Transform owner, int depth)
+		{
+			if (depth >= PlaceholderDepth)
+			{
+				return null;
+			}
+			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+			{
+				// The engine's own scripts live on the engine prefab, never in a scene.
+				if (IsEngineScript(type))
+				{
+					return null;
+				}
+				GameObject go = new GameObject(name);
+				go.transform.parent = owner;
+				if (type == typeof(GameObject))
+				{
+					return go;
+				}
+				Component component = type == typeof(Transform) ? go.transform : go.AddComponent(type);
+				FillFields(component, go.transform, depth + 1);
+				return component;
+			}
+			// Art and other assets: a blank one.
+			Object asset = (Object)Activator.CreateInstance(type, true);
+			asset.name = name;
+			return asset;
+		}
+	}
+}
