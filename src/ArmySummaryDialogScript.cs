@@ -143,7 +143,7 @@ public class ArmySummaryDialogScript : SubDialog
 				GetHeroCountByClassId(i, out heroCount, out heroWounded);
 				uint battleStrength = 0;
 				uint defenseStrength = 0;
-				heroEngine.GetCurrentArmyPowersByClassId(out battleStrength, out defenseStrength, (uint)i, true, true);
+				heroEngine.GetCurrentArmyPowersByClassId(ref battleStrength, ref defenseStrength, i, true, true);
 
 				// Active means idle at home plus travelling, per class.
 				uint totalActiveSoldiers = idleSoldierCount + travelingCount;

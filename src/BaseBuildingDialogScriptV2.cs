@@ -1364,7 +1364,7 @@ public class BaseBuildingDialogScriptV2 : BaseBuildingDialogScript
 	{
 		LogError("BaseBuildingDialogScriptV2 - Show hero details: " + id);
 		
-		ZoomInBehaviour behaviour = GameObject.FindGameObjectWithTag(Constants.Standards.ZOOMIN_CAMERA).GetComponent<ZoomInBehaviour>();
+		ZoomInBehaviour behaviour = GameObject.FindGameObjectWithTag(GameConstants.ObjectTags.ZoomInCamera).GetComponent<ZoomInBehaviour>();
 		
 		behaviour.StopRotateAndZoomMore(true);
 		
@@ -1384,7 +1384,7 @@ public class BaseBuildingDialogScriptV2 : BaseBuildingDialogScript
 	private void OnEnable()
 	{
 		LogError ("BaseBuildingBehaviourV2 enabled");
-		GameObject.FindGameObjectWithTag(Constants.Standards.ZOOMIN_CAMERA).GetComponent<ZoomInBehaviour>().ContinueRotation();
+		GameObject.FindGameObjectWithTag(GameConstants.ObjectTags.ZoomInCamera).GetComponent<ZoomInBehaviour>().ContinueRotation();
 		// reposition actionGrid
 		actionGrid.SetActive(true);
 		

@@ -906,14 +906,14 @@ public class BattleViewUI : Popup
 			int num2 = 0;
 			if (!backwards)
 			{
-				num2 = component.TakeHit((int)this.battleDetails.details.battleInfo.battleDetails[this.currentIndex].targetHeroIndex, enumHeroClassIds2, heroOwnerId2, this.battleDetails.details.battleInfo.battleDetails[this.currentIndex].targetSoldiersLost, backwards, this.battleDetails.details.battleInfo.battleDetails[this.currentIndex].targetHeroCurrentHP, enumHeroClassIds);
+				num2 = component.TakeHit((byte)this.battleDetails.details.battleInfo.battleDetails[this.currentIndex].targetHeroIndex, enumHeroClassIds2, heroOwnerId2, this.battleDetails.details.battleInfo.battleDetails[this.currentIndex].targetSoldiersLost, backwards, this.battleDetails.details.battleInfo.battleDetails[this.currentIndex].targetHeroCurrentHP, enumHeroClassIds);
 			}
 			else
 			{
 				// Negating targetSoldiersLost restores the soldiers that strike removed.
-				num2 = component.TakeHit((int)this.battleDetails.details.battleInfo.battleDetails[this.currentIndex].targetHeroIndex, enumHeroClassIds2, heroOwnerId2, this.battleDetails.details.battleInfo.battleDetails[this.currentIndex].targetSoldiersLost * -1, backwards, this.battleDetails.details.battleInfo.battleDetails[this.currentIndex].targetHeroCurrentHP, enumHeroClassIds);
+				num2 = component.TakeHit((byte)this.battleDetails.details.battleInfo.battleDetails[this.currentIndex].targetHeroIndex, enumHeroClassIds2, heroOwnerId2, this.battleDetails.details.battleInfo.battleDetails[this.currentIndex].targetSoldiersLost * -1, backwards, this.battleDetails.details.battleInfo.battleDetails[this.currentIndex].targetHeroCurrentHP, enumHeroClassIds);
 			}
-			component.CommenseAttack((int)this.battleDetails.details.battleInfo.battleDetails[this.currentIndex].attackerHeroIndex, enumHeroClassIds, heroOwnerId, num2);
+			component.CommenseAttack((byte)this.battleDetails.details.battleInfo.battleDetails[this.currentIndex].attackerHeroIndex, enumHeroClassIds, heroOwnerId, num2);
 			this.CalculateCurrentTurnBattleStrenght();
 			if (!backwards)
 			{
@@ -972,11 +972,11 @@ public class BattleViewUI : Popup
 				// GetHeroBoost is a percentage; 20 becomes a multiplier of 1.2.
 				heroBoost = (heroBoost / 100f);
 				heroBoost += 1f;
-				num2 += (int)((float)((int)CommonUtils.GetHeroPower((byte)num6, component.GetDefensePowerByClassId((uint)reportBattleHero.heroClass))) * (reportBattleHero.unitBonus / 100f + 1f));
+				num2 += (int)((float)((int)CommonUtils.GetHeroPower((byte)num6, component.GetDefensePowerByClassId((int)reportBattleHero.heroClass))) * (reportBattleHero.unitBonus / 100f + 1f));
 				// Soldier strength is class defence power times soldiers left times (1 +
 				// unitBonus/100) times the hero boost; power 10, 50 soldiers, bonus 20 and boost
 				// 1.2 give 720.
-				num2 += (int)((float)((float)((int)component.GetDefensePowerByClassId((uint)reportBattleHero.heroClass)) * (float)num5 * (reportBattleHero.unitBonus / 100f + 1f) * heroBoost));
+				num2 += (int)((float)((float)((int)component.GetDefensePowerByClassId((int)reportBattleHero.heroClass)) * (float)num5 * (reportBattleHero.unitBonus / 100f + 1f) * heroBoost));
 			}
 			num3++;
 		}
@@ -1002,8 +1002,8 @@ public class BattleViewUI : Popup
 				float heroBoost2 = CommonUtils.GetHeroBoost(reportBattleHero2.heroLevel);
 				heroBoost2 = (heroBoost2 / 100f);
 				heroBoost2 += 1f;
-				num8 += (int)((float)((int)CommonUtils.GetHeroPower((byte)num10, component.GetAttackPowerByClassId((uint)reportBattleHero2.heroClass))) * (reportBattleHero2.unitBonus / 100f + 1f));
-				num8 += (int)((float)((float)((int)component.GetAttackPowerByClassId((uint)reportBattleHero2.heroClass)) * (float)num9 * (reportBattleHero2.unitBonus / 100f + 1f) * heroBoost2));
+				num8 += (int)((float)((int)CommonUtils.GetHeroPower((byte)num10, component.GetAttackPowerByClassId((int)reportBattleHero2.heroClass))) * (reportBattleHero2.unitBonus / 100f + 1f));
+				num8 += (int)((float)((float)((int)component.GetAttackPowerByClassId((int)reportBattleHero2.heroClass)) * (float)num9 * (reportBattleHero2.unitBonus / 100f + 1f) * heroBoost2));
 			}
 			num3++;
 		}

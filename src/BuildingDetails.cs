@@ -127,11 +127,11 @@ public class BuildingDetails : GameBaseObject
     /// </summary>
     public void Init()
     {
-        GameObject gameObj = GameObject.FindGameObjectWithTag(KingdomAndLair.Constants.Tags.GameEngine);
+        GameObject gameObj = GameObject.FindGameObjectWithTag(GameConstants.ObjectTags.GameEngineTag);
 		if (gameObj != null)
 			gameEngine = gameObj.GetComponent<GameEngine>();
 				
-		gameObj = GameObject.FindGameObjectWithTag(KingdomAndLair.Constants.Tags.Landscape);
+		gameObj = GameObject.FindGameObjectWithTag(GameConstants.ObjectTags.LandScapeTag);
 		if (gameObj != null)
 			townServer = gameObj.GetComponent<TownGameServer>();
 

@@ -1,5 +1,5 @@
 using UnityEngine;
-using KingdomAndLair.Constants;
+using GameConstants;
 
 public class BuildingProductionBase : GameLogObject 
 {
@@ -33,8 +33,8 @@ public class BuildingProductionBase : GameLogObject
 
     public virtual void Init()
     {
-        definitions = GameObject.FindGameObjectWithTag(Tags.GameEngine).GetComponent<Definitions>();
-        townServer = GameObject.FindGameObjectWithTag(Tags.Landscape).GetComponent<TownGameServer>();
+        definitions = GameObject.FindGameObjectWithTag(ObjectTags.GameEngineTag).GetComponent<Definitions>();
+        townServer = GameObject.FindGameObjectWithTag(ObjectTags.LandScapeTag).GetComponent<TownGameServer>();
 
         productList = new BuildingProduct[0];
         benefitList = new BuildingBenefit[0];

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using KingdomAndLair.Constants;
 
 public class BuildingProducts : GameLogObject
 {

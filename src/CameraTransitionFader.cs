@@ -4,7 +4,7 @@ public class CameraTransitionFader : GameBaseObject
 {
 	public GameObject transitionPrefab;
 	
-	public TransitionChanger fader;
+	public SimplePanelAlphaFader fader;
 	
 	void Awake()
 	{
@@ -12,7 +12,7 @@ public class CameraTransitionFader : GameBaseObject
 		GameEngine.Instance().transitionRequestedEvent += HandletransitionRequestedEvent;
 		
 		// Create fader object
-		fader = NGUITools.AddChild(gameObject, transitionPrefab).GetComponent<TransitionChanger>();
+		fader = NGUITools.AddChild(gameObject, transitionPrefab).GetComponent<SimplePanelAlphaFader>();
 		
 		// Assign UI root
 		GameObject superRoot = GameObject.FindGameObjectWithTag("UIRoot");

@@ -46,7 +46,7 @@ public class CampaignInfoRank : RankDialogBase {
 		myTable.GetComponent<UITable>().Reposition();
 		initRanks = true;
 		// Asks for one row starting at rank 0, sorted by campaign points.
-		gameEngine.GetCoalitionRank(0, gameEngine.PlayerDetails().coalitionId, (byte)GameEngineLib.EnumRanksSort.g_RANKS_SORT_CAMPAIGN, 1, false);
+		gameEngine.GetCoalitionRank(0, gameEngine.PlayerDetails().coalitionId, GameEngineLib.EnumRanksSort.g_RANKS_SORT_CAMPAIGN, 1, false);
 	}
 	
 	//###  Navigation  ###//

@@ -126,7 +126,7 @@ public class ClassBarracksDetails : BuildingDetails
         LogError("ClassBarracksDetails::LaunchClassBarrackDialog");
         dialogScript = townServer.GetComponent<TownUIManager>().LaunchClassBarrackDialog(baseDialogScript.actionGrid);
 
-        ZoomInBehaviour zoomInScript = GameObject.FindGameObjectWithTag(KingdomAndLair.Constants.Tags.ZoomInCamera).GetComponent<ZoomInBehaviour>();
+        ZoomInBehaviour zoomInScript = GameObject.FindGameObjectWithTag(GameConstants.ObjectTags.ZoomInCamera).GetComponent<ZoomInBehaviour>();
         zoomInScript.StopRotateAndZoomMore(true);
     }
 
@@ -142,7 +142,7 @@ public class ClassBarracksDetails : BuildingDetails
         slider.myClassType = classId;
         SoldierRecruitDialogDetails details = dialogScript.GetComponent<SoldierRecruitDialogDetails>();
 
-        ZoomInBehaviour zoomInScript = GameObject.FindGameObjectWithTag(KingdomAndLair.Constants.Tags.ZoomInCamera).GetComponent<ZoomInBehaviour>();
+        ZoomInBehaviour zoomInScript = GameObject.FindGameObjectWithTag(GameConstants.ObjectTags.ZoomInCamera).GetComponent<ZoomInBehaviour>();
         if (zoomInScript != null)
             zoomInScript.SetUnit(classId);
 

@@ -1,5 +1,5 @@
 using System;
-using GameMessages.Messages;
+using static GameMessages.Messages;
 
 /// <summary>
 /// Carries no fields beyond the header; the reply holds the new coalition id.
@@ -30,6 +30,6 @@ public class CoalitionNewMessage : GameEngineMsgBase
     public override void Decode(byte[] resp)
     {
         InitDecode(resp);
-        GetNextItem(ref coalitionId);
+        GetNextItem(out coalitionId);
     }
 }

@@ -1,5 +1,5 @@
 using System;
-using GameMessages.Messages;
+using static GameMessages.Messages;
 using GameMessages.Constraints;
 
 /// <summary>
@@ -42,7 +42,7 @@ public class CoalitionPlayerInviteMessage : GameEngineMsgBase
         InitDecode(resp);
         // The reply layout has no padding here, unlike the request: user id is read straight after
         // the coalition id.
-        GetNextItem(ref coalitionId);
-        GetNextItem(ref userId);
+        GetNextItem(out coalitionId);
+        GetNextItem(out userId);
     }
 }

@@ -1,5 +1,5 @@
 using System;
-using GameMessages.Messages;
+using static GameMessages.Messages;
 
 /// <summary>
 /// Declares war from one coalition on another; the reply adds the war start time.
@@ -36,11 +36,11 @@ public class CoalitionWarDeclareMessage : GameEngineMsgBase
     public override void Decode(byte[] resp)
     {
         InitDecode(resp);
-        GetNextItem(ref fromCoalitionId);
-        GetNextItem(ref toCoalitionId);
+        GetNextItem(out fromCoalitionId);
+        GetNextItem(out toCoalitionId);
         // Two padding bytes put the 32-bit start time at offset 12.
         IgnoreNextFreeByte();
         IgnoreNextFreeByte();
-        GetNextItem(ref warStartTime);
+        GetNextItem(out warStartTime);
     }
 }

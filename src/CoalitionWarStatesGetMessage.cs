@@ -1,5 +1,5 @@
 using System;
-using GameMessages.Messages;
+using static GameMessages.Messages;
 
 /// <summary>
 /// Class for getting coalition war states.
@@ -46,8 +46,8 @@ public class CoalitionWarStatesGetMessage : GameEngineMsgBase
     public override void Decode(byte[] resp)
     {
         InitDecode(resp);
-        GetNextItem(ref coalitionId);
-        GetNextItem(ref stateCount);
+        GetNextItem(out coalitionId);
+        GetNextItem(out stateCount);
         // Two padding bytes put the first entry at offset 12.
         IgnoreNextFreeByte();
         IgnoreNextFreeByte();
@@ -57,11 +57,11 @@ public class CoalitionWarStatesGetMessage : GameEngineMsgBase
         warStates = new CoalitionWarStateDataItem[stateCount];
         for (int i = 0; i < stateCount; i++)
         {
-            GetNextItem(ref warStates[i].coalitionId);
-            GetNextItem(ref warStates[i].state);
+            GetNextItem(out warStates[i].coalitionId);
+            GetNextItem(out warStates[i].state);
             // Each entry is 2 bytes id, 1 byte state, 1 padding byte, 4 bytes time.
             IgnoreNextFreeByte();
-            GetNextItem(ref warStates[i].timeOfChange);
+            GetNextItem(out warStates[i].timeOfChange);
         }
     }
 }

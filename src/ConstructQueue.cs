@@ -10,6 +10,19 @@ using System.Collections.Generic;
 /// </summary>
 public class ConstructQueue : GameBaseObject 
 {
+	/// <summary>
+	/// Statuses of a queue item, numbered as EnumBuildingStateIds. Which name goes with which
+	/// state was chosen so that the cost level ResourcesOSDScript shows moves with the queued
+	/// change: the two raising names are the upgrades, the two lowering ones the downgrades.
+	/// </summary>
+	public static class QueueStatus
+	{
+		public const byte WaitForServer				= (byte)GameEngineLib.EnumBuildingStateIds.g_TOWN_BUILDING_STATE_UPGRADING;
+		public const byte DecreaseAndWaitForSync	= (byte)GameEngineLib.EnumBuildingStateIds.g_TOWN_BUILDING_STATE_QUEUE_UPGRADE;
+		public const byte IncreaseAndWaitForSync	= (byte)GameEngineLib.EnumBuildingStateIds.g_TOWN_BUILDING_STATE_DOWNGRADING;
+		public const byte Failed					= (byte)GameEngineLib.EnumBuildingStateIds.g_TOWN_BUILDING_STATE_QUEUE_DOWNGRADE;
+	}
+
 	public delegate void ConstructQueueChanged( int block );
     public event ConstructQueueChanged constructQueueChangedEvent;
 	

@@ -452,7 +452,7 @@ public class CountdownOSD : OSD
                     // text.
                     switch (gameEngine.PlayerDetails().spellCastId)
                     {
-                        case (uint)EnumSpellIds.g_SPELL_HERO_AWAKE:
+                        case (byte)EnumSpellIds.g_SPELL_HERO_AWAKE:
                             HeroDetails heroDetails = gameEngine.GetHeroDetails((ushort)gameEngine.PlayerDetails().spellCastTarget);
                             string heroName = string.Empty;
                             if (null != heroDetails)
@@ -462,7 +462,7 @@ public class CountdownOSD : OSD
 
                             currentItems[idx].namelabel.text = Language.Get("%%TITLE_HERO_AWAKING") + " " + heroName + "\n";
                             break;
-                        case (uint)EnumSpellIds.g_SPELL_SCOUT:
+                        case (byte)EnumSpellIds.g_SPELL_SCOUT:
                             currentItems[idx].namelabel.text = Language.Get("%%TITLE_AUTOSCOUT_RUNNING");
                             break;
                     }

@@ -7,6 +7,18 @@ using GameEngineLib;
 /// </summary>
 public class Definitions: GameBaseObject{
 
+    public enum Type
+    {
+        BLD_GARRISON = EnumBuildingIds.g_TOWN_BUILDING_BARRACKS,
+        BLD_MARKETPLACE = EnumBuildingIds.g_TOWN_BUILDING_MARKET_PLACE,
+    }
+
+    public enum BuildingStateBehavior
+    {
+        STG_UNDER_CONSTRUCTION = EnumBuildingStateIds.g_TOWN_BUILDING_STATE_UPGRADING,
+        STG_UNDER_DEMOLITION = EnumBuildingStateIds.g_TOWN_BUILDING_STATE_DOWNGRADING,
+    }
+
     /// <summary>
     /// Building fields: 0 name, 1 short description, 2 upgrade description, 3 icon picture name, 4
     /// long description. Rows 16 and 26 to 31 are never filled.

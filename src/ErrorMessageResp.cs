@@ -1,6 +1,6 @@
 using System;
 
-using GameMessages.Messages;
+using static GameMessages.Messages;
 
 /// <summary>
 /// Decodes the common error reply by laying it over a marshaled struct instead of reading it with

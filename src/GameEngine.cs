@@ -11,7 +11,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using GameEngineLib;
-using GameMessages.Messages;
+using static GameMessages.Messages;
+using GMessageIdList = GameMessages.Messages;
 using System.Diagnostics;
 using Debug = UnityEngine.Debug;
 
@@ -305,6 +306,70 @@ public class GameEngine: MonoBehaviour
 		World		= 4
 	}
 	
+	public const int TOWN_LOCAL = (int)Levels.Village;
+
+	/// <summary>
+	/// Army states of the wire by the names the army scripts use. Both battles count as in battle
+	/// (which is "pre battle" was chosen), a returning army moves as a plain move, a standing
+	/// reinforcement is idle, and the mission states run from the first mission to the return;
+	/// the reinforce mission has no state of the wire and was given one outside that range.
+	/// </summary>
+	public const byte ARMY_STATE_REINFORCEMENT					= (byte)EnumArmyStateIds.g_ARMY_STATE_IDLE;
+	public const byte ARMY_STATE_RETURNING_FROM_ATTACK			= (byte)EnumArmyStateIds.g_ARMY_STATE_MOVING;
+	public const byte ARMY_STATE_RETURNING_FROM_RAID			= (byte)EnumArmyStateIds.g_ARMY_STATE_MOVING;
+	public const byte ARMY_STATE_TRAVELLING_TO_ATTACK			= (byte)EnumArmyStateIds.g_ARMY_STATE_MOVING_ATTACK;
+	public const byte ARMY_STATE_TRAVELLING_TO_RAID				= (byte)EnumArmyStateIds.g_ARMY_STATE_MOVING_RAID;
+	public const byte ARMY_STATE_PRE_BATTLE_ATT					= (byte)EnumArmyStateIds.g_ARMY_STATE_BATTLE_ATTACK;
+	public const byte ARMY_STATE_IN_BATTLE						= (byte)EnumArmyStateIds.g_ARMY_STATE_BATTLE_RAID;
+	public const byte ARMY_STATE_TRAVELLING_CARAVAN				= (byte)EnumArmyStateIds.g_ARMY_STATE_TRADE_DELIVERY;
+	public const byte ARMY_STATE_TRAVELLING_CARAVAN_RETURNING	= (byte)EnumArmyStateIds.g_ARMY_STATE_TRADE_RETURN;
+	public const byte ARMY_STATE_TRAVELLING_ON_MISSION			= (byte)EnumArmyStateIds.g_ARMY_STATE_MISSION_1;
+	public const byte ARMY_STATE_RETURNING_FROM_MISSION			= (byte)EnumArmyStateIds.g_ARMY_STATE_MISSION_RETURN;
+	public const byte ARMY_STATE_TRAVELLING_ON_MISSION_REINFORCE	= 70;
+
+	/// <summary>
+	/// An army has 5 hero slots, and the decoders mark an empty one with 50; other players'
+	/// armies carry class ids there, where 0, the unused class, was chosen for empty.
+	/// </summary>
+	public const int HERO_CARRIER_MAX			= 5;
+	public const byte HERO_CARRIER_EMPTY		= 50;
+	public const byte NPC_HERO_CARRIER_EMPTY	= (byte)EnumHeroClassIds.g_HERO_CLASS_FUTURE_USE;
+	/// <summary>
+	/// The last soldier class.
+	/// </summary>
+	public const int UNIT_CLASS_MARSHALL		= (int)EnumHeroClassIds.g_HERO_CLASS_ROGUE;
+
+	/// <summary>
+	/// Hero states of the wire: a hero in town is normal, a wounded or dead one injured, and one
+	/// in a coma is shown awaking.
+	/// </summary>
+	public const byte HERO_STATUS_IN_TOWN	= (byte)EnumHeroStateIds.g_HERO_STATE_NORMAL;
+	public const byte HERO_STATUS_WOUNDED	= (byte)EnumHeroStateIds.g_HERO_STATE_INJURED;
+	public const byte HERO_STATUS_DEAD		= (byte)EnumHeroStateIds.g_HERO_STATE_INJURED;
+	public const byte HERO_STATUS_COMA		= (byte)EnumHeroStateIds.g_HERO_STATE_AWAKING;
+
+	/// <summary>
+	/// Columns of SharedConstantsUnitAttributes.UnitAttributes, as TavernProducts reads them.
+	/// </summary>
+	public const int UNIT_ATTR_SPEED			= 5;
+	public const int UNIT_ATTR_LOOT				= 6;
+	public const int UNIT_ATTR_LOCK_OUP_FOOD	= 8;
+
+	/// <summary>
+	/// Seconds a battle lasts, as InitiateIncomingAttack adds them.
+	/// </summary>
+	public const uint BATTLE_DURATION = 60;
+
+	/// <summary>
+	/// Spells of the player's caster, as EnumSpellIds numbers them. The remove-mod spell has no id
+	/// there and was given the next free one; the seconds waited after a spell is ready were
+	/// chosen.
+	/// </summary>
+	public const byte CASTER_EMPTY_SPELL_ID		= (byte)EnumSpellIds.g_SPELL_NONE;
+	public const byte CASTER_SPELL_AWAKE_HERO	= (byte)EnumSpellIds.g_SPELL_HERO_AWAKE;
+	public const byte CASTER_SPELL_REMOVE_MOD	= 3;
+	public const uint CASTER_SECONDS_PENALTY	= 2;
+
 	public enum BuildingInfoStatus
 	{
 		None	= 0,
@@ -317,7 +382,10 @@ public class GameEngine: MonoBehaviour
 		LogAll		= 1,
 		LogWarning	= 2,
 		LogError	= 3,
-		LogNone		= 4
+		LogNone		= 4,
+
+		NormalAndErrorOnly			= LogError,
+		NormalWarningAndErrorOnly	= LogWarning
 	}
 	
 	/// <summary>
@@ -475,7 +543,7 @@ public class GameEngine: MonoBehaviour
 	 * UI stuff
 	 */
 	
-	public TransitionChanger currentTransitionChanger;
+	public SimplePanelAlphaFader currentTransitionChanger;
 	
 	public UIManager uiManager;
 	private UIManager _uiManager;
@@ -1778,7 +1846,7 @@ public class GameEngine: MonoBehaviour
 					}
 					break;
 					
-					case GMessageIdList.MSG_SERVER_TIME_GET_JSON_RESP:
+					case GMessageIdList.MSG_GAME_SERVER_TIME_GET_RESP:
 						//time received, this should always be first thing requested after logging in
 						//as it's needed to interpret the messages
 						GameTime().InitializeTimer((ServerTimeGetMessage)msg);
@@ -1790,7 +1858,7 @@ public class GameEngine: MonoBehaviour
 						
 					break;
 					
-					case GMessageIdList.MSG_SERVER_VERSION_GET_JSON_RESP:
+					case GMessageIdList.MSG_GAME_SERVER_VERSION_GET_RESP:
 						ServerVersionGetMessage verMsg = (ServerVersionGetMessage)msg;
 						this.serverVersion = verMsg.ToString();
 						string[] bits = this.versionNumber.Split(new char[]{'.'});
@@ -1895,7 +1963,7 @@ public class GameEngine: MonoBehaviour
 						}
 					break;
 					
-					case GMessageIdList.MSG_PLAYER_DATA_JSON_RESP:
+					case GMessageIdList.MSG_PLAYER_DATA_RESP:
 						//Player data has now been recieved.
 						playerData.ParseDetailsData((PlayerDataMessage)msg);
 						//set logged in
@@ -2153,7 +2221,7 @@ public class GameEngine: MonoBehaviour
 						}
 						break;
 						
-					case GMessageIdList.MSG_SYSTEM_JSON_RESP:
+					case GMessageIdList.MSG_SYSTEM_INFO_JSON:
 						//System messages that are sent to clients
 						SystemJSONMessage systemJSONMessage = (SystemJSONMessage)msg;
 						this.LogError("GameEngine - System Info got: " + systemJSONMessage.errorId +", message: " + systemJSONMessage.message);
@@ -2192,7 +2260,7 @@ public class GameEngine: MonoBehaviour
 						}
 						break;
 					
-					case GMessageIdList.MSG_PLAYER_MISSION_STATUS_GET_JSON_RESP:
+					case (ushort)EnumMessageIds.MSG_PLAYER_MISSION_STATUS_GET_RESP:
 						PlayerMissionStatusMessage missionstatus = (PlayerMissionStatusMessage)msg;
 						Log("GameEngine - Mission Info got: " + missionstatus.missions.Length +", Shared: " + missionstatus.sharedMissions.Length);
 
@@ -2200,7 +2268,7 @@ public class GameEngine: MonoBehaviour
 						missionEngine.RefreshMissions(missionstatus);
 					break;
 					
-					case GMessageIdList.MSG_PLAYER_MISSION_CLAIM_JSON_RESP:
+					case (ushort)EnumMessageIds.MSG_PLAYER_MISSION_CLAIM_RESP:
 						PlayerMissionClaimMessage mc = (PlayerMissionClaimMessage)msg;
 						if(mc.errorId == 0)
 						{
@@ -2212,7 +2280,7 @@ public class GameEngine: MonoBehaviour
 						
 					break;
 					
-					case GMessageIdList.MSG_COOKIE_REFRESH_JSON_RESP:
+					case GMessageIdList.MSG_SESSION_REFRESH_JSON_RESP:
 						PlayerSessionRefreshJSONMessage refreshMessage = (PlayerSessionRefreshJSONMessage)msg;
 						this.LogError("GameEngine - Session refresh response got: " + refreshMessage.errorId +
 							", message: " + refreshMessage.cookieValidyTime);
@@ -2246,7 +2314,7 @@ public class GameEngine: MonoBehaviour
 						this.Logout();
 						break;
 						
-					case GMessageIdList.MSG_PLAYERS_RANK_GET_JSON_RESP:
+					case GMessageIdList.MSG_PLAYER_RANKS_JSON_RESP:
 						Log("GameEngine::handleMessages: Player rank message received");
 						PlayerRanksJSONMessage rank_msg = (PlayerRanksJSONMessage)msg;
 						
@@ -2326,7 +2394,7 @@ public class GameEngine: MonoBehaviour
 						Log("GameEngine::HandleMessages - player infos set message received, error: " + msg.errorId);
 						break;
 						
-					case GMessageIdList.MSG_PLAYER_OTHERS_DATA_GET_JSON_RESP:
+					case (ushort)EnumMessageIds.MSG_PLAYER_OTHERS_DATA_GET_RESP:
 						Log("GameEngine::HandleMessages - other player data received: " + msg.errorId);
 						PlayerOthersDataGetMessage otherMessage = (PlayerOthersDataGetMessage)msg;
 						if(otherPlayerDataReceivedEvent != null)
@@ -2345,7 +2413,7 @@ public class GameEngine: MonoBehaviour
 						}
 						break;
 						
-					case GMessageIdList.MSG_ALLIANCE_DATA_GET_RESP:
+					case (ushort)EnumMessageIds.MSG_ALLIANCE_DATA_GET_RESP:
 						CoalitionDataGetMessage coalitionDataGetMessage = (CoalitionDataGetMessage)msg;
 						Log("GameEngine::HandleMessages - MSG_ALLIANCE_DATA_GET_RESP");
 						if(coalitionDataGetMessage.errorId == 0 && coalitionDataReceivedEvent != null)
@@ -2384,7 +2452,7 @@ public class GameEngine: MonoBehaviour
 						}
 						break;
 						
-					case GMessageIdList.MSG_ALLIANCE_MEMBER_LIST_GET:
+					case (ushort)EnumMessageIds.MSG_ALLIANCE_MEMBER_LIST_GET_RESP:
 						Log("GameEngine::HandleMessages - MSG_ALLIANCE_MEMBER_LIST_GET");
 						CoalitionMemberListGetMessage memberlistMsg = (CoalitionMemberListGetMessage)msg;
 						if(coalitionMembersReceivedEvent != null)
@@ -2393,7 +2461,7 @@ public class GameEngine: MonoBehaviour
 						}
 						break;
 						
-					case GMessageIdList.MSG_ALLIANCE_NEW:
+					case (ushort)EnumMessageIds.MSG_ALLIANCE_NEW_RESP:
 						Log("GameEngine::HandleMessages - MSG_ALLIANCE_NEW");
 						CoalitionNewMessage newCoalitionMessage = (CoalitionNewMessage)msg;
 						
@@ -2457,7 +2525,7 @@ public class GameEngine: MonoBehaviour
 						}
 						break;
 						
-					case GMessageIdList.MSG_ALLIANCE_MEMBER_REMOVE:
+					case (ushort)EnumMessageIds.MSG_ALLIANCE_MEMBER_REMOVE_RESP:
 						Log("GameEngine::HandleMessages - MSG_ALLIANCE_MEMBER_REMOVE");
 						CoalitionMemberRemoveMessage coalitionMemberRemoveMessage = (CoalitionMemberRemoveMessage)msg;
 						if(coalitionSetMemberResponse != null)
@@ -2479,7 +2547,7 @@ public class GameEngine: MonoBehaviour
 						}
 						break;
 						
-					case GMessageIdList.MSG_ALLIANCE_PLAYER_INVITE:
+					case (ushort)EnumMessageIds.MSG_ALLIANCE_PLAYER_INVITE_RESP:
 						Log("GameEngine::HandleMessages - MSG_ALLIANCE_PLAYER_INVITE_RESP, error " + msg.errorId);
 						CoalitionPlayerInviteMessage readData = (CoalitionPlayerInviteMessage)msg;
 						if(coalitionSetMemberResponse != null)
@@ -2491,7 +2559,7 @@ public class GameEngine: MonoBehaviour
 
 						break;
 						
-					case GMessageIdList.MSG_ALLIANCE_LEADER_SET:
+					case (ushort)EnumMessageIds.MSG_ALLIANCE_LEADER_SET_RESP:
 						Log("GameEngine::HandleMessages - MSG_ALLIANCE_LEADER_SET_RESP, error " + msg.errorId);
 						CoalitionLeaderSetMessage setleader = (CoalitionLeaderSetMessage)msg;
 						if(coalitionSetLeadersResponseEvent != null)
@@ -2548,7 +2616,7 @@ public class GameEngine: MonoBehaviour
 						}
 						break;
 						
-					case GMessageIdList.MSG_ALLIANCE_WAR_STATES_GET_RESP:
+					case (ushort)EnumMessageIds.MSG_ALLIANCE_WAR_STATES_GET_RESP:
 						this.LogError("GameEngine::HandleMessages - MSG_ALLIANCE_WAR_STATES_GET_RESP, error: " + msg.errorId);
 						CoalitionWarStatesGetMessage message = (CoalitionWarStatesGetMessage)msg;
 						if(coalitionWarStatesReceivedEvent != null)
@@ -2557,7 +2625,7 @@ public class GameEngine: MonoBehaviour
 						}
 						break;
 						
-					case GMessageIdList.MSG_ALLIANCE_WAR_DECLARE_RESP:
+					case (ushort)EnumMessageIds.MSG_ALLIANCE_WAR_DECLARE_RESP:
 						this.LogError("GameEngine::HandleMessages - MSG_ALLIANCE_WAR_DECLARE_RESP, error: " + msg.errorId);
 						break;
 						
@@ -2599,8 +2667,8 @@ public class GameEngine: MonoBehaviour
 						CoalitionMessageRemoveJSONMessage coalitionMessageRemove = (CoalitionMessageRemoveJSONMessage)msg;
 						break;
 						
-					case GMessageIdList.MSG_CAMPAIGN_BUY_ITEM_JSON_RESP:
-					case GMessageIdList.MSG_TOWN_CREDITS_ADD_JSON_RESP: //credits added with in-app purchase
+					case GMessageIdList.MSG_PURCHASE_ITEMS_GET_JSON_RESP:
+					case GMessageIdList.MSG_PURCHASE_VERIFY_JSON_RESP: //credits added with in-app purchase
 						purchaseEngine.HandlePurchaseMessage(msg);
 						break;
 						
@@ -2622,7 +2690,7 @@ public class GameEngine: MonoBehaviour
 						break;
 						
 					// Trade response
-					case GMessageIdList.MSG_TRADE_OFFERS_JSON_RESP:
+					case GMessageIdList.MSG_TRADE_OFFER_JSON_RESP:
 						Log("GameEngine::HandleMessages - Trade offer response, error: " + msg.errorId);
 						TradeOfferJSONMessage trade = (TradeOfferJSONMessage)msg;
 						if(trade.errorId != 0)
@@ -2632,7 +2700,7 @@ public class GameEngine: MonoBehaviour
 						break;
 						
 					// Campaign list get response
-					case GMessageIdList.MSG_CAMPAIGN_LIST_GET_JSON_RESP:
+					case (ushort)EnumMessageIds.MSG_CAMPAIGN_LIST_GET_RESP:
 						Log("GameEngine::HandleMessages - Campaign list get response, error: " + msg.errorId);
 						CampaignListGetMessage campaigns = (CampaignListGetMessage)msg;
 						if(campaigns.errorId == 0)
@@ -2646,7 +2714,7 @@ public class GameEngine: MonoBehaviour
 						break;
 						
 					// Campaign alliance status get response
-					case GMessageIdList.MSG_CAMPAIGN_ALLIANCE_STATUS_JSON_RESP:
+					case (ushort)EnumMessageIds.MSG_CAMPAIGN_ALLIANCE_STATUS_RESP:
 						Log("GameEngine::HandleMessages - Campaign alliance status get response, error: " + msg.errorId);
 						CampaignCoalitionStatusMessage campStatus = (CampaignCoalitionStatusMessage)msg;
 						if(campStatus.errorId == 0)
@@ -2661,7 +2729,7 @@ public class GameEngine: MonoBehaviour
 					
 						
 					//Campaign points claimed response
-					case GMessageIdList.MSG_TOWN_CAMPAIGN_POINTS_CLAIM_JSON_RESP:
+					case (ushort)EnumMessageIds.MSG_CAMPAIGN_POINTS_CLAIM_RESP:
 						LogError("GameEngine::HandleMessage - CampaignPoints claimed, error" + msg.errorId);
 						//first refresh campaign stats
 						this.Campaings().RefreshCampaignStatus();

@@ -69,9 +69,9 @@ public class GameEngineMsgBase
     {
         myData = data;
         currentIndex = 0;
-        GetNextItem(ref messageId);
-        GetNextItem(ref errorId);
-        GetNextItem(ref sessionId);
+        GetNextItem(out messageId);
+        GetNextItem(out errorId);
+        GetNextItem(out sessionId);
     }
 
     /**
@@ -102,7 +102,7 @@ public class GameEngineMsgBase
      *
      * @param target Target data member.
      **/
-    protected void GetNextItem(ref uint target)
+    protected void GetNextItem(out uint target)
     {
         // BitConverter reads in machine order and toHostEndian swaps on little-endian machines, so
         // the four bytes are read as big-endian.
@@ -124,7 +124,7 @@ public class GameEngineMsgBase
      *
      * @param target Target data member.
      **/
-    protected void GetNextItem(ref int target)
+    protected void GetNextItem(out int target)
     {
         target = this.toHostEndian(System.BitConverter.ToInt32(myData, currentIndex));
         currentIndex += 4;
@@ -135,7 +135,7 @@ public class GameEngineMsgBase
      *
      * @param target Target data member.
      **/
-    protected void GetNextItem(ref ushort target)
+    protected void GetNextItem(out ushort target)
     {
         target = this.toHostEndian(System.BitConverter.ToUInt16(myData, currentIndex));
         currentIndex += 2;
@@ -146,7 +146,7 @@ public class GameEngineMsgBase
      *
      * @param target Target data member.
     */
-    protected void GetNextItem(ref short target)
+    protected void GetNextItem(out short target)
     {
         target = this.toHostEndian(System.BitConverter.ToInt16(myData, currentIndex));
         currentIndex += 2;
@@ -157,7 +157,7 @@ public class GameEngineMsgBase
      *
      * @param target Target data member.
      **/
-    protected void GetNextItem(ref byte target)
+    protected void GetNextItem(out byte target)
     {
         // Single bytes need no byte-order conversion.
         target = myData[currentIndex];

@@ -1,5 +1,5 @@
 using System;
-using GameMessages.Messages;
+using static GameMessages.Messages;
 using GameMessages.Constraints;
 
 public class HeroAwakeMessage : GameEngineMsgBase
@@ -34,9 +34,9 @@ public class HeroAwakeMessage : GameEngineMsgBase
     public override void Decode(byte[] resp)
     {
         InitDecode(resp);
-        GetNextItem(ref heroId);
-        GetNextItem(ref instantBuild);
+        GetNextItem(out heroId);
+        GetNextItem(out instantBuild);
         // No padding is skipped, so the 32-bit time is read at offset 8.
-        GetNextItem(ref timeAtReady);
+        GetNextItem(out timeAtReady);
     }
 }

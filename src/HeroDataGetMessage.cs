@@ -1,5 +1,5 @@
 using System;
-using GameMessages.Messages;
+using static GameMessages.Messages;
 
 /// <summary>
 /// Class for receiving hero details.
@@ -38,35 +38,35 @@ public class HeroDataGetMessage : GameEngineMsgBase
         heroDetails = new HeroData();
 
         InitDecode(resp);
-        GetNextItem(ref heroDetails.homeTownX);
-        GetNextItem(ref heroDetails.homeTownY);
-        GetNextItem(ref heroDetails.experience);
-        GetNextItem(ref heroDetails.offencePower);
-        GetNextItem(ref heroDetails.defencePower);
+        GetNextItem(out heroDetails.homeTownX);
+        GetNextItem(out heroDetails.homeTownY);
+        GetNextItem(out heroDetails.experience);
+        GetNextItem(out heroDetails.offencePower);
+        GetNextItem(out heroDetails.defencePower);
 
         // Skills and equipment are 8 bytes each, read one by one.
         heroDetails.skill = new byte[8];
         for (int i = 0; i < 8; i++)
         {
-            GetNextItem(ref heroDetails.skill[i]);
+            GetNextItem(out heroDetails.skill[i]);
         }
 
         heroDetails.equipment = new byte[8];
         for (int i = 0; i < 8; i++)
         {
-            GetNextItem(ref heroDetails.equipment[i]);
+            GetNextItem(out heroDetails.equipment[i]);
         }
 
-        GetNextItem(ref heroDetails.heroId);
-        GetNextItem(ref heroDetails.classId);
-        GetNextItem(ref heroDetails.level);
-        GetNextItem(ref heroDetails.state);
-        GetNextItem(ref heroDetails.hitPoints);
-        GetNextItem(ref heroDetails.hitPointsMax);
-        GetNextItem(ref heroDetails.specialSkill);
+        GetNextItem(out heroDetails.heroId);
+        GetNextItem(out heroDetails.classId);
+        GetNextItem(out heroDetails.level);
+        GetNextItem(out heroDetails.state);
+        GetNextItem(out heroDetails.hitPoints);
+        GetNextItem(out heroDetails.hitPointsMax);
+        GetNextItem(out heroDetails.specialSkill);
         // Padding bytes keep the army id and the end of the record aligned.
         IgnoreNextFreeByte();
-        GetNextItem(ref heroDetails.armyId);
+        GetNextItem(out heroDetails.armyId);
         IgnoreNextFreeByte();
         IgnoreNextFreeByte();
     }

@@ -6,6 +6,15 @@ using GameEngineLib;
 /// </summary>
 public class HeroDetails : GameLogObject 
 {
+	/// <summary>
+	/// A dead hero is the injured state of the wire; the awake spell makes it resurrecting.
+	/// </summary>
+	public enum StatusTypes
+	{
+		Status_Dead			= EnumHeroStateIds.g_HERO_STATE_INJURED,
+		Status_Resurrecting	= EnumHeroStateIds.g_HERO_STATE_AWAKING,
+	}
+
 	public HeroData heroData = new HeroData();
 		
 	public string heroName = string.Empty;

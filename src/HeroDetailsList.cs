@@ -27,7 +27,7 @@ public class HeroDetailsList : MonoBehaviour
 	{
 		healthValueLabel.text = hero.heroData.hitPoints + "/" + hero.heroData.hitPointsMax;
 		// Experience is shown against the cap for the hero's current level.
-		expValueLabel.text = hero.heroData.experience + "/" + CommonUtils.GetHeroNextLevelCap((int)hero.heroData.level);
+		expValueLabel.text = hero.heroData.experience + "/" + CommonUtils.GetHeroNextLevelCap(hero.heroData.level);
 		speedValueLabel.text = hero.heroSpeed + string.Empty;
 		// The morale row shows loot capacity, from the lootMax argument.
 		moraleValueLabel.text = lootMax + string.Empty;

@@ -1,5 +1,5 @@
 using System;
-using GameMessages.Messages;
+using static GameMessages.Messages;
 using GameMessages.Constraints;
 
 
@@ -58,13 +58,13 @@ public class HeroEquipmentSetMessage : GameEngineMsgBase
         byte padding = 0;
      
         InitDecode(resp);
-        GetNextItem(ref heroId);
+        GetNextItem(out heroId);
         // The padding byte is read only to move the cursor.
-        GetNextItem(ref padding);
+        GetNextItem(out padding);
 
         for (int i = 0; i < 8; i++)
         {
-            GetNextItem(ref equipment[i]);
+            GetNextItem(out equipment[i]);
         }
     }
 }

@@ -1,5 +1,5 @@
 using System;
-using GameMessages.Messages;
+using static GameMessages.Messages;
 using GameMessages.Constraints;
 
 public class HeroListGetMessage : GameEngineMsgBase
@@ -42,20 +42,20 @@ public class HeroListGetMessage : GameEngineMsgBase
         byte pad = 0;
 
         InitDecode(resp);
-        GetNextItem(ref heroCount);
+        GetNextItem(out heroCount);
         // One padding byte after the count puts the first entry at offset 8.
-        GetNextItem(ref pad);
+        GetNextItem(out pad);
 
         // heroCount comes from the reply, so the reply must hold that many 8-byte entries.
         heroList = new HeroDataItem[heroCount];
 
         for (int i = 0; i < heroCount; i++)
         {
-            GetNextItem(ref heroList[i].homeTownX);
-            GetNextItem(ref heroList[i].homeTownY);
-            GetNextItem(ref heroList[i].heroId);
-            GetNextItem(ref heroList[i].state);
-            GetNextItem(ref heroList[i].armyId);
+            GetNextItem(out heroList[i].homeTownX);
+            GetNextItem(out heroList[i].homeTownY);
+            GetNextItem(out heroList[i].heroId);
+            GetNextItem(out heroList[i].state);
+            GetNextItem(out heroList[i].armyId);
         }
     }
 }

@@ -386,7 +386,7 @@ public class HeroMoveQueue : GameLogObject
 					// state with a new end time, so it arrives again when the battle finishes.
 					if(item.armyData.state == (byte)AttackMode.ATTACK && gameEngine.RemainingTime(item.armyData.timeAtDestination + 2) < 0)
 					{
-						item.armyData.state = (uint)MapIndicator.ATTACK_BATTLE;
+						item.armyData.state = (byte)MapIndicator.ATTACK_BATTLE;
 						item.armyData.timeAtDestination = gameEngine.GetBattleEndTime(item.armyData.timeAtDestination + GameEngine.BATTLE_DURATION);
 						stateChange = true;
 
@@ -404,7 +404,7 @@ public class HeroMoveQueue : GameLogObject
 					}
 					else if(item.armyData.state == (byte)AttackMode.RAID && gameEngine.RemainingTime(item.armyData.timeAtDestination + 2) < 0)
 					{
-						item.armyData.state = (uint)MapIndicator.RAID_BATTLE;
+						item.armyData.state = (byte)MapIndicator.RAID_BATTLE;
 						item.armyData.timeAtDestination = gameEngine.GetBattleEndTime(item.armyData.timeAtDestination + GameEngine.BATTLE_DURATION);
 						stateChange = true;
 

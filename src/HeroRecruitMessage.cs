@@ -1,5 +1,5 @@
 using System;
-using GameMessages.Messages;
+using static GameMessages.Messages;
 using GameMessages.Constraints;
 
 /// <summary>
@@ -41,11 +41,11 @@ public class HeroRecruitMessage : GameEngineMsgBase
     public override void Decode(byte[] resp)
     {
         InitDecode(resp);
-        GetNextItem(ref townX);
-        GetNextItem(ref townY);
-        GetNextItem(ref heroClass);
-        GetNextItem(ref heroLevel);
+        GetNextItem(out townX);
+        GetNextItem(out townY);
+        GetNextItem(out heroClass);
+        GetNextItem(out heroLevel);
         // The reply echoes the request fields and adds the new hero id.
-        GetNextItem(ref heroId);
+        GetNextItem(out heroId);
     }
 }

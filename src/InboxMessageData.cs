@@ -6,6 +6,11 @@ using UnityEngine;
 [System.Serializable]
 public class InboxMessageData
 {
+	public enum ReportType
+	{
+		YOU_RECEIVED_AN_INVITE_TO_LEAVE_A_COALITION = GameEngineLib.EnumReportTypes.g_REPORT_ALLIANCE_INVITE,
+	}
+
 	[SerializeField]
 	public string reportDBId;
 	[SerializeField]

@@ -3,7 +3,7 @@ using System;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using CommonUtils;
+using static CommonUtils;
 
 public class NewLoginScript : GameBaseObject
 {

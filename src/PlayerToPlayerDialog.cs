@@ -84,7 +84,7 @@ public class PlayerToPlayerDialog : Popup
 		{
 			receiverValue.text = details.senderName;
 			
-			ReadMessageInfoGetJSONMessage.ReadMessageDetail messageData = details.details;
+			ReportInfoGetJSONMessage.ReportInfo messageData = details.details;
 			contentLabel.text = messageData.messageInfo.messageBody;
 		}
 		else

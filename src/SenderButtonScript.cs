@@ -30,7 +30,7 @@ public class SenderButtonScript : GameBaseObject {
 	/// Only acts when the selection changes. A selected entry uses the light font; otherwise admins
 	/// get the given colour and everyone else the dark font.
 	/// </summary>
-	public void SetSelected(bool selected, Color32 useThis, bool isAdmin)
+	public void SetSelected(bool selected, Color32 useThis, bool isAdmin = false)
 	{
 		if (isSelected != selected)
 		{

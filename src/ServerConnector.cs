@@ -102,7 +102,9 @@ public class ServerConnector : GameBaseObject {
         NO_RESPONSE = 101,
         LOGIN_REQUIRED = 102,
 
-        EXCEPTION = 255
+        EXCEPTION = 255,
+
+        NO_ERROR = OK
     }
 
     public struct LoginServerResponseMessage

@@ -139,27 +139,27 @@ public class SharedMissionContent : GameBaseObject
 		
 		// Only one reward type is shown; ccAllResource shows the same amount for iron, wood and
 		// stone. Any other type shows the no-rewards header.
-		if(currentMission.rewardType ==  (int)GameEngineLib.EnumMissionRewardType.ccgold) {
+		if(currentMission.rewardType ==  (int)GameEngineLib.EnumMissonsRewards.g_MISSION_REWARD_GOLD) {
 			rewardsElement.goldReward.transform.gameObject.SetActive(true);
 			rewardsElement.goldReward.amount.text = currentMission.rewardAmount.ToString();
 		}
-		else if(currentMission.rewardType ==  (int)GameEngineLib.EnumMissionRewardType.ccIron) {
+		else if(currentMission.rewardType ==  (int)GameEngineLib.EnumMissonsRewards.g_MISSION_REWARD_IRON) {
 			rewardsElement.ironReward.gameObject.SetActive(true);
 			rewardsElement.ironReward.amount.text = currentMission.rewardAmount.ToString();
 		}
-		else if(currentMission.rewardType ==  (int)GameEngineLib.EnumMissionRewardType.ccLumber) {
+		else if(currentMission.rewardType ==  (int)GameEngineLib.EnumMissonsRewards.g_MISSION_REWARD_LUMBER) {
 			rewardsElement.woodReward.gameObject.SetActive(true);
 			rewardsElement.woodReward.amount.text = currentMission.rewardAmount.ToString();
 		}
-		else if(currentMission.rewardType ==  (int)GameEngineLib.EnumMissionRewardType.ccStone) {
+		else if(currentMission.rewardType ==  (int)GameEngineLib.EnumMissonsRewards.g_MISSION_REWARD_STONE) {
 			rewardsElement.stoneReward.gameObject.SetActive(true);
 			rewardsElement.stoneReward.amount.text = currentMission.rewardAmount.ToString();
 		}
-		else if( (int)GameEngineLib.EnumMissionRewardType.ccvGold == currentMission.rewardType ) {
+		else if( (int)GameEngineLib.EnumMissonsRewards.g_MISSION_REWARD_VMONEY == currentMission.rewardType ) {
 			rewardsElement.virtualReward.gameObject.SetActive(true);
 			rewardsElement.virtualReward.amount.text = currentMission.rewardAmount.ToString();
 		}
-		else if((int)GameEngineLib.EnumMissionRewardType.ccAllResource == currentMission.rewardType ) {
+		else if((int)GameEngineLib.EnumMissonsRewards.g_MISSION_REWARD_ALL_RESOURCES == currentMission.rewardType ) {
 			rewardsElement.ironReward.gameObject.SetActive(true);
 			rewardsElement.ironReward.amount.text = currentMission.rewardAmount.ToString();
 			rewardsElement.woodReward.gameObject.SetActive(true);

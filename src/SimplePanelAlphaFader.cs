@@ -92,6 +92,26 @@ public class SimplePanelAlphaFader : GameBaseObject
 		restart = true;
 	}
 
+	/// <summary>
+	/// Fades this panel in over the root panels; fadeOutCompletedEvent fires once it is full.
+	/// </summary>
+	public void FadeIn()
+	{
+		isReverse = false;
+		restart = true;
+	}
+
+	/// <summary>
+	/// Fades this panel out and the root panels back in; fast doubles the speed (the meaning of
+	/// the flag was chosen: callers only pass false).
+	/// </summary>
+	public void FadeOut(bool fast)
+	{
+		doubleTime = fast;
+		isReverse = true;
+		restart = true;
+	}
+
 	// Update is called once per frame
 	void Update() 
 	{

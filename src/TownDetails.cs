@@ -173,10 +173,10 @@ public class TownDetails : GameLogObject
             LandscapeBuildings.StoredBuilding storedBuilding = (LandscapeBuildings.StoredBuilding)this.buildingSlots[i];
             if ((int)storedBuilding.buildBlockId == (int)slot_index)
             {
-                storedBuilding.buildingType = (int)type;
-                storedBuilding.buildingLevel = (int)level;
+                storedBuilding.buildingType = type;
+                storedBuilding.buildingLevel = level;
                 storedBuilding.timeRemaining = time_to_ready;
-                storedBuilding.buildingStatus = (int)status;
+                storedBuilding.buildingStatus = status;
                 this.buildingSlots[i] = storedBuilding;
             }
         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using UnityEngine;
 using GameEngineLib;
+using MessageIds = GameEngineLib.EnumMessageIds;
 
 public class TownGameServer : GameBaseObject
 {
@@ -673,7 +674,7 @@ void HandleMessage(GameEngineMsgBase msg){
 			}
 			gameEngine.MissionEngine().RefreshLocalMissions();
 			break;
-		case (ushort)MessageIds.MSG_TOWN_DETAILS_SET_RESP:
+		case (ushort)MessageIds.MSG_TOWN_BUILDING_MODIFY_RESP:
 			Log("*MSG* Handle Message, Town details Set response! error: "+msg.errorId);
 			TownDetailsSetMessage tdade = (TownDetailsSetMessage)msg;
 			
@@ -805,7 +806,7 @@ void HandleMessage(GameEngineMsgBase msg){
 			}
 			break;
 			
-		case (ushort)MessageIds.MSG_TOWN_BARRACKS_RECRUIT_RESP:
+		case (ushort)MessageIds.MSG_TOWN_BARRACK_RECRUIT_RESP:
 			Log("*MSG* Handle Message, Barracks recruit response! error: "+msg.errorId);
 			TownBarrackRecruitMessage trbrm = (TownBarrackRecruitMessage)msg;
 			if(trbrm.errorId == 0){
@@ -823,7 +824,7 @@ void HandleMessage(GameEngineMsgBase msg){
 				UpdateTownResources();
 			}
 			break;
-		case (ushort)MessageIds.MSG_TOWN_BARRACKS_STATUS_RESP:
+		case (ushort)MessageIds.MSG_TOWN_BARRACK_STATUS_GET_RESP:
 			Log("*MSG* Handle Message, Barracks status response! error: "+msg.errorId);
 			TownBarracksStatusMessage sbsme = (TownBarracksStatusMessage)msg;
 			
@@ -851,7 +852,7 @@ void HandleMessage(GameEngineMsgBase msg){
 			}
 			break;
 			
-		case (ushort)MessageIds.MSG_ERROR_MESSAGE_RESP:			
+		case (ushort)MessageIds.MSG_ERROR_RESP:			
 			
 			LogError("Handle message, Error message");
 			ErrorMessageResp ermr = (ErrorMessageResp)msg;

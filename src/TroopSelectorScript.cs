@@ -863,7 +863,7 @@ public class TroopSelectorScript : Popup
 		// There is no transition when the current level is 4.
 		if (this.launchWorldMapAfterSend && this.gameEngine.currentLevel != 4)
 		{
-			this.gameEngine.currentTransitionChanger.fadeOutCompletedEvent += new TransitionChanger.FadeOutCompleted(this.HandlefadeOutCompletedEvent);
+			this.gameEngine.currentTransitionChanger.fadeOutCompletedEvent += new SimplePanelAlphaFader.FadeOutCompleted(this.HandlefadeOutCompletedEvent);
 			this.gameEngine.RequestTransition(true);
 		}
 	}
@@ -872,7 +872,7 @@ public class TroopSelectorScript : Popup
 	{
 		// This handler detaches itself on the first call, so a later fade does not reload the
 		// world map.
-		this.gameEngine.currentTransitionChanger.fadeOutCompletedEvent -= new TransitionChanger.FadeOutCompleted(this.HandlefadeOutCompletedEvent);
+		this.gameEngine.currentTransitionChanger.fadeOutCompletedEvent -= new SimplePanelAlphaFader.FadeOutCompleted(this.HandlefadeOutCompletedEvent);
 		this.uiManager.ClearAllDialogs();
 		this.gameEngine.LoadWorldMap();
 	}

@@ -92,7 +92,7 @@ public class UnitRecruitSlider : Popup
         Log("SoldierRecruit::SetupSlider - My class is " + myClassType);
 
         float currentBarracksLevel = 1f;        
-        currentBarracksLevel = townGameServer.LevelOfClassBarrack((int)myClassType);
+        currentBarracksLevel = townGameServer.LevelOfClassBarrack(myClassType);
         
 
         Log("currentBarracksLevel: " + currentBarracksLevel);

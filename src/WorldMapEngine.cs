@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using GameMessages.Server;
 using UnityEngine;
-using GameMessages.Messages;
+using static GameMessages.Messages;
 using RegExp = System.Text.RegularExpressions;
 
 /// <summary>

@@ -655,7 +655,7 @@ public class WorldTownEngine : GameBaseObject{
             }
             else
             {
-                gameEngine.currentTransitionChanger.fadeOutCompletedEvent += new TransitionChanger.FadeOutCompleted(HandlefadeOutCompletedEvent);
+                gameEngine.currentTransitionChanger.fadeOutCompletedEvent += new SimplePanelAlphaFader.FadeOutCompleted(HandlefadeOutCompletedEvent);
                 gameEngine.RequestTransition(true);
             }
         }
@@ -676,7 +676,7 @@ public class WorldTownEngine : GameBaseObject{
 		}
 		
 		// Unsubscribes on every call, so a later fade-out does not trigger another town load.
-		gameEngine.currentTransitionChanger.fadeOutCompletedEvent -= new TransitionChanger.FadeOutCompleted(HandlefadeOutCompletedEvent);
+		gameEngine.currentTransitionChanger.fadeOutCompletedEvent -= new SimplePanelAlphaFader.FadeOutCompleted(HandlefadeOutCompletedEvent);
 		
 		serverConnector.GetTownAll(currentPlayerCity.townX, currentPlayerCity.townY, false);
 		gameEngine.GetTownData(currentPlayerCity.townX, currentPlayerCity.townY);

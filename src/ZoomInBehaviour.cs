@@ -19,7 +19,20 @@ public class ZoomInBehaviour : GameBaseObject {
 		ZOOM_IN,
 		ZOOMED,
 		ZOOM_OUT,
-		EXTRA_ZOOM
+		EXTRA_ZOOM,
+
+		/// <summary>
+		/// Names the other scripts give the camera at rest, after a zoom out.
+		/// </summary>
+		ZOOMED_OUT = READY,
+		IDLE = READY,
+		NormalState = READY,
+		TownView = READY
+	}
+
+	public static class States
+	{
+		public const CameraState Dezoomed = CameraState.READY;
 	}
 	
 	public delegate void CameraStateChanged(CameraState state);

@@ -11,5 +11,7 @@ namespace GameEngineLib
 		/// </summary>
 		g_RANKS_SORT_CAMPAIGN,
 
+		g_RANKS_SORT_POP = g_RANKS_SORT_POPULATION,
+
 	};
 }

@@ -41,6 +41,14 @@ namespace GameEngineLib
 		/// 255 is the "not found" value and 256 the count, so a valid type fits in a byte.
 		/// </summary>
 		g_REPORT_NOT_FOUND							= 255,
-		g_REPORT_MAX								= 256
+		g_REPORT_MAX								= 256,
+
+		/// <summary>
+		/// A coalition message is the alliance message. The NPC scan result (taken as a battle
+		/// kind after 5) and the join request (after the invite) were numbered by choice.
+		/// </summary>
+		g_REPORT_COALITION_MESSAGE					= g_REPORT_MESSAGE_ALLIANCE,
+		g_REPORT_NPC_SCAN_RESULT					= 6,
+		g_REPORT_COALITION_JOIN_REQUEST				= 51,
 	};
 }

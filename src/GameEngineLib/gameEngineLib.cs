@@ -23,6 +23,14 @@ public enum ID_loginStatus
 	/// 65535 is the largest ushort value.
 	/// </summary>
 	LoginException = 65535,
+
+	/// <summary>
+	/// The names GameEngine's login messages use, paired by the text each shows.
+	/// </summary>
+	NickTaken = PlayernameNotFree,
+	UserNameWantedAlready = UsernameNotFree,
+	LoginFail = WrongPassword,
+	UserRegisteredAlready = WrongPasswordOrUsername,
 }
 
 /// <summary>
@@ -93,6 +101,26 @@ namespace GameEngineLib
 		/// Bounds the highest defined state, 60.
 		/// </summary>
 		g_ARMY_STATE_MAX = 61,
+
+		/// <summary>
+		/// The names ArmyBehaviour switches on. An attack of units or of buildings is the move to
+		/// attack, raid or siege, and its preparing the battle of the same kind (chosen pairing);
+		/// undefined is a value no army has.
+		/// </summary>
+		g_ARMY_STATE_UNDEFINED = 255,
+		g_ARMY_STATE_MOVE = g_ARMY_STATE_MOVING,
+		g_ARMY_STATE_ATTACK_UNIT_SINGLE = g_ARMY_STATE_MOVING_ATTACK,
+		g_ARMY_STATE_ATTACK_UNIT_MULTI = g_ARMY_STATE_MOVING_RAID,
+		g_ARMY_STATE_ATTACK_BUILD_SINGLE = g_ARMY_STATE_MOVING_SIEGE,
+		g_ARMY_STATE_ATTACK_UNIT_SINGLE_PREPARE = g_ARMY_STATE_BATTLE_ATTACK,
+		g_ARMY_STATE_ATTACK_UNIT_MULTI_PREPARE = g_ARMY_STATE_BATTLE_RAID,
+		g_ARMY_STATE_ATTACK_BUILD_SINGLE_PREPARE = g_ARMY_STATE_BATTLE_SIEGE,
+		g_ARMY_STATE_MISSION01 = g_ARMY_STATE_MISSION_1,
+		g_ARMY_STATE_MISSION02 = g_ARMY_STATE_MISSION_2,
+		g_ARMY_STATE_MISSION03 = g_ARMY_STATE_MISSION_3,
+		g_ARMY_STATE_MISSION04 = g_ARMY_STATE_MISSION_4,
+		g_ARMY_STATE_CARAVAN = g_ARMY_STATE_TRADE_DELIVERY,
+		g_ARMY_STATE_CARAVAN_RETURN = g_ARMY_STATE_TRADE_RETURN,
 	}
 	
 	public enum EnumArmyActionIds
@@ -301,7 +329,32 @@ namespace GameEngineLib
 		g_TOWN_BUILDING_COALITION_HOUSE,
 		g_TOWN_BUILDING_CAMPAIGN_FORGE,
 		
-		g_TOWN_BUILDING_TYPE_MAX	
+		g_TOWN_BUILDING_TYPE_MAX,
+
+		/// <summary>
+		/// The same types by the names the building scripts use; the gold mine is taken as the
+		/// smelter, whose production table they share (chosen), and the older barracks names pair
+		/// with the classes of EnumCharacterClassIds.
+		/// </summary>
+		WIZARDS_TOWER = g_TOWN_BUILDING_TOWER,
+		WAREHOUSE = g_TOWN_BUILDING_WAREHOUSE,
+		MARKETPLACE = g_TOWN_BUILDING_MARKET_PLACE,
+		WEAPONSMITH = g_TOWN_BUILDING_WEAPON_SMITH,
+		ARMORSMITH = g_TOWN_BUILDING_ARMOR_SMITH,
+		TAX_COLLECTOR = g_TOWN_BUILDING_TAX_COLLECTOR,
+		WALLS = g_TOWN_BUILDING_WALLS,
+		FOOD_HARVESTER = g_TOWN_BUILDING_FOOD,
+		GOLD_MINE = g_TOWN_BUILDING_IRON,
+		STASH = g_TOWN_BUILDING_STASH,
+		CACHE = g_TOWN_BUILDING_STASH,
+		BUILDERS_HUT = g_TOWN_BUILDING_BUILDERS_HOUSE,
+		g_TOWN_BUILDING_BARRACKS_CANNONEERS = g_TOWN_BUILDING_BARRACKS_SPEARMAN,
+		g_TOWN_BUILDING_BARRACKS_FOOTMAN = g_TOWN_BUILDING_BARRACKS_SWORDMAN,
+		g_TOWN_BUILDING_BARRACKS_BERSERKERS = g_TOWN_BUILDING_BARRACKS_AXEMAN,
+		g_TOWN_BUILDING_BARRACKS_ARCHERS = g_TOWN_BUILDING_BARRACKS_ARCHER,
+		g_TOWN_BUILDING_BARRACKS_WIZARDS = g_TOWN_BUILDING_BARRACKS_HEALER,
+		g_TOWN_BUILDING_BARRACKS_RANGERS = g_TOWN_BUILDING_BARRACKS_HORSEMAN,
+		g_TOWN_BUILDING_BARRACKS_ROGUES = g_TOWN_BUILDING_BARRACKS_ROGUE,
 	}
 	
 	public enum EnumBuildingStateIds

@@ -19,7 +19,7 @@ public class MessageCodingTests
 		public override void Decode(byte[] resp)
 		{
 			InitDecode(resp);
-			GetNextItem(ref value);
+			GetNextItem(out value);
 		}
 	}
 

@@ -1,0 +1,7 @@
+namespace Constants
+{
+	public static class BuildingLevel
+	{
+		public const ushort MIN = 1;
+	}
+}

@@ -1,0 +1,6 @@
+using GameEngineLib;
+
+public enum EnumBuildingTypeIds
+{
+	enumBldMarketplace = EnumBuildingIds.g_TOWN_BUILDING_MARKET_PLACE,
+}
