@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Base of the UI scripts (Popup, Dialog, OSD and the server boxes). GuiCoreInit finds the engine
-/// and its view-state manager; subclasses show or hide thisObject through visibility.
+/// and its view-state manager; visibility starts as the object's own shown state, and subclasses
+/// show or hide thisObject through it.
 /// </summary>
 public class GUICore : GameBaseObject
 {
@@ -16,5 +17,6 @@ public class GUICore : GameBaseObject
 		gameEngine 		= GameEngine.Instance();
 		gUIStateManager = gameEngine.GetComponent<GUIStateManager>();
 		thisObject 		= gameObject;
+		visibility 		= thisObject.activeSelf;
 	}
 }
