@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using GameMessages.Messages;
+using static GameMessages.Messages;
 using RegExp = System.Text.RegularExpressions;
 
 /// <summary>
