@@ -206,7 +206,8 @@ namespace UnityEngine
 				{
 					continue;
 				}
-				if (co.resumeAt > Time.time)
+				// A coroutine goes on from a yield no sooner than the next frame.
+				if (co.resumeAt > Time.time || co.startFrame == Time.frameCount)
 				{
 					continue;
 				}
@@ -265,6 +266,7 @@ namespace UnityEngine
 			Coroutine co = new Coroutine();
 			co.owner = owner;
 			co.methodName = methodName;
+			co.startFrame = Time.frameCount;
 			co.stack.Push(routine);
 			Advance(co);
 			if (!co.done)
@@ -597,7 +599,7 @@ namespace UnityEngine
 
 		static bool IsSerialized(FieldInfo field)
 		{
-			return (field.IsPublic && !field.IsNotSerialized) || field.IsDefined(typeof(SerializeField), false);
+			return (field.IsPublic && !field.IsDefined(typeof(NonSerializedAttribute), false)) || field.IsDefined(typeof(SerializeField), false);
 		}
 
 		// Copies a field's value as Unity's serializer does: engine objects by reference (pointed at the

@@ -575,6 +575,7 @@ namespace UnityEngine
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object waitingFor;
 		internal float resumeAt;
+		internal int startFrame;
 		internal bool done;
 	}
 
