@@ -1,0 +1,563 @@
+// Stand-in for the game's game server (not rebuilt): answers each frame the client's ServerConnector
+// sends. A frame is {"msg":"<base64 binary request>","c":"<cookie>"} or a JSON request
+// {"req":"<id>",...,"c":"<cookie>"}. A binary request gets a raw binary reply (ids 0x48xx) laid out
+// as the client's message class of that id decodes it; a JSON request gets {"res":"<id>r","sta":...}.
+// The cookie is checked on every request: the register carries the login server's, every other the
+// game cookie the register or a refresh gave. The requests of the start and the login flow are
+// answered from the state; every other one gets an error the client handles (MSG_ERROR_RESP for a
+// binary request, sta Unknownrequest for a JSON one) until a job gives it its real answer.
+using System;
+using System.Buffers.Binary;
+using System.Collections.Generic;
+using System.Text.Json;
+using GameEngineLib;
+
+namespace StandIn
+{
+	public class GameService
+	{
+		const ushort InvalidRequest = (ushort)ID_gameEngineSystemResp.InvalidRequest;
+		const ushort UnknownRequest = (ushort)ID_gameEngineSystemResp.Unknownrequest;
+		const ushort NotAuthorized = (ushort)ID_gameEngineSystemResp.NotAuthorized;
+		const ushort NotFound = (ushort)EnumErrorIds.g_ERROR_DB_NOT_FOUND;
+		const ushort NoTown = (ushort)EnumErrorIds.g_ERROR_TOWN_NO_TOWN;
+
+		/// <summary>The version the server gives as its own, and the oldest client it takes (the client's src/version.txt is 1.0.0).</summary>
+		const int Major = 1;
+		const int Minor = 0;
+		const int Build = 0;
+
+		readonly GameServer server;
+		readonly World world;
+
+		public GameService(GameServer server, World world)
+		{
+			this.server = server;
+			this.world = world;
+		}
+
+		/// <summary>The reply to one frame; registered is the player the connection registered, if any.</summary>
+		public byte[] Handle(byte[] request, ref Player registered)
+		{
+			JsonDocument document;
+			try
+			{
+				document = JsonDocument.Parse(request);
+			}
+			catch (JsonException)
+			{
+				return Error(InvalidRequest);
+			}
+			using (document)
+			{
+				JsonElement root = document.RootElement;
+				if (root.ValueKind != JsonValueKind.Object)
+				{
+					return Error(InvalidRequest);
+				}
+				string cookie = Text(root, "c");
+				string msg = Text(root, "msg");
+				if (msg != null)
+				{
+					byte[] body;
+					try
+					{
+						body = Convert.FromBase64String(msg);
+					}
+					catch (FormatException)
+					{
+						return Error(InvalidRequest);
+					}
+					return body.Length < 4 ? Error(InvalidRequest) : Binary(body, world.PlayerByCookie(cookie));
+				}
+				string req = Text(root, "req");
+				if (req == null)
+				{
+					return Error(InvalidRequest);
+				}
+				if (req == "reg")
+				{
+					return Register(root, cookie, ref registered);
+				}
+				return Json(req, root, world.PlayerByCookie(cookie));
+			}
+		}
+
+		byte[] Binary(byte[] body, Player player)
+		{
+			ushort id = BinaryPrimitives.ReadUInt16BigEndian(body);
+			byte[] reply;
+			if (player == null)
+			{
+				reply = Error(NotAuthorized);
+			}
+			else
+			{
+				switch ((EnumMessageIds)id)
+				{
+					case EnumMessageIds.MSG_GAME_SERVER_TIME_GET:
+						reply = ServerTime();
+						break;
+					case EnumMessageIds.MSG_GAME_SERVER_VERSION_GET:
+						reply = new ReplyWriter((ushort)EnumMessageIds.MSG_GAME_SERVER_VERSION_GET_RESP, 0)
+							.U16(Major).U16(Minor).U16(Build).U16(Major).U16(Minor).U16(Build).ToArray();
+						break;
+					case EnumMessageIds.MSG_PLAYER_DATA_GET:
+						reply = PlayerData(player);
+						break;
+					case EnumMessageIds.MSG_PLAYER_TOWN_LIST_GET:
+						reply = TownList(player);
+						break;
+					case EnumMessageIds.MSG_PLAYER_OTHERS_DATA_GET:
+						reply = body.Length < 8 ? Error(InvalidRequest) : OthersData(BinaryPrimitives.ReadUInt32BigEndian(body.AsSpan(4)));
+						break;
+					case EnumMessageIds.MSG_TOWN_DATA_GET:
+					case EnumMessageIds.MSG_TOWN_RESOURCES_GET:
+					case EnumMessageIds.MSG_TOWN_BUILDINGS_GET:
+					case EnumMessageIds.MSG_TOWN_ALL_GET:
+					case EnumMessageIds.MSG_TOWN_ARMY_LIST_GET:
+						reply = body.Length < 8 ? Error(InvalidRequest) : TownRequest((EnumMessageIds)id,
+							BinaryPrimitives.ReadUInt16BigEndian(body.AsSpan(4)), BinaryPrimitives.ReadUInt16BigEndian(body.AsSpan(6)));
+						break;
+					case EnumMessageIds.MSG_HERO_LIST_GET:
+						// Heroes come with the hero jobs: a player has none until then.
+						reply = new ReplyWriter((ushort)EnumMessageIds.MSG_HERO_LIST_GET_RESP, 0).U8(0).Pad(1).ToArray();
+						break;
+					case EnumMessageIds.MSG_PLAYER_MISSION_STATUS_GET:
+						reply = MissionStatus(player);
+						break;
+					case EnumMessageIds.MSG_CAMPAIGN_LIST_GET:
+						// No campaign runs on the stand-in.
+						reply = new ReplyWriter((ushort)EnumMessageIds.MSG_CAMPAIGN_LIST_GET_RESP, 0).Pad(1).U8(0).ToArray();
+						break;
+					default:
+						reply = Error(UnknownRequest);
+						break;
+				}
+			}
+			server.Log("game: " + Who(player) + string.Format("0x{0:X4} -> 0x{1:X4}, error {2}", id,
+				BinaryPrimitives.ReadUInt16BigEndian(reply), BinaryPrimitives.ReadUInt16BigEndian(reply.AsSpan(2))));
+			return reply;
+		}
+
+		/// <summary>
+		/// MSG_ERROR_RESP. Every reply has its error at offset 2, where ServerConnector reads it, while
+		/// the client's ErrorMessageResp takes offset 2 as a player id and reads the error at offset 4:
+		/// the error goes in both.
+		/// </summary>
+		static byte[] Error(ushort errorId)
+		{
+			byte[] reply = new ReplyWriter((ushort)EnumMessageIds.MSG_ERROR_RESP, errorId).ToArray();
+			reply[4] = reply[2];
+			reply[5] = reply[3];
+			return reply;
+		}
+
+		/// <summary>ServerTimeGetMessage: the server's local date and time, and the game's time in seconds.</summary>
+		byte[] ServerTime()
+		{
+			DateTime now = DateTime.Now;
+			return new ReplyWriter((ushort)EnumMessageIds.MSG_GAME_SERVER_TIME_GET_RESP, 0)
+				.U16(now.Year).U8(now.Month).U8(now.Day).U8(now.Hour).U8(now.Minute).U8(now.Second).Pad(3)
+				.U32(world.Ticks()).ToArray();
+		}
+
+		/// <summary>PlayerDataMessage's layout.</summary>
+		byte[] PlayerData(Player player)
+		{
+			return new ReplyWriter((ushort)EnumMessageIds.MSG_PLAYER_DATA_GET_RESP, 0)
+				.U16(player.coalitionId)
+				.U8((int)EnumSpellIds.g_SPELL_NONE).Pad(3)
+				.U32(0)
+				.U32(0)
+				.U32(player.gold)
+				// Gold an hour: nothing earns or costs gold yet (no tax collector, no troops).
+				.U32(0)
+				.U32(world.Mana(player))
+				.U16(World.ManaDelta).Pad(2)
+				.U32(world.ManaMax(player))
+				// Virtual money and moonstones: nothing was bought.
+				.U32(0)
+				.U16(0)
+				.U16(0)
+				.ToArray();
+		}
+
+		/// <summary>PlayerTownListGetMessage's layout.</summary>
+		byte[] TownList(Player player)
+		{
+			ReplyWriter reply = new ReplyWriter((ushort)EnumMessageIds.MSG_PLAYER_TOWN_LIST_GET_RESP, 0).U8(player.towns.Count).Pad(1);
+			foreach (Town town in player.towns)
+			{
+				reply.U16(town.x).U16(town.y);
+			}
+			return reply.ToArray();
+		}
+
+		/// <summary>PlayerOthersDataGetMessage's layout; a town's population is the food its buildings take, as the client counts it.</summary>
+		byte[] OthersData(uint userId)
+		{
+			Player other;
+			if (!world.players.TryGetValue(userId, out other))
+			{
+				return new ReplyWriter((ushort)EnumMessageIds.MSG_PLAYER_OTHERS_DATA_GET_RESP, NotFound)
+					.U16((int)EnumGlobalIds.g_ALLIANCE_NONE).U32(userId).U16(0).ToArray();
+			}
+			ReplyWriter reply = new ReplyWriter((ushort)EnumMessageIds.MSG_PLAYER_OTHERS_DATA_GET_RESP, 0)
+				.U16(other.coalitionId).U32(other.id).U16(other.towns.Count);
+			foreach (Town town in other.towns)
+			{
+				reply.U16(town.x).U16(town.y).U16((int)town.BuildingsFood());
+			}
+			return reply.ToArray();
+		}
+
+		/// <summary>The requests for one town; a tile without a town gets g_ERROR_TOWN_NO_TOWN with the coordinates and the rest zero.</summary>
+		byte[] TownRequest(EnumMessageIds id, ushort x, ushort y)
+		{
+			Town town = world.TownAt(x, y);
+			switch (id)
+			{
+				case EnumMessageIds.MSG_TOWN_DATA_GET:
+					return TownData(x, y, town);
+				case EnumMessageIds.MSG_TOWN_RESOURCES_GET:
+					return TownResources(x, y, town);
+				case EnumMessageIds.MSG_TOWN_BUILDINGS_GET:
+					return TownBuildings(x, y, town);
+				case EnumMessageIds.MSG_TOWN_ALL_GET:
+					// TownAllGetMessage's layout: the other three replies, each after its length.
+					return new ReplyWriter((ushort)EnumMessageIds.MSG_TOWN_ALL_GET_RESP, town == null ? NoTown : (ushort)0).U16(x).U16(y)
+						.Part(TownData(x, y, town)).Part(TownResources(x, y, town)).Part(TownBuildings(x, y, town)).ToArray();
+				default:
+					// ArmyTownListGetMessage's layout. Armies come with the army jobs: a town has none until then.
+					return new ReplyWriter((ushort)EnumMessageIds.MSG_TOWN_ARMY_LIST_GET_RESP, town == null ? NoTown : (ushort)0)
+						.U16(x).U16(y).U16(0).ToArray();
+			}
+		}
+
+		/// <summary>TownDataGetMessage's layout (24 bytes).</summary>
+		static byte[] TownData(ushort x, ushort y, Town town)
+		{
+			if (town == null)
+			{
+				return new ReplyWriter((ushort)EnumMessageIds.MSG_TOWN_DATA_GET_RESP, NoTown).U16(x).U16(y).Pad(14).ToArray();
+			}
+			return new ReplyWriter((ushort)EnumMessageIds.MSG_TOWN_DATA_GET_RESP, 0).U16(x).U16(y)
+				.U16(town.tileType).U16((int)town.owner.id).Pad(2).U32(town.timeOfChange)
+				.U8(town.state).U8(town.defenceLimit).U8(town.reinforcements).Pad(1).ToArray();
+		}
+
+		/// <summary>TownResourcesGetMessage's layout (52 bytes); amounts as they stand now, deltas an hour.</summary>
+		byte[] TownResources(ushort x, ushort y, Town town)
+		{
+			if (town == null)
+			{
+				return new ReplyWriter((ushort)EnumMessageIds.MSG_TOWN_RESOURCES_GET_RESP, NoTown).U16(x).U16(y).Pad(42).ToArray();
+			}
+			uint now = world.Ticks();
+			return new ReplyWriter((ushort)EnumMessageIds.MSG_TOWN_RESOURCES_GET_RESP, 0).U16(x).U16(y).Pad(2)
+				.U32(town.BuildingsFood())
+				// Troops' food and gold: the town has no troops yet.
+				.U32(0)
+				.U32(0)
+				.U32(town.FoodLeft())
+				.U32(town.Amount(town.iron, EnumBuildingIds.g_TOWN_BUILDING_IRON, now))
+				.U32(town.Amount(town.lumber, EnumBuildingIds.g_TOWN_BUILDING_LUMBER, now))
+				.U32(town.Amount(town.stone, EnumBuildingIds.g_TOWN_BUILDING_STONE, now))
+				.U32(town.StorageMax())
+				.U16(town.Production(EnumBuildingIds.g_TOWN_BUILDING_IRON))
+				.U16(town.Production(EnumBuildingIds.g_TOWN_BUILDING_LUMBER))
+				.U16(town.Production(EnumBuildingIds.g_TOWN_BUILDING_STONE))
+				.Pad(2)
+				.ToArray();
+		}
+
+		/// <summary>TownBuildingsGetMessage's layout: the slots that hold a building, 8 bytes each.</summary>
+		static byte[] TownBuildings(ushort x, ushort y, Town town)
+		{
+			ReplyWriter reply = new ReplyWriter((ushort)EnumMessageIds.MSG_TOWN_BUILDINGS_GET_RESP, town == null ? NoTown : (ushort)0)
+				.U16(x).U16(y).U16(town == null ? 0 : town.buildings.Count);
+			if (town != null)
+			{
+				foreach (Building building in town.buildings)
+				{
+					reply.U8(building.slot).U8(building.type).U8(building.level).U8(building.status).U32(building.timeToReady);
+				}
+			}
+			return reply.ToArray();
+		}
+
+		/// <summary>PlayerMissionStatusMessage's layout: each path's current mission; no shared missions run.</summary>
+		static byte[] MissionStatus(Player player)
+		{
+			ReplyWriter reply = new ReplyWriter((ushort)EnumMessageIds.MSG_PLAYER_MISSION_STATUS_GET_RESP, 0);
+			foreach (byte mission in player.missions)
+			{
+				reply.U8(mission);
+			}
+			return reply.U8(0).Pad(1).ToArray();
+		}
+
+		/// <summary>
+		/// PlayerRegMessage: the login session id and cookie must be the login server's; the account's
+		/// player is made on its first register, named as asked (19 if that name is taken) or after
+		/// the account. The reply gives a new game cookie and its minutes, the player and the capital.
+		/// </summary>
+		byte[] Register(JsonElement root, string cookie, ref Player registered)
+		{
+			Dictionary<string, object> reply = Result("regr", 0);
+			LoginSession session;
+			string sessionId = Text(root, "id");
+			Player player = null;
+			if (sessionId == null || !world.sessions.TryGetValue(sessionId, out session)
+				|| session.cookie != cookie || session.cookieExpires < DateTime.UtcNow)
+			{
+				reply["sta"] = NotAuthorized;
+			}
+			else if (session.account.playerId != 0)
+			{
+				player = world.players[session.account.playerId];
+			}
+			else
+			{
+				string name = Text(root, "name");
+				if (string.IsNullOrEmpty(name))
+				{
+					name = FreeName(session.account.name);
+				}
+				if (world.PlayerByName(name) != null)
+				{
+					reply["sta"] = (int)EnumErrorIds.g_ERROR_DB_PLAYER_NAME_NOT_FREE;
+				}
+				else
+				{
+					player = world.NewPlayer(session.account, name);
+				}
+			}
+			if (player != null)
+			{
+				reply["c"] = world.NewGameCookie(player);
+				reply["cvt"] = World.GameCookieMinutes;
+				reply["uid"] = player.id;
+				reply["x"] = player.capital.x;
+				reply["y"] = player.capital.y;
+				if (registered == null)
+				{
+					world.online++;
+				}
+				registered = player;
+			}
+			return JsonReply("reg", reply, player);
+		}
+
+		/// <summary>The account's name up to its "@", with a number after it if another player has it.</summary>
+		string FreeName(string accountName)
+		{
+			int at = accountName.IndexOf('@');
+			string name = at > 0 ? accountName.Substring(0, at) : accountName;
+			string free = name;
+			for (int i = 2; world.PlayerByName(free) != null; i++)
+			{
+				free = name + i;
+			}
+			return free;
+		}
+
+		byte[] Json(string req, JsonElement root, Player player)
+		{
+			Dictionary<string, object> reply = Result(req + "r", 0);
+			if (req == "asg")
+			{
+				// CoalitionRanksJSONMessage reads "cid", the coalition asked about, whatever the status.
+				reply["cid"] = Number(root, "cid");
+			}
+			if (player == null)
+			{
+				reply["sta"] = NotAuthorized;
+				return JsonReply(req, reply, player);
+			}
+			switch (req)
+			{
+				case "refresh":
+					reply["c"] = world.NewGameCookie(player);
+					reply["cvt"] = World.GameCookieMinutes;
+					break;
+				case "logout":
+					foreach (KeyValuePair<string, GameCookie> given in new List<KeyValuePair<string, GameCookie>>(world.gameCookies))
+					{
+						if (given.Value.player == player)
+						{
+							world.gameCookies.Remove(given.Key);
+						}
+					}
+					break;
+				case "pig":
+					List<object> ids = new List<object>();
+					List<object> names = new List<object>();
+					foreach (long id in Numbers(root, "uids"))
+					{
+						Player named;
+						if (id >= 0 && id <= uint.MaxValue && world.players.TryGetValue((uint)id, out named))
+						{
+							ids.Add(named.id);
+							names.Add(named.name);
+						}
+					}
+					reply["uids"] = ids;
+					reply["list"] = names;
+					break;
+				case "pis":
+					string name = Text(root, "name");
+					Player holder = string.IsNullOrEmpty(name) ? null : world.PlayerByName(name);
+					if (string.IsNullOrEmpty(name))
+					{
+						reply["sta"] = InvalidRequest;
+					}
+					else if (holder != null && holder != player)
+					{
+						reply["sta"] = (int)EnumErrorIds.g_ERROR_DB_PLAYER_NAME_NOT_FREE;
+					}
+					else
+					{
+						player.name = name;
+					}
+					break;
+				case "pfg":
+					Player asked;
+					long uid = Number(root, "uid");
+					if (uid < 0 || uid > uint.MaxValue || !world.players.TryGetValue((uint)uid, out asked))
+					{
+						reply["sta"] = NotFound;
+					}
+					else
+					{
+						reply["uid"] = asked.id;
+						reply["name"] = asked.name;
+						reply["des"] = asked.description;
+						reply["mod"] = asked.mod;
+					}
+					break;
+				case "pss":
+					player.description = Text(root, "des") ?? player.description;
+					player.mod = Text(root, "mod") ?? player.mod;
+					break;
+				case "tig":
+					TownInfos(root, reply);
+					break;
+				case "tis":
+					Town town = world.TownAt((int)Number(root, "x"), (int)Number(root, "y"));
+					if (town == null)
+					{
+						reply["sta"] = NoTown;
+					}
+					else if (town.owner != player)
+					{
+						reply["sta"] = (int)EnumErrorIds.g_ERROR_TOWN_PLAYER_NOT_OWNER;
+					}
+					else
+					{
+						town.name = Text(root, "name") ?? town.name;
+					}
+					break;
+				case "tog":
+					// Trade offers come with the trade jobs: the market is empty until then.
+					reply["ind"] = Number(root, "ind");
+					reply["list"] = new List<object>();
+					break;
+				case "rhg":
+					// Reports come with the jobs that make them: the inbox is empty until then.
+					reply["uid"] = player.id;
+					reply["t_c"] = 0;
+					reply["ind"] = Number(root, "ind");
+					reply["tim"] = 0;
+					reply["list"] = new List<object>();
+					break;
+				case "rig":
+					// No report exists, so none of those asked for is found.
+					reply["uid"] = player.id;
+					reply["list"] = new List<object>();
+					break;
+				default:
+					reply["sta"] = UnknownRequest;
+					break;
+			}
+			return JsonReply(req, reply, player);
+		}
+
+		/// <summary>TownInfoJSONMessage: the name and owner of each town asked for by its coordinates, in parallel arrays.</summary>
+		void TownInfos(JsonElement root, Dictionary<string, object> reply)
+		{
+			List<long> xs = Numbers(root, "x");
+			List<long> ys = Numbers(root, "y");
+			List<object> foundX = new List<object>();
+			List<object> foundY = new List<object>();
+			List<object> owners = new List<object>();
+			List<object> names = new List<object>();
+			List<object> ownerNames = new List<object>();
+			for (int i = 0; i < xs.Count && i < ys.Count; i++)
+			{
+				Town town = world.TownAt((int)xs[i], (int)ys[i]);
+				if (town != null)
+				{
+					foundX.Add(town.x);
+					foundY.Add(town.y);
+					owners.Add(town.owner.id);
+					names.Add(town.name);
+					ownerNames.Add(town.owner.name);
+				}
+			}
+			reply["x"] = foundX;
+			reply["y"] = foundY;
+			reply["uids"] = owners;
+			reply["name"] = names;
+			reply["oname"] = ownerNames;
+		}
+
+		byte[] JsonReply(string req, Dictionary<string, object> reply, Player player)
+		{
+			server.Log("game: " + Who(player) + req + " -> " + reply["res"] + ", sta " + reply["sta"]);
+			return JsonSerializer.SerializeToUtf8Bytes(reply);
+		}
+
+		static string Who(Player player)
+		{
+			return player == null ? "(no player) " : "player " + player.id + ": ";
+		}
+
+		static Dictionary<string, object> Result(string res, int sta)
+		{
+			Dictionary<string, object> reply = new Dictionary<string, object>();
+			reply["res"] = res;
+			reply["sta"] = sta;
+			return reply;
+		}
+
+		static string Text(JsonElement root, string key)
+		{
+			JsonElement value;
+			return root.TryGetProperty(key, out value) && value.ValueKind == JsonValueKind.String ? value.GetString() : null;
+		}
+
+		static long Number(JsonElement root, string key)
+		{
+			JsonElement value;
+			long number;
+			return root.TryGetProperty(key, out value) && value.ValueKind == JsonValueKind.Number && value.TryGetInt64(out number) ? number : -1;
+		}
+
+		static List<long> Numbers(JsonElement root, string key)
+		{
+			List<long> numbers = new List<long>();
+			JsonElement value;
+			if (root.TryGetProperty(key, out value) && value.ValueKind == JsonValueKind.Array)
+			{
+				foreach (JsonElement item in value.EnumerateArray())
+				{
+					long number;
+					numbers.Add(item.ValueKind == JsonValueKind.Number && item.TryGetInt64(out number) ? number : -1);
+				}
+			}
+			return numbers;
+		}
+	}
+}

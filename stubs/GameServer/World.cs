@@ -1,0 +1,318 @@
+// Stand-in for the game's login server and game server (not rebuilt): the state they keep, in memory
+// only, and the rules it follows. Accounts and their login sessions, game cookies, players, towns and
+// buildings; a new player's capital, and a town's resources computed from the game's shared tables
+// (src/GameEngineLib) as time passes.
+using System;
+using System.Collections.Generic;
+using System.Security.Cryptography;
+using GameEngineLib;
+
+namespace StandIn
+{
+	public class Account
+	{
+		public string name;
+		public string password;
+		/// <summary>0 until the account first registers on the game server.</summary>
+		public uint playerId;
+	}
+
+	public class LoginSession
+	{
+		public string id;
+		public Account account;
+		public string cookie;
+		public DateTime cookieExpires;
+		public string refreshCookie;
+		public DateTime refreshExpires;
+	}
+
+	public class Player
+	{
+		public uint id;
+		public Account account;
+		public string name;
+		/// <summary>As the client sets them: base64 of the text, and the caster mod's JSON text.</summary>
+		public string description = string.Empty;
+		public string mod = string.Empty;
+		public ushort coalitionId = (ushort)EnumGlobalIds.g_ALLIANCE_NONE;
+		public uint gold;
+		public double mana;
+		public uint manaAt;
+		public Town capital;
+		public readonly List<Town> towns = new List<Town>();
+		/// <summary>The current mission of each path, zero-based: 0 is a path's first mission.</summary>
+		public readonly byte[] missions = new byte[(int)EnumMissions.g_MISSION_PATH_MAX];
+	}
+
+	public class Building
+	{
+		public byte slot;
+		public byte type;
+		public byte level;
+		public byte status;
+		public uint timeToReady;
+	}
+
+	public class Town
+	{
+		public ushort x;
+		public ushort y;
+		public Player owner;
+		public string name;
+		public ushort tileType = (ushort)EnumMapTileTypestIds.g_TILE_TYPE_PLAINS;
+		public byte state = (byte)EnumTownStateIds.g_TOWN_STATE_NORMAL;
+		public uint timeOfChange;
+		public byte defenceLimit = (byte)EnumTownSettingDefendLimitIds.g_TSETTING_DEFEND_ALWAYS;
+		public byte reinforcements = (byte)EnumTownSettingReinforcementIds.g_TSETTING_REINFORCEMENTS_ALLOW_ALL;
+		public readonly List<Building> buildings = new List<Building>();
+		/// <summary>Iron, lumber and stone as they stood at tick resourcesAt.</summary>
+		public double iron;
+		public double lumber;
+		public double stone;
+		public uint resourcesAt;
+
+		public int Level(EnumBuildingIds type)
+		{
+			int level = 0;
+			foreach (Building building in buildings)
+			{
+				if (building.type == (byte)type && building.level > level)
+				{
+					level = building.level;
+				}
+			}
+			return level;
+		}
+
+		/// <summary>
+		/// What a resource makes an hour: every town's base, plus each producing building's share,
+		/// which starts at g_RESOURCE_INCREASE_LEVEL_1 on level 1 and on each level adds that to
+		/// g_RESOURCE_INCREASE_MULTIPLIER per cent of the level before (the figures the client shows).
+		/// </summary>
+		public int Production(EnumBuildingIds producer)
+		{
+			int total = (int)EnumGlobalIds.g_RESOURCE_PRODUCTON_BASE;
+			foreach (Building building in buildings)
+			{
+				if (building.type == (byte)producer)
+				{
+					double share = 0;
+					for (int level = 1; level <= building.level; level++)
+					{
+						share = Math.Round((int)EnumGlobalIds.g_RESOURCE_INCREASE_LEVEL_1
+							+ (int)EnumGlobalIds.g_RESOURCE_INCREASE_MULTIPLIER / 100.0 * share, MidpointRounding.AwayFromZero);
+					}
+					total += (int)share;
+				}
+			}
+			return total;
+		}
+
+		/// <summary>The room for each of iron, lumber and stone: the base, grown by the warehouse's levels.</summary>
+		public uint StorageMax()
+		{
+			double capacity = (int)EnumGlobalIds.g_RESOURCE_WAREHOUSE_BASE_CAPACITY;
+			for (int level = 1; level <= Level(EnumBuildingIds.g_TOWN_BUILDING_WAREHOUSE); level++)
+			{
+				capacity = Math.Round(capacity * (int)EnumGlobalIds.g_RESOURCE_WAREHOUSE_MULTIPLIER / 100.0, MidpointRounding.AwayFromZero);
+			}
+			return (uint)capacity;
+		}
+
+		/// <summary>
+		/// The food the buildings take: each building's food column of SharedConstantsBuildingCosts
+		/// (x100) for level 1, grown by its food growth column on each further level.
+		/// </summary>
+		public uint BuildingsFood()
+		{
+			ushort[,] costs = new SharedConstantsBuildingCosts().BuildingCosts;
+			uint total = 0;
+			foreach (Building building in buildings)
+			{
+				double food = costs[building.type, 6] / 100.0 * Math.Pow(costs[building.type, 3] / 100.0, building.level - 1);
+				total += (uint)Math.Round(food, MidpointRounding.AwayFromZero);
+			}
+			return total;
+		}
+
+		/// <summary>The food left for more buildings and troops: what the farms give less what the buildings take.</summary>
+		public int FoodLeft()
+		{
+			return Production(EnumBuildingIds.g_TOWN_BUILDING_FOOD) - (int)BuildingsFood();
+		}
+
+		public uint Amount(double stored, EnumBuildingIds producer, uint now)
+		{
+			double amount = stored + Production(producer) * (now - resourcesAt) / 3600.0;
+			return (uint)Math.Min(Math.Floor(amount), StorageMax());
+		}
+	}
+
+	public class GameCookie
+	{
+		public Player player;
+		public DateTime expires;
+	}
+
+	public class World
+	{
+		/// <summary>Minutes a login cookie may wait for the game server's register, and a game cookie lasts.</summary>
+		public const int LoginCookieMinutes = 60;
+		public const int GameCookieMinutes = 60;
+		public const int RefreshCookieDays = 30;
+
+		/// <summary>Gold and mana a new player starts with, and mana's growth an hour (chosen: no table gives them).</summary>
+		public const uint StartGold = 1000;
+		public const int ManaDelta = (int)EnumGlobalIds.g_MANA_BASE_CAPACITY / 10;
+
+		readonly DateTime started = DateTime.UtcNow;
+		public readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>(StringComparer.OrdinalIgnoreCase);
+		/// <summary>The device login ids dnewacc linked to accounts.</summary>
+		public readonly Dictionary<string, Account> devices = new Dictionary<string, Account>();
+		public readonly Dictionary<string, LoginSession> sessions = new Dictionary<string, LoginSession>();
+		public readonly Dictionary<string, GameCookie> gameCookies = new Dictionary<string, GameCookie>();
+		public readonly Dictionary<uint, Player> players = new Dictionary<uint, Player>();
+		public readonly Dictionary<int, Town> towns = new Dictionary<int, Town>();
+		/// <summary>Game server connections that registered a player.</summary>
+		public int online;
+
+		/// <summary>The game's time: seconds since the stand-in started (the client shows it as the world's age).</summary>
+		public uint Ticks()
+		{
+			return (uint)(DateTime.UtcNow - started).TotalSeconds;
+		}
+
+		/// <summary>Cookies and session ids: 32 hex digits, which the client may put in JSON unescaped.</summary>
+		public static string NewToken()
+		{
+			return Convert.ToHexString(RandomNumberGenerator.GetBytes(16)).ToLowerInvariant();
+		}
+
+		public LoginSession OpenSession(Account account)
+		{
+			LoginSession session = new LoginSession();
+			session.id = NewToken();
+			session.account = account;
+			session.refreshCookie = NewToken();
+			session.refreshExpires = DateTime.UtcNow.AddDays(RefreshCookieDays);
+			RenewCookie(session);
+			sessions[session.id] = session;
+			return session;
+		}
+
+		public void RenewCookie(LoginSession session)
+		{
+			session.cookie = NewToken();
+			session.cookieExpires = DateTime.UtcNow.AddMinutes(LoginCookieMinutes);
+		}
+
+		public string NewGameCookie(Player player)
+		{
+			GameCookie cookie = new GameCookie();
+			cookie.player = player;
+			cookie.expires = DateTime.UtcNow.AddMinutes(GameCookieMinutes);
+			string token = NewToken();
+			gameCookies[token] = cookie;
+			return token;
+		}
+
+		/// <summary>The player a game cookie was issued to, or null for an unknown or expired one.</summary>
+		public Player PlayerByCookie(string token)
+		{
+			GameCookie cookie;
+			if (token == null || !gameCookies.TryGetValue(token, out cookie))
+			{
+				return null;
+			}
+			if (cookie.expires < DateTime.UtcNow)
+			{
+				gameCookies.Remove(token);
+				return null;
+			}
+			return cookie.player;
+		}
+
+		public Player PlayerByName(string name)
+		{
+			foreach (Player player in players.Values)
+			{
+				if (string.Equals(player.name, name, StringComparison.OrdinalIgnoreCase))
+				{
+					return player;
+				}
+			}
+			return null;
+		}
+
+		public Town TownAt(int x, int y)
+		{
+			Town town;
+			towns.TryGetValue(x * (int)EnumGlobalIds.g_WORLD_MAP_MAX_Y + y, out town);
+			return town;
+		}
+
+		/// <summary>
+		/// Makes the account's player with its capital. Player ids follow the NPC range. The capital
+		/// takes the next free tile of a grid around the map's middle, two tiles apart. What the
+		/// client's tables give a new town, as chosen here: the wizard tower, level 1, in its fixed
+		/// slot (g_SLOT_WIZARD_TOWER), and no other building: the builders house in slot 2 is the
+		/// first the player builds, as the town view lets only slots 0 and 2 be used until it stands.
+		/// Iron, lumber and stone start full at the base storage (no warehouse), and grow by the base
+		/// production; the player starts with StartGold gold, no moonstones or virtual money, and full
+		/// mana (g_MANA_BASE_CAPACITY for a level 1 tower).
+		/// </summary>
+		public Player NewPlayer(Account account, string name)
+		{
+			Player player = new Player();
+			player.id = (uint)EnumGlobalIds.g_NPC_UID_LAST + 1 + (uint)players.Count;
+			player.account = account;
+			player.name = name;
+			player.gold = StartGold;
+
+			Town town = new Town();
+			int middleX = (int)EnumGlobalIds.g_WORLD_MAP_MAX_X / 2;
+			int middleY = (int)EnumGlobalIds.g_WORLD_MAP_MAX_Y / 2;
+			for (int slot = 0; ; slot++)
+			{
+				town.x = (ushort)(middleX - 100 + 2 * (slot % 100));
+				town.y = (ushort)(middleY - 100 + 2 * (slot / 100));
+				if (TownAt(town.x, town.y) == null)
+				{
+					break;
+				}
+			}
+			town.owner = player;
+			town.name = name;
+			Building tower = new Building();
+			tower.slot = (byte)EnumFixedBuildingSlots.g_SLOT_WIZARD_TOWER;
+			tower.type = (byte)EnumBuildingIds.g_TOWN_BUILDING_TOWER;
+			tower.level = 1;
+			town.buildings.Add(tower);
+			town.resourcesAt = Ticks();
+			town.iron = town.lumber = town.stone = town.StorageMax();
+			towns[town.x * (int)EnumGlobalIds.g_WORLD_MAP_MAX_Y + town.y] = town;
+
+			player.capital = town;
+			player.towns.Add(town);
+			player.mana = ManaMax(player);
+			player.manaAt = Ticks();
+			players[player.id] = player;
+			account.playerId = player.id;
+			return player;
+		}
+
+		/// <summary>Mana's room: g_MANA_BASE_CAPACITY for a level 1 wizard tower in the capital, and g_MANA_MULTIPLIER_PER_TOWER_LEVEL per cent of that for each further level.</summary>
+		public uint ManaMax(Player player)
+		{
+			int level = player.capital.Level(EnumBuildingIds.g_TOWN_BUILDING_TOWER);
+			double max = (int)EnumGlobalIds.g_MANA_BASE_CAPACITY * Math.Pow((int)EnumGlobalIds.g_MANA_MULTIPLIER_PER_TOWER_LEVEL / 100.0, Math.Max(level - 1, 0));
+			return (uint)Math.Round(max, MidpointRounding.AwayFromZero);
+		}
+
+		public uint Mana(Player player)
+		{
+			return (uint)Math.Min(Math.Floor(player.mana + ManaDelta * (Ticks() - player.manaAt) / 3600.0), ManaMax(player));
+		}
+	}
+}
