@@ -34,6 +34,63 @@ public class CampaignInfoRank : RankDialogBase {
 		gameEngine.uiManager.LaunchCoalitionCard().SetCoalitionValue((ushort)id);
 	}
 	
+	/// <summary>
+	/// Takes only campaign-sorted replies about the player's coalition. The first reply after
+	/// Initialize gives the coalition's own rank and points and asks for the page around it; later
+	/// replies add their rows, one per rank, in rank order.
+	/// </summary>
+	void HandleGameEngineplayerRankMessageEvent(CoalitionRanksJSONMessage message)
+	{
+		if (message.sortBy != (byte)GameEngineLib.EnumRanksSort.g_RANKS_SORT_CAMPAIGN || message.coalitionId != gameEngine.PlayerDetails().coalitionId) {
+			return;
+		}
+		waitForResponse = false;
+		lastRank = message.totalRankCount;
+		playerRanking.rankNumberLabel.text = message.rankCurrentCampaign.ToString();
+		playerRanking.populationLabel.text = message.ownCurrentCampaignPoints.ToString();
+		
+		if (initRanks) {
+			initRanks = false;
+			// Server ranks count from 1, list positions from 0; the own row is put mid-page.
+			currentToppesIndex = Mathf.Max(0, message.rankCurrentCampaign - 1);
+			scrollToIndexWhenAvailable = true;
+			gameEngine.GetCoalitionRank((ushort)Mathf.Max(0, message.rankCurrentCampaign - 1 - maxItemsVisible / 2), message.coalitionId, GameEngineLib.EnumRanksSort.g_RANKS_SORT_CAMPAIGN, (byte)maxItemsVisible, false);
+			return;
+		}
+		
+		for (int i=0;i<message.ranks.Count;i++) {
+			CoalitionRanksJSONMessage.rankItem ri = (CoalitionRanksJSONMessage.rankItem)message.ranks[i];
+			ushort rank = (ushort)(message.startIndex + i);
+			if (rankItems.Exists(item => item.currentRank == rank)) {
+				continue;
+			}
+			GameObject row = NGUITools.AddChild(myTable, listRowPrefab);
+			// The table lays its rows out by name.
+			row.name = rank.ToString("00000");
+			PlayerRankItem rankItem = row.GetComponent<PlayerRankItem>();
+			rankItem.userId = ri.coalitionId;
+			rankItem.coalitionId = ri.coalitionId;
+			rankItem.plName = ri.name;
+			rankItem.currentRank = rank;
+			rankItem.rankNbr = rank + 1;
+			rankItem.population = ri.currentCampaignPoints;
+			rankItem.rankNumberLabel.text = rankItem.rankNbr.ToString();
+			rankItem.playerNameLabel.text = ri.name;
+			rankItem.populationLabel.text = ri.currentCampaignPoints.ToString();
+			rankItem.backgroundSprite.color = rank % 2 == 0 ? UIFontStyle.SpriteListItemEvenColor : UIFontStyle.SpriteListItemOddColor;
+			row.GetComponent<ButtonInitScript>().buttonId = ri.coalitionId;
+			row.GetComponent<ButtonInitScript>().buttonClickedEvent += HandlePlayerClickedEvent;
+			rankItems.Add(rankItem);
+		}
+		rankItems.Sort((x, y) => x.currentRank.CompareTo(y.currentRank));
+		myTable.GetComponent<UITable>().Reposition();
+		
+		if (scrollToIndexWhenAvailable) {
+			scrollToIndexWhenAvailable = false;
+			scrollToIndex(currentToppesIndex);
+		}
+	}
+	
 	public void Initialize() {
 		LogError("CampaignInfoRank::Initialize");
 		for (int i=0;i<rankItems.Count;i++) {

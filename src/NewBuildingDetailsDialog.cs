@@ -17,7 +17,7 @@ public class NewBuildingDetailsDialog : Popup
     
     
     Definitions            			definitions = null;
-    BuildingProductionBase.BuildingProduct      buildingProduct = null;
+    BuildingProductionBase.BuildingProduct      buildingProduct;
 
     TownGameServer.TownDataUpdatedEventHandler townDataChangedEvent = null;
 

@@ -18,13 +18,19 @@ public class PlayerRanksJSONMessage : GameEngineMsgBase
     public uint ownPopulation;
     public ushort rankPopulation;
     public byte returnedItemCount;
+    public ushort startIndex;
+    public ushort totalRankCount;
+    public ArrayList ranks;
 
     /// <summary>
-    /// A ranking row. Nothing reads the rows yet (WorldRankDialog.RanksAdded, which would, is
-    /// missing), so they are only counted.
+    /// A ranking row; the row's rank is startIndex plus its place in ranks.
     /// </summary>
     public struct rankItem
     {
+        public uint userId;
+        public string name;
+        public uint population;
+        public long loot;
     }
 
     public PlayerRanksJSONMessage(string gameServerCookie, uint p_playerUserId, ushort p_start_index,
@@ -52,7 +58,8 @@ public class PlayerRanksJSONMessage : GameEngineMsgBase
 
     /// <summary>
     /// Keys, each read when present: "uid" the player asked about, "pop" and "rpo" that player's
-    /// population and population rank, "list" the rows.
+    /// population and population rank, "str" the first row's rank, "t_c" the number of ranked
+    /// players, "list" the rows, each with "uid" and optional "name", "pop" and "loo".
     /// </summary>
     public override void Decode(Byte[] resp)
     {
@@ -74,8 +81,23 @@ public class PlayerRanksJSONMessage : GameEngineMsgBase
             rankPopulation = (ushort)(long)jsonData["rpo"];
         }
 
+        startIndex = jsonData.Contains("str") ? (ushort)(long)jsonData["str"] : (ushort)0;
+        totalRankCount = jsonData.Contains("t_c") ? (ushort)(long)jsonData["t_c"] : (ushort)0;
+
         IList list = jsonData.Contains("list") ? (IList)jsonData["list"] : null;
         // A byte count, as CoalitionRanksJSONMessage keeps it; a page holds at most 255 rows.
         returnedItemCount = (list != null) ? (byte)list.Count : (byte)0;
+
+        ranks = new ArrayList();
+        for (int i = 0; i < returnedItemCount; i++)
+        {
+            IDictionary item = (IDictionary)list[i];
+            rankItem ri = new rankItem();
+            ri.userId = (uint)(long)item["uid"];
+            ri.name = item.Contains("name") ? (string)item["name"] : "?";
+            ri.population = item.Contains("pop") ? (uint)(long)item["pop"] : 0;
+            ri.loot = item.Contains("loo") ? (long)item["loo"] : 0;
+            ranks.Add(ri);
+        }
     }
 }

@@ -269,7 +269,7 @@ skipUpdate = false;
 	void RefreshArmyUnits()
 	{
 		Log("WorldMapEngine::RefreshArmyUnits, army count: " + heroEngine.ArmyList().Count);
-		List<ArmyDetails> movingArmies = heroEngine.MovingArmyListAll();
+		ArrayList movingArmies = heroEngine.MovingArmyListAll();
 		foreach(ArmyDetails details in movingArmies)
 		{
 			if(details.tileObject == null)

@@ -4,8 +4,8 @@ using UnityEngine;
 public static class NGUITools
 {
 	// A copy of prefab under parent, placed at the parent's origin with no rotation and unit scale, on
-	// the parent's layer.
-	public static GameObject AddChild(GameObject parent, GameObject prefab)
+	// the parent's layer. Also called as parent.AddChild(prefab).
+	public static GameObject AddChild(this GameObject parent, GameObject prefab)
 	{
 		GameObject go = (GameObject)Object.Instantiate(prefab);
 		if (go != null && parent != null)
