@@ -21,7 +21,7 @@ namespace Host
 
 		public static readonly string Help =
 			"commands: click PATH | send PATH METHOD [ARG] | type PATH TEXT | submit PATH | pick PATH ITEM\n" +
-			"          | check PATH true|false | wait SECONDS | show PATH | field PATH COMPONENT.FIELD[.FIELD..]\n" +
+			"          | check PATH true|false | wait SECONDS | show PATH | field PATH COMPONENT.FIELD[.FIELD|.INDEX..]\n" +
 			"          | tree [PATH] | quit";
 
 		public Player(string loginServerAddress, int loginServerPort, TextWriter output)
@@ -259,6 +259,14 @@ namespace Host
 
 		static object MemberValue(object target, string name)
 		{
+			if (target is IList list && int.TryParse(name, out int index))
+			{
+				if (index < 0 || index >= list.Count)
+				{
+					throw new HostException("no item " + index);
+				}
+				return list[index];
+			}
 			const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy;
 			for (Type t = target.GetType(); t != null; t = t.BaseType)
 			{
@@ -310,18 +318,10 @@ namespace Host
 			foreach (FieldInfo field in value.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
 			{
 				object fieldValue = field.GetValue(value);
-				string shown = fieldValue is IEnumerable items && !(fieldValue is string) ? "[" + string.Join(",", Items(items)) + "]" : Convert.ToString(fieldValue);
+				string shown = fieldValue is ICollection items ? "(" + items.Count + " items)" : Convert.ToString(fieldValue);
 				text.Append(text.Length == 0 ? "" : " ").Append(field.Name + "=" + shown);
 			}
 			return text.Length == 0 ? value.ToString() : text.ToString();
-		}
-
-		static System.Collections.Generic.IEnumerable<string> Items(IEnumerable items)
-		{
-			foreach (object item in items)
-			{
-				yield return Convert.ToString(item);
-			}
 		}
 	}
 }

@@ -30,10 +30,17 @@ namespace Host
 		// Levels by index: 0 Login, 1 UIManager (loaded additively), 2 Intro, 3 Village, 4 World.
 		static readonly SceneObject[][] levels =
 		{
-			new[] { new SceneObject("Login", "Untagged", "NewLoginScript") },
+			new[] { new SceneObject("UI Root", "UIRoot", "UIRootPanels"), new SceneObject("Login", "Untagged", "NewLoginScript") },
 			new[] { new SceneObject("UIManager", "Untagged", "UIManager") },
 			new[] { new SceneObject("Intro", "Untagged", "IntroScript") },
-			new[] { new SceneObject("Landscape", "Landscape", "TownGameServer") },
+			new[]
+			{
+				new SceneObject("UI Root", "UIRoot", "UIRootPanels"),
+				new SceneObject("Main Camera", "MainCamera", "Camera"),
+				new SceneObject("ZoomInCamera", "ZoomInCamera", "Camera", "ZoomInBehaviour"),
+				new SceneObject("CenterPanel", "CenterPanelTag", "UIPanel", "CameraTransitionFader"),
+				new SceneObject("Landscape", "Landscape", "TownGameServer", "LandscapeController", "ConstructQueue", "ConstructionCosts", "TownUIManager"),
+			},
 			new[] { new SceneObject("WorldMapEngine", "Untagged", "WorldMapEngine") },
 		};
 
@@ -42,6 +49,39 @@ namespace Host
 		{
 			"GameEngine", "ServerConnector", "PlayerData", "GameTime", "MissionEngine", "WorldTownEngine",
 			"AudioManager", "FontManager", "GUIStateManager", "HeroEngine", "Definitions"
+		};
+
+		// What a scene's objects carry along with a script: a label its font style, a button its NGUI button.
+		static readonly Dictionary<string, string[]> companions = new Dictionary<string, string[]>
+		{
+			{ "UILabel", new[] { "UIFontStyle" } },
+			{ "ButtonInitScript", new[] { "UIButton", "BoxCollider" } },
+		};
+
+		// Inspector values a blank placeholder would not do for, by script and field: "" leaves the field
+		// empty, as the code fills it at run time; otherwise an object carrying the components named, an
+		// asset outside the scene where the list starts with "prefab ".
+		static readonly Dictionary<string, string> inspector = new Dictionary<string, string>
+		{
+			{ "GameEngine.uiManager", "" },
+			{ "GameEngine.currentTransitionChanger", "" },
+			{ "UIManager.mainDialogInstance", "" },
+			{ "CameraTransitionFader.transitionPrefab", "prefab UIPanel,SimplePanelAlphaFader" },
+			{ "IntroBlast.dragon1", "DragonMover" },
+			{ "IntroBlast.dragon2", "DragonMover" },
+			{ "IntroBlast.cameraHolder", "Animation" },
+			{ "IntroScript.introHeader", "UIPanel,SimplePanelAlphaFader" },
+			{ "IntroScript.introPanel", "UIPanel,SimplePanelAlphaFader" },
+			{ "IntroScript.endPanel", "UIPanel,SimplePanelAlphaFader" },
+			{ "UIRootPanels.topLeftPanel", "UIPanel" },
+			{ "UIRootPanels.topPanel", "UIPanel" },
+			{ "UIRootPanels.topRightPanel", "UIPanel" },
+			{ "UIRootPanels.bottomLeftPanel", "UIPanel" },
+			{ "UIRootPanels.bottomRightPanel", "UIPanel" },
+			{ "UIRootPanels.bottomPanel", "UIPanel" },
+			{ "UIRootPanels.rightPanel", "UIPanel" },
+			{ "UIRootPanels.leftPanel", "UIPanel" },
+			{ "UIRootPanels.centerPanel", "UIPanel" },
 		};
 
 		const int PlaceholderDepth = 3;
@@ -72,7 +112,7 @@ namespace Host
 				go.tag = entry.tag;
 				foreach (string script in entry.scripts)
 				{
-					go.AddComponent(GameType(script));
+					go.AddComponent(ComponentType(script));
 				}
 				roots.Add(go);
 			}
@@ -93,6 +133,7 @@ namespace Host
 			{
 				case "NewLoginScript":
 					Set(script, "gameEnginePrefab", EnginePrefab());
+					Set(script, "cloudServerAddress", loginServerAddress);
 					break;
 			}
 		}
@@ -150,7 +191,17 @@ namespace Host
 				{
 					continue;
 				}
-				Object value = ExistingSceneScript(type) ?? Placeholder(type, field.Name, owner, depth);
+				string key = field.DeclaringType.Name + "." + field.Name;
+				Object value;
+				if (inspector.TryGetValue(key, out string spec))
+				{
+					bool prefab = spec.StartsWith("prefab ", StringComparison.Ordinal);
+					value = spec == "" ? null : Holder(type, field.Name, prefab ? null : owner, (prefab ? spec.Substring(7) : spec).Split(','));
+				}
+				else
+				{
+					value = ExistingSceneScript(type) ?? Placeholder(type, field.Name, owner, depth);
+				}
 				if (value != null)
 				{
 					field.SetValue(component, value);
@@ -200,6 +251,28 @@ namespace Host
 			return null;
 		}
 
+		static Type ComponentType(string name)
+		{
+			return game.GetType(name) ?? typeof(Object).Assembly.GetType("UnityEngine." + name, true);
+		}
+
+		// An object carrying the named components, with their own fields filled, under owner, or a prefab
+		// where there is no owner; the component of the field's type, or the object.
+		Object Holder(Type type, string name, Transform owner, string[] scripts)
+		{
+			GameObject go = new GameObject(name);
+			go.transform.parent = owner;
+			foreach (string script in scripts)
+			{
+				FillFields(go.AddComponent(ComponentType(script)), go.transform, 1);
+			}
+			if (owner == null)
+			{
+				Engine.MakePrefab(go);
+			}
+			return type == typeof(GameObject) ? go : (Object)go.GetComponent(type);
+		}
+
 		Object Placeholder(Type type, string name, Transform owner, int depth)
 		{
 			if (depth >= PlaceholderDepth)
@@ -214,13 +287,33 @@ namespace Host
 					return null;
 				}
 				GameObject go = new GameObject(name);
+				// A prefab is an asset, outside the scene.
+				if (type == typeof(GameObject) && name.EndsWith("Prefab", StringComparison.OrdinalIgnoreCase))
+				{
+					return Engine.MakePrefab(go);
+				}
 				go.transform.parent = owner;
 				if (type == typeof(GameObject))
 				{
 					return go;
 				}
 				Component component = type == typeof(Transform) ? go.transform : go.AddComponent(type);
-				FillFields(component, go.transform, depth + 1);
+				if (companions.TryGetValue(type.Name, out string[] more))
+				{
+					foreach (string script in more)
+					{
+						go.AddComponent(ComponentType(script));
+					}
+				}
+				foreach (MonoBehaviour each in go.GetComponents<MonoBehaviour>())
+				{
+					FillFields(each, go.transform, depth + 1);
+				}
+				// A dialog in a scene stays hidden until the code opens it.
+				if (GameType("Popup").IsAssignableFrom(type))
+				{
+					go.SetActive(false);
+				}
 				return component;
 			}
 			// Art and other assets: a blank one.

@@ -101,6 +101,9 @@ public class NewLoginScript : GameBaseObject
     
     public GameObject emailVerificationNote = null;
     public ClientReleaseMismatch mismatchDialog = null;
+
+    // The login server a release build uses; the scene can point it at another address.
+    public string cloudServerAddress = "203.0.113.20";
     
     private LoginState state;
     
@@ -573,6 +576,8 @@ public class NewLoginScript : GameBaseObject
     						userNameInput.text = gameEngine.emailAddr;
                         }
 						passwordInput.text = gameEngine.password;
+					} else if (loginCode == ServerConnector.LoginServerCode.OK) {
+						ConnectToGameServer(gameEngine.emailAddr, gameEngine.password);
 					} else {
 						HandleErrorCodes();
 					}
@@ -995,9 +1000,9 @@ public class NewLoginScript : GameBaseObject
 			
 		case "Cloud":
 			serverStatusLogin.text = "Login server status: connected";
-			address = "203.0.113.20";
+			address = cloudServerAddress;
 			PlayerPrefs.SetString("ServerAddress", serverString);
-			GameEngine.serverIp = "203.0.113.20";
+			GameEngine.serverIp = cloudServerAddress;
 			if(rememberMe>0)
             {
                 attemptAutologin=true;

@@ -472,6 +472,13 @@ namespace StandIn
 					reply["tim"] = 0;
 					reply["list"] = new List<object>();
 					break;
+				case "hig":
+					// Heroes come with the hero jobs: none of those asked for is found until then.
+					reply["uids"] = new List<object>();
+					reply["hid"] = new List<object>();
+					reply["oname"] = new List<object>();
+					reply["name"] = new List<object>();
+					break;
 				case "rig":
 					// No report exists, so none of those asked for is found.
 					reply["uid"] = player.id;

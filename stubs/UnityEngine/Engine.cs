@@ -122,6 +122,7 @@ namespace UnityEngine
 			Exceptions.Clear();
 			Application.loadedLevelIndex = 0;
 			Time.Reset();
+			PlayerPrefs.Reload();
 		}
 
 		static void RunPendingStarts()
@@ -626,6 +627,11 @@ namespace UnityEngine
 			Type type = value.GetType();
 			if (value is Array array)
 			{
+				if (array.Rank > 1)
+				{
+					result = array.Clone();
+					return true;
+				}
 				Array copy = Array.CreateInstance(type.GetElementType(), array.Length);
 				for (int i = 0; i < array.Length; i++)
 				{
