@@ -122,6 +122,7 @@ namespace Host
 				{
 					SetInspectorValues(script);
 					FillFields(script, go.transform, 0);
+					SetPlaceholderValues(script);
 				}
 			}
 		}
@@ -136,6 +137,23 @@ namespace Host
 					Set(script, "cloudServerAddress", loginServerAddress);
 					break;
 			}
+		}
+
+		// The values a scene gives the placeholders' own fields.
+		static void SetPlaceholderValues(MonoBehaviour script)
+		{
+			switch (script.GetType().Name)
+			{
+				case "NewLoginScript":
+					// "Remember me" is off until the player ticks it (NGUI's checkbox starts ticked).
+					((UICheckbox)Get(script, "rememberMeCheck")).isChecked = false;
+					break;
+			}
+		}
+
+		static object Get(object target, string field)
+		{
+			return target.GetType().GetField(field).GetValue(target);
 		}
 
 		static void Set(object target, string field, object value)

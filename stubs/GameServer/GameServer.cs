@@ -28,6 +28,12 @@ namespace StandIn
 		TcpListener loginListener;
 		TcpListener gameListener;
 
+		/// <summary>The state, which the job tests read their expectations from.</summary>
+		public World World
+		{
+			get { return world; }
+		}
+
 		public int LoginPort { get; private set; }
 		/// <summary>The port the login server gives the client for the game server.</summary>
 		public int GamePort { get; private set; }
