@@ -60,27 +60,13 @@ public class CampaignInfoRank : RankDialogBase {
 		
 		for (int i=0;i<message.ranks.Count;i++) {
 			CoalitionRanksJSONMessage.rankItem ri = (CoalitionRanksJSONMessage.rankItem)message.ranks[i];
-			ushort rank = (ushort)(message.startIndex + i);
-			if (rankItems.Exists(item => item.currentRank == rank)) {
+			PlayerRankItem rankItem = AddRankRow(myTable, listRowPrefab, (ushort)(message.startIndex + i), ri.coalitionId, ri.name, ri.currentCampaignPoints);
+			if (rankItem == null) {
 				continue;
 			}
-			GameObject row = NGUITools.AddChild(myTable, listRowPrefab);
-			// The table lays its rows out by name.
-			row.name = rank.ToString("00000");
-			PlayerRankItem rankItem = row.GetComponent<PlayerRankItem>();
-			rankItem.userId = ri.coalitionId;
 			rankItem.coalitionId = ri.coalitionId;
-			rankItem.plName = ri.name;
-			rankItem.currentRank = rank;
-			rankItem.rankNbr = rank + 1;
-			rankItem.population = ri.currentCampaignPoints;
-			rankItem.rankNumberLabel.text = rankItem.rankNbr.ToString();
-			rankItem.playerNameLabel.text = ri.name;
-			rankItem.populationLabel.text = ri.currentCampaignPoints.ToString();
-			rankItem.backgroundSprite.color = rank % 2 == 0 ? UIFontStyle.SpriteListItemEvenColor : UIFontStyle.SpriteListItemOddColor;
-			row.GetComponent<ButtonInitScript>().buttonId = ri.coalitionId;
-			row.GetComponent<ButtonInitScript>().buttonClickedEvent += HandlePlayerClickedEvent;
-			rankItems.Add(rankItem);
+			rankItem.GetComponent<ButtonInitScript>().buttonId = ri.coalitionId;
+			rankItem.GetComponent<ButtonInitScript>().buttonClickedEvent += HandlePlayerClickedEvent;
 		}
 		rankItems.Sort((x, y) => x.currentRank.CompareTo(y.currentRank));
 		myTable.GetComponent<UITable>().Reposition();

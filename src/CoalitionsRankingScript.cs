@@ -81,31 +81,16 @@ public class CoalitionsRankingScript : RankDialogBase {
 
 		for (int i = 0; i < message.ranks.Count; i++) {
 			CoalitionRanksJSONMessage.rankItem ri = (CoalitionRanksJSONMessage.rankItem)message.ranks[i];
-			ushort rank = (ushort)(message.startIndex + i);
-			if (rankItems.Exists(item => item.currentRank == rank)) {
+			PlayerRankItem rankItem = AddRankRow(myTable, listRowPrefab, (ushort)(message.startIndex + i), ri.coalitionId, ri.name,
+				currentSubFilter == EnumRanksSort.g_RANKS_SORT_LOOT ? ri.loot : ri.population);
+			if (rankItem == null) {
 				continue;
 			}
-
-			GameObject row = NGUITools.AddChild(myTable, listRowPrefab);
-			// The table lays its rows out by name.
-			row.name = rank.ToString("00000");
-			PlayerRankItem rankItem = row.GetComponent<PlayerRankItem>();
-			rankItem.userId = ri.coalitionId;
 			rankItem.coalitionId = ri.coalitionId;
-			rankItem.plName = ri.name;
-			rankItem.currentRank = rank;
-			rankItem.rankNbr = rank + 1;
-			rankItem.population = currentSubFilter == EnumRanksSort.g_RANKS_SORT_LOOT ? ri.loot : ri.population;
-			rankItem.rankNumberLabel.text = rankItem.rankNbr.ToString();
-			rankItem.playerNameLabel.text = ri.name;
-			rankItem.populationLabel.text = rankItem.population.ToString();
-			rankItem.backgroundSprite.color = rank % 2 == 0 ? UIFontStyle.SpriteListItemEvenColor : UIFontStyle.SpriteListItemOddColor;
 
-			ButtonInitScript button = row.GetComponent<ButtonInitScript>();
+			ButtonInitScript button = rankItem.GetComponent<ButtonInitScript>();
 			button.buttonId = ri.coalitionId;
 			button.buttonClickedEvent += HandleCoalitionClickedEvent;
-
-			rankItems.Add(rankItem);
 		}
 		rankItems.Sort((x, y) => x.currentRank.CompareTo(y.currentRank));
 		myTable.GetComponent<UITable>().Reposition();

@@ -238,6 +238,33 @@ public class RankDialogBase : Popup
 	/// Moves the scrollbar to the row holding the given rank. With 11 items, position 5 gives 0.5.
 	/// Nothing happens if the rank is missing or there are fewer than 2 items.
 	/// </summary>
+	/// <summary>
+	/// Adds the row of one rank under table, its score shown, unless the list holds that rank
+	/// already; then it gives null. Ranks count from 0, the shown number from 1.
+	/// </summary>
+	protected PlayerRankItem AddRankRow(GameObject table, GameObject rowPrefab, ushort rank, uint userId, string name, long score)
+	{
+		if (rankItems.Exists(item => item.currentRank == rank))
+		{
+			return null;
+		}
+		GameObject row = NGUITools.AddChild(table, rowPrefab);
+		// The table lays its rows out by name.
+		row.name = rank.ToString("00000");
+		PlayerRankItem rankItem = row.GetComponent<PlayerRankItem>();
+		rankItem.userId = userId;
+		rankItem.plName = name;
+		rankItem.currentRank = rank;
+		rankItem.rankNbr = rank + 1;
+		rankItem.population = score;
+		rankItem.rankNumberLabel.text = rankItem.rankNbr.ToString();
+		rankItem.playerNameLabel.text = name;
+		rankItem.populationLabel.text = score.ToString();
+		rankItem.backgroundSprite.color = rank % 2 == 0 ? UIFontStyle.SpriteListItemEvenColor : UIFontStyle.SpriteListItemOddColor;
+		rankItems.Add(rankItem);
+		return rankItem;
+	}
+
 	public void scrollToIndex(int index)
 	{
         LogError("RankDialogBase::scrollToIndex - index: "+ index);

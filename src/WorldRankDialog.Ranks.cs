@@ -44,35 +44,20 @@ public partial class WorldRankDialog {
 
         for (int i = 0; i < message.ranks.Count; i++) {
             PlayerRanksJSONMessage.rankItem ri = (PlayerRanksJSONMessage.rankItem)message.ranks[i];
-            ushort rank = (ushort)(message.startIndex + i);
-            if (rankItems.Exists(item => item.currentRank == rank)) {
+            PlayerRankItem rankItem = AddRankRow(myTable, listRowPrefab, (ushort)(message.startIndex + i), ri.userId, ri.name,
+                currentSubFilter == EnumRanksSort.g_RANKS_SORT_LOOT ? ri.loot : ri.population);
+            if (rankItem == null) {
                 continue;
             }
-
-            GameObject row = NGUITools.AddChild(myTable, listRowPrefab);
-            // The table lays its rows out by name.
-            row.name = rank.ToString("00000");
-            PlayerRankItem rankItem = row.GetComponent<PlayerRankItem>();
-            rankItem.userId = ri.userId;
-            rankItem.plName = ri.name;
-            rankItem.currentRank = rank;
-            rankItem.rankNbr = rank + 1;
-            rankItem.population = currentSubFilter == EnumRanksSort.g_RANKS_SORT_LOOT ? ri.loot : ri.population;
-            rankItem.rankNumberLabel.text = rankItem.rankNbr.ToString();
-            rankItem.playerNameLabel.text = ri.name;
-            rankItem.populationLabel.text = rankItem.population.ToString();
-            rankItem.backgroundSprite.color = rank % 2 == 0 ? UIFontStyle.SpriteListItemEvenColor : UIFontStyle.SpriteListItemOddColor;
 
             // The coalition is not yet known; the player's data reply fills it in.
             rankItem.coalitionId = 10000;
             rankItem.rankCoalitionName.text = string.Empty;
             gameEngine.GetOtherPlayerData(ri.userId);
 
-            ButtonInitScript button = row.GetComponent<ButtonInitScript>();
+            ButtonInitScript button = rankItem.GetComponent<ButtonInitScript>();
             button.buttonId = (int)ri.userId;
             button.buttonClickedEvent += HandlePlayerClickedEvent;
-
-            rankItems.Add(rankItem);
         }
         rankItems.Sort((x, y) => x.currentRank.CompareTo(y.currentRank));
         myTable.GetComponent<UITable>().Reposition();
