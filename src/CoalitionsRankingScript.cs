@@ -35,7 +35,7 @@ public class CoalitionsRankingScript : RankDialogBase {
 		currentSubFilter = s;
 		waitForResponse = false;
 		initRanks = false;
-		ClearAllRanks();
+		ClearAllRanks(myTable);
 		currentToppesIndex = 0;
 		scrollToIndexWhenAvailable = true;
 		RequestRanks(0);
@@ -47,7 +47,7 @@ public class CoalitionsRankingScript : RankDialogBase {
 	/// </summary>
 	public void OwnCoalitionClicked() {
 		waitForResponse = false;
-		ClearAllRanks();
+		ClearAllRanks(myTable);
 		initRanks = true;
 		gameEngine.GetCoalitionRank(0, gameEngine.PlayerDetails().coalitionId, currentSubFilter, 1, true);
 	}
@@ -111,27 +111,15 @@ public class CoalitionsRankingScript : RankDialogBase {
 		gameEngine.uiManager.LaunchCoalitionCard().SetCoalitionValue((ushort)id);
 	}
 
-	private void ClearAllRanks() {
-		for (int i = 0; i < rankItems.Count; i++) {
-			// Detached before Destroy, which only takes effect at the end of the frame, so the
-			// table repositions without them at once.
-			rankItems[i].transform.parent = null;
-			Destroy(rankItems[i].gameObject);
-		}
-		rankItems.Clear();
-		myTable.GetComponent<UITable>().Reposition();
-		dragPanel.ResetPosition();
-	}
-
 	//###  Navigation  ###//
 	public void ToStart() {
-		ClearAllRanks();
+		ClearAllRanks(myTable);
 		currentToppesIndex = 0;
 		RequestRanks(0);
 	}
 
 	public void ToEnd() {
-		ClearAllRanks();
+		ClearAllRanks(myTable);
 		if (lastRank >= 0) {
 			currentToppesIndex = Mathf.Max(0, lastRank - maxItemsVisible);
 			RequestRanks(currentToppesIndex);

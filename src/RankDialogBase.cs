@@ -265,6 +265,23 @@ public class RankDialogBase : Popup
 		return rankItem;
 	}
 
+	/// <summary>
+	/// Removes every rank row from table.
+	/// </summary>
+	protected void ClearAllRanks(GameObject table)
+	{
+		for (int i = 0; i < rankItems.Count; i++)
+		{
+			// Rows are detached before Destroy because Destroy completes at end of frame, and
+			// Reposition below must already see the table without them.
+			rankItems[i].transform.parent = null;
+			Destroy(rankItems[i].gameObject);
+		}
+		rankItems.Clear();
+		table.GetComponent<UITable>().Reposition();
+		dragPanel.ResetPosition();
+	}
+
 	public void scrollToIndex(int index)
 	{
         LogError("RankDialogBase::scrollToIndex - index: "+ index);

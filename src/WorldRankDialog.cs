@@ -156,7 +156,7 @@ public partial class WorldRankDialog : RankDialogBase {
                 myPopLabel.text = "Loot";
             }
 
-            ClearAllRanks();
+            ClearAllRanks(myTable);
             currentToppesIndex = 0;
             scrollToIndexWhenAvailable = true;
             initRanks = true;
@@ -272,7 +272,7 @@ public partial class WorldRankDialog : RankDialogBase {
     /// </summary>
     private void ScrollToOwn(int index) {
         LogError("WorldrankDialog::ScrollToOwn");
-        ClearAllRanks();
+        ClearAllRanks(myTable);
         scrollToOwnIndex = true;
         currentToppesIndex = 0;
         scrollToIndexWhenAvailable = true;
@@ -306,7 +306,7 @@ public partial class WorldRankDialog : RankDialogBase {
             myPopLabel.text = "Loot";
         }
 
-        ClearAllRanks();
+        ClearAllRanks(myTable);
         currentToppesIndex = 0;
         scrollToIndexWhenAvailable = true;
         initRanks = true;
@@ -351,7 +351,7 @@ public partial class WorldRankDialog : RankDialogBase {
         // react only to the new page.
         isActive = false;
 
-        ClearAllRanks();
+        ClearAllRanks(myTable);
 
         isActive = true;
 
@@ -444,21 +444,9 @@ public partial class WorldRankDialog : RankDialogBase {
 
         currentToppesIndex = 0;
         scrollToIndexWhenAvailable = true;
-        ClearAllRanks();
+        ClearAllRanks(myTable);
 
         isActive = true;
         gameEngine.GetPlayerRank(currentSubFilter, (byte)maxItemsVisible, true);
-    }
-
-    private void ClearAllRanks() {
-        for (int i = 0; i < rankItems.Count; i++) {
-            // Rows are detached before Destroy because Destroy completes at end of frame, and
-            // Reposition below must already see the table without them.
-            rankItems[i].transform.parent = null;
-            Destroy(rankItems[i].gameObject);
-        }
-        rankItems.Clear();
-        myTable.GetComponent<UITable>().Reposition();
-        dragPanel.ResetPosition();
     }
 }
