@@ -286,15 +286,7 @@ namespace Host
 
 		static string Describe(object value)
 		{
-			if (value == null)
-			{
-				return "null";
-			}
-			if (value is string || value.GetType().IsPrimitive || value.GetType().IsEnum || value is Object)
-			{
-				return value is Object o ? o.name : value.ToString();
-			}
-			if (value is IEnumerable list)
+			if (value is IEnumerable list && !(value is string))
 			{
 				StringBuilder text = new StringBuilder();
 				int i = 0;

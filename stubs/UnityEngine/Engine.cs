@@ -337,6 +337,21 @@ namespace UnityEngine
 			}
 		}
 
+		// Awake and OnEnable for the components of those objects that are active, as a new object gets them.
+		static void WakeActive(List<GameObject> made)
+		{
+			foreach (GameObject go in made)
+			{
+				if (go.activeInHierarchy)
+				{
+					foreach (Component c in go.components.ToArray())
+					{
+						Wake(c);
+					}
+				}
+			}
+		}
+
 		static void Disable(Component c)
 		{
 			if (c.onEnableCalled)
@@ -529,16 +544,7 @@ namespace UnityEngine
 			}
 			List<GameObject> subtree = new List<GameObject>();
 			CollectSubtree(clone, subtree);
-			foreach (GameObject o in subtree)
-			{
-				if (o.activeInHierarchy)
-				{
-					foreach (Component c in o.components.ToArray())
-					{
-						Wake(c);
-					}
-				}
-			}
+			WakeActive(subtree);
 			return original is GameObject ? clone : map[original];
 		}
 
@@ -840,16 +846,7 @@ namespace UnityEngine
 			{
 				building--;
 			}
-			foreach (GameObject go in AllObjects())
-			{
-				if (!before.Contains(go) && go.activeInHierarchy)
-				{
-					foreach (Component c in go.components.ToArray())
-					{
-						Wake(c);
-					}
-				}
-			}
+			WakeActive(AllObjects().FindAll(go => !before.Contains(go)));
 		}
 
 		/// <summary>Loads a level now: drops the objects a non-additive load drops, builds the level
