@@ -97,11 +97,6 @@ namespace Host
 			this.loginServerPort = loginServerPort;
 		}
 
-		static Type GameType(string name)
-		{
-			return game.GetType(name, true);
-		}
-
 		/// <summary>Builds a level's root objects; the engine stand-in calls it as its level loader.</summary>
 		public void BuildLevel(int index)
 		{
@@ -173,15 +168,15 @@ namespace Host
 				Engine.MakePrefab(enginePrefab);
 				foreach (string script in engineScripts)
 				{
-					enginePrefab.AddComponent(GameType(script));
+					enginePrefab.AddComponent(ComponentType(script));
 				}
 				foreach (MonoBehaviour script in enginePrefab.GetComponents<MonoBehaviour>())
 				{
 					FillFields(script, enginePrefab.transform, 0);
 				}
 				string version = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "version.txt"));
-				Set(enginePrefab.GetComponent(GameType("GameEngine")), "versionFile", new TextAsset(version));
-				Set(enginePrefab.GetComponent(GameType("ServerConnector")), "loginServerPort", loginServerPort);
+				Set(enginePrefab.GetComponent(ComponentType("GameEngine")), "versionFile", new TextAsset(version));
+				Set(enginePrefab.GetComponent(ComponentType("ServerConnector")), "loginServerPort", loginServerPort);
 				Engine.MakePrefab(enginePrefab);
 			});
 			return enginePrefab;
@@ -214,7 +209,8 @@ namespace Host
 				if (inspector.TryGetValue(key, out string spec))
 				{
 					bool prefab = spec.StartsWith("prefab ", StringComparison.Ordinal);
-					value = spec == "" ? null : Holder(type, field.Name, prefab ? null : owner, (prefab ? spec.Substring(7) : spec).Split(','));
+					value = spec == "" ? null : Holder(type, field.Name, prefab ? null : owner,
+						new List<Type>(Array.ConvertAll((prefab ? spec.Substring(7) : spec).Split(','), ComponentType)), 1);
 				}
 				else
 				{
@@ -274,15 +270,19 @@ namespace Host
 			return game.GetType(name) ?? typeof(Object).Assembly.GetType("UnityEngine." + name, true);
 		}
 
-		// An object carrying the named components, with their own fields filled, under owner, or a prefab
-		// where there is no owner; the component of the field's type, or the object.
-		Object Holder(Type type, string name, Transform owner, string[] scripts)
+		// An object carrying the components, with their fields filled, under owner, or a prefab where there is
+		// no owner; the component of the field's type, or the object.
+		Object Holder(Type type, string name, Transform owner, List<Type> components, int depth)
 		{
 			GameObject go = new GameObject(name);
 			go.transform.parent = owner;
-			foreach (string script in scripts)
+			foreach (Type component in components)
 			{
-				FillFields(go.AddComponent(ComponentType(script)), go.transform, 1);
+				go.AddComponent(component);
+			}
+			foreach (MonoBehaviour each in go.GetComponents<MonoBehaviour>())
+			{
+				FillFields(each, go.transform, depth);
 			}
 			if (owner == null)
 			{
@@ -297,47 +297,36 @@ namespace Host
 			{
 				return null;
 			}
-			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+			if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type))
 			{
-				// The engine's own scripts live on the engine prefab, never in a scene.
-				if (IsEngineScript(type))
-				{
-					return null;
-				}
-				GameObject go = new GameObject(name);
-				// A prefab is an asset, outside the scene.
-				if (type == typeof(GameObject) && name.EndsWith("Prefab", StringComparison.OrdinalIgnoreCase))
-				{
-					return Engine.MakePrefab(go);
-				}
-				go.transform.parent = owner;
-				if (type == typeof(GameObject))
-				{
-					return go;
-				}
-				Component component = type == typeof(Transform) ? go.transform : go.AddComponent(type);
+				// Art and other assets: a blank one.
+				Object asset = (Object)Activator.CreateInstance(type, true);
+				asset.name = name;
+				return asset;
+			}
+			// The engine's own scripts live on the engine prefab, never in a scene.
+			if (IsEngineScript(type))
+			{
+				return null;
+			}
+			List<Type> components = new List<Type>();
+			if (type != typeof(GameObject) && type != typeof(Transform))
+			{
+				components.Add(type);
 				if (companions.TryGetValue(type.Name, out string[] more))
 				{
-					foreach (string script in more)
-					{
-						go.AddComponent(ComponentType(script));
-					}
+					components.AddRange(Array.ConvertAll(more, ComponentType));
 				}
-				foreach (MonoBehaviour each in go.GetComponents<MonoBehaviour>())
-				{
-					FillFields(each, go.transform, depth + 1);
-				}
-				// A dialog in a scene stays hidden until the code opens it.
-				if (GameType("Popup").IsAssignableFrom(type))
-				{
-					go.SetActive(false);
-				}
-				return component;
 			}
-			// Art and other assets: a blank one.
-			Object asset = (Object)Activator.CreateInstance(type, true);
-			asset.name = name;
-			return asset;
+			// A prefab is an asset, outside the scene.
+			bool prefab = type == typeof(GameObject) && name.EndsWith("Prefab", StringComparison.OrdinalIgnoreCase);
+			Object made = Holder(type, name, prefab ? null : owner, components, depth + 1);
+			// A dialog in a scene stays hidden until the code opens it.
+			if (ComponentType("Popup").IsAssignableFrom(type))
+			{
+				((Component)made).gameObject.SetActive(false);
+			}
+			return made;
 		}
 	}
 }
