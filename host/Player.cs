@@ -2,6 +2,7 @@
 // typing from one command a line. Object names are paths as the hierarchy gives them (Login/userNameInput).
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
@@ -21,13 +22,16 @@ namespace Host
 
 		public static readonly string Help =
 			"commands: click PATH | send PATH METHOD [ARG] | type PATH TEXT | submit PATH | pick PATH ITEM\n" +
-			"          | check PATH true|false | wait SECONDS | show PATH | field PATH COMPONENT.FIELD[.FIELD|.INDEX..]\n" +
+			"          | check PATH true|false | key KEY | wait SECONDS | show PATH | field PATH COMPONENT.FIELD[.FIELD|.INDEX..]\n" +
 			"          | tree [PATH] | quit";
 
-		public Player(string loginServerAddress, int loginServerPort, TextWriter output)
+		/// <summary>Starts the game; a device account and id make it an Android device, as its account fetcher gives them.</summary>
+		public Player(string loginServerAddress, int loginServerPort, TextWriter output, string deviceAccount = null, string deviceId = null)
 		{
 			this.output = output;
 			Engine.Reset();
+			Engine.AndroidDevice = deviceAccount == null ? null
+				: new Dictionary<string, object> { { "GetCurrentAccount", deviceAccount }, { "GetDeviceId", deviceId ?? string.Empty } };
 			Engine.LevelLoader = new Scenes(loginServerAddress, loginServerPort).BuildLevel;
 			Engine.LoadLevel(0, false);
 			Frame();
@@ -92,6 +96,9 @@ namespace Host
 					case "check":
 						Find(words[1]).GetComponent<UICheckbox>().isChecked = bool.Parse(rest);
 						break;
+					case "key":
+						Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
+						break;
 					case "show":
 						Show(Find(words[1]));
 						break;
@@ -106,7 +113,7 @@ namespace Host
 						return true;
 				}
 			}
-			catch (Exception e) when (e is HostException || e is FormatException || e is IndexOutOfRangeException)
+			catch (Exception e) when (e is HostException || e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
 			{
 				output.WriteLine("error: " + e.Message);
 			}
@@ -125,7 +132,7 @@ namespace Host
 			}
 		}
 
-		/// <summary>Finds an object by its path from a root, or by its name alone anywhere.</summary>
+		/// <summary>Finds an object by its path from a root, or from an object found by its name anywhere.</summary>
 		public static GameObject Find(string path)
 		{
 			string[] parts = path.Split(new[] { '/' }, 2);
@@ -140,16 +147,14 @@ namespace Host
 					}
 				}
 			}
-			if (parts.Length == 1)
+			foreach (GameObject root in Engine.RootObjects())
 			{
-				foreach (GameObject root in Engine.RootObjects())
+				foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
 				{
-					foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
+					Transform found = t.name != parts[0] ? null : parts.Length > 1 ? t.Find(parts[1]) : t;
+					if (found != null)
 					{
-						if (t.name == path)
-						{
-							return t.gameObject;
-						}
+						return found.gameObject;
 					}
 				}
 			}

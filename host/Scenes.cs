@@ -30,7 +30,12 @@ namespace Host
 		// Levels by index: 0 Login, 1 UIManager (loaded additively), 2 Intro, 3 Village, 4 World.
 		static readonly SceneObject[][] levels =
 		{
-			new[] { new SceneObject("UI Root", "UIRoot", "UIRootPanels"), new SceneObject("Login", "Untagged", "NewLoginScript") },
+			new[]
+			{
+				new SceneObject("UI Root", "UIRoot", "UIRootPanels"),
+				new SceneObject("Login", "Untagged", "NewLoginScript"),
+				new SceneObject("PasswordLostQueryDialog", "Untagged", "PasswordLostQueryDialog"),
+			},
 			new[] { new SceneObject("UIManager", "Untagged", "UIManager") },
 			new[] { new SceneObject("Intro", "Untagged", "IntroScript") },
 			new[]
@@ -40,6 +45,8 @@ namespace Host
 				new SceneObject("ZoomInCamera", "ZoomInCamera", "Camera", "ZoomInBehaviour"),
 				new SceneObject("CenterPanel", "CenterPanelTag", "UIPanel", "CameraTransitionFader"),
 				new SceneObject("Landscape", "Landscape", "TownGameServer", "LandscapeController", "ConstructQueue", "ConstructionCosts", "TownUIManager"),
+				new SceneObject("OpenSettingsDialogButton", "Untagged", "OpenSettingsDialogButton"),
+				new SceneObject("LogoutOSD", "Untagged", "LogoutOSD"),
 			},
 			new[] { new SceneObject("WorldMapEngine", "Untagged", "WorldMapEngine") },
 		};
@@ -51,21 +58,42 @@ namespace Host
 			"AudioManager", "FontManager", "GUIStateManager", "HeroEngine", "Definitions"
 		};
 
-		// What a scene's objects carry along with a script: a label its font style, a button its NGUI button.
+		// What a scene's objects carry along with a script: a label its font style, a button its NGUI button,
+		// an NGUI button its sprite.
 		static readonly Dictionary<string, string[]> companions = new Dictionary<string, string[]>
 		{
 			{ "UILabel", new[] { "UIFontStyle" } },
 			{ "ButtonInitScript", new[] { "UIButton", "BoxCollider" } },
+			{ "UIButton", new[] { "UISprite" } },
 		};
 
 		// Inspector values a blank placeholder would not do for, by script and field: "" leaves the field
-		// empty, as the code fills it at run time; otherwise an object carrying the components named, an
-		// asset outside the scene where the list starts with "prefab ".
+		// empty, as the code fills it at run time; "scene PATH" is an object of the loaded levels; otherwise
+		// an object carrying the components named, an asset outside the scene where the list starts with
+		// "prefab ".
 		static readonly Dictionary<string, string> inspector = new Dictionary<string, string>
 		{
 			{ "GameEngine.uiManager", "" },
 			{ "GameEngine.currentTransitionChanger", "" },
 			{ "UIManager.mainDialogInstance", "" },
+			{ "UIManager.mainDialogPrefab", "prefab MainLeftScrollDialogScript" },
+			{ "UIManager.logOutDialog", "prefab LogOutConfirmDialog" },
+			{ "UIManager.updateAvailableDialog", "prefab UpdateDialogScript" },
+			{ "MainLeftScrollDialogScript.settingsPrefab", "prefab SettingsDialogScript" },
+			{ "MainLeftScrollDialogScript.missionPrefab", "prefab MissionElement" },
+			{ "MainLeftScrollDialogScript.messagingPrefab", "prefab InboxHeaderListOSD" },
+			{ "MainLeftScrollDialogScript.rankingPrefab", "prefab WorldRankDialog" },
+			{ "MainLeftScrollDialogScript.campaignPrefab", "prefab CampaignInfoDialogScript" },
+			{ "SettingsDialogScript.settingsContent", "SettingsContentScript" },
+			{ "SettingsDialogScript.infoContent", "InfoContentscript" },
+			{ "SettingsContentScript.account", "SettingsAccountScript" },
+			{ "SettingsContentScript.filterItem", "prefab ButtonInitScript,UIButton,BoxCollider,SenderButtonScript" },
+			{ "MissionListTableOSDV2.itemContentGO", "MissionItemContentScript" },
+			{ "MissionListTableOSDV2.listItemPrefab", "prefab MissionListItemScriptV2" },
+			{ "MissionListItemScriptV2.thisButton", "ButtonInitScript,UIButton,BoxCollider,UISlicedSprite" },
+			{ "InfoContentscript.filterItem", "prefab ButtonInitScript,UIButton,BoxCollider,SenderButtonScript" },
+			{ "InfoContentscript.creditsLabel", "UILabel,UIFontStyle,BoxCollider" },
+			{ "PasswordLostQueryDialog.originalEmail", "scene Login/userNameInput" },
 			{ "CameraTransitionFader.transitionPrefab", "prefab UIPanel,SimplePanelAlphaFader" },
 			{ "IntroBlast.dragon1", "DragonMover" },
 			{ "IntroBlast.dragon2", "DragonMover" },
@@ -119,6 +147,8 @@ namespace Host
 					FillFields(script, go.transform, 0);
 					SetPlaceholderValues(script);
 				}
+				// A dialog in a scene stays hidden until the code opens it.
+				go.SetActive(go.GetComponent(ComponentType("Popup")) == null);
 			}
 		}
 
@@ -153,7 +183,7 @@ namespace Host
 
 		static void Set(object target, string field, object value)
 		{
-			target.GetType().GetField(field).SetValue(target, value);
+			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
 		}
 
 		GameObject EnginePrefab()
@@ -176,6 +206,9 @@ namespace Host
 				}
 				string version = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "version.txt"));
 				Set(enginePrefab.GetComponent(ComponentType("GameEngine")), "versionFile", new TextAsset(version));
+				Set(enginePrefab.GetComponent(ComponentType("GameEngine")), "serverPort", loginServerPort);
+				// A returning player: the login script sets it for a new account.
+				Set(enginePrefab.GetComponent(ComponentType("GameEngine")), "newUser", false);
 				Set(enginePrefab.GetComponent(ComponentType("ServerConnector")), "loginServerPort", loginServerPort);
 				Engine.MakePrefab(enginePrefab);
 			});
@@ -187,26 +220,36 @@ namespace Host
 			return Array.IndexOf(engineScripts, type.Name) >= 0;
 		}
 
-		// Fills the empty inspector fields of a component with placeholders parented under owner.
+		// Fills the empty inspector fields of a component: placeholders parented under owner, and empty texts.
 		void FillFields(Component component, Transform owner, int depth)
 		{
 			bool package = packageTypes.Contains(component.GetType().Name);
 			foreach (FieldInfo field in InspectorFields(component.GetType()))
 			{
 				Type type = field.FieldType;
+				// Unity's serialization gives a scene's text fields an empty text, never null.
+				if (type == typeof(string) && field.GetValue(component) == null)
+				{
+					field.SetValue(component, string.Empty);
+				}
 				if (!typeof(Object).IsAssignableFrom(type) || type.IsAbstract || field.GetValue(component) as Object != null)
 				{
 					continue;
 				}
-				// A package's own object references (an NGUI widget's event receiver or tween target) fall back to
-				// the widget itself when left empty, as a scene leaves them.
+				// A package's own object references (an NGUI widget's event receiver or tween target) point at the
+				// widget itself, as NGUI sets them when the widget is added in a scene.
 				if (package && type == typeof(GameObject))
 				{
+					field.SetValue(component, component.gameObject);
 					continue;
 				}
 				string key = field.DeclaringType.Name + "." + field.Name;
 				Object value;
-				if (inspector.TryGetValue(key, out string spec))
+				if (inspector.TryGetValue(key, out string spec) && spec.StartsWith("scene ", StringComparison.Ordinal))
+				{
+					value = InScene(type, spec.Substring(6));
+				}
+				else if (inspector.TryGetValue(key, out spec))
 				{
 					bool prefab = spec.StartsWith("prefab ", StringComparison.Ordinal);
 					value = spec == "" ? null : Holder(type, field.Name, prefab ? null : owner,
@@ -263,6 +306,15 @@ namespace Host
 				}
 			}
 			return null;
+		}
+
+		// An object of the loaded levels by its path from a root; the component of the field's type, or the object.
+		static Object InScene(Type type, string path)
+		{
+			string[] parts = path.Split(new[] { '/' }, 2);
+			GameObject go = Engine.RootObjects().Find(root => root.name == parts[0]);
+			go = parts.Length > 1 ? go.transform.Find(parts[1]).gameObject : go;
+			return type == typeof(GameObject) ? go : (Object)go.GetComponent(type);
 		}
 
 		static Type ComponentType(string name)

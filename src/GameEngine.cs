@@ -27,7 +27,7 @@ public class GameEngine: MonoBehaviour
 	// Login information
 	public String tempName	= string.Empty;
 	public String serverName 	= "localhost";
-	private int serverPort 	= 3000;
+	[SerializeField] private int serverPort 	= 3000;
 	public String username	= string.Empty;
 	public String password	= string.Empty;
 	public bool newUser		= true;

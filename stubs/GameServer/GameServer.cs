@@ -34,6 +34,10 @@ namespace StandIn
 			get { return world; }
 		}
 
+		/// <summary>The version the game server gives as its own and the oldest client it takes, major, minor and
+		/// build; by default the shipped client's (src/version.txt).</summary>
+		public int[] MinClientVersion = { 1, 0, 0 };
+
 		public int LoginPort { get; private set; }
 		/// <summary>The port the login server gives the client for the game server.</summary>
 		public int GamePort { get; private set; }

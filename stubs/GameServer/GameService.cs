@@ -22,11 +22,6 @@ namespace StandIn
 		const ushort NotFound = (ushort)EnumErrorIds.g_ERROR_DB_NOT_FOUND;
 		const ushort NoTown = (ushort)EnumErrorIds.g_ERROR_TOWN_NO_TOWN;
 
-		/// <summary>The version the server gives as its own, and the oldest client it takes (the client's src/version.txt is 1.0.0).</summary>
-		const int Major = 1;
-		const int Minor = 0;
-		const int Build = 0;
-
 		readonly GameServer server;
 		readonly World world;
 
@@ -99,8 +94,9 @@ namespace StandIn
 						reply = ServerTime();
 						break;
 					case EnumMessageIds.MSG_GAME_SERVER_VERSION_GET:
+						int[] version = server.MinClientVersion;
 						reply = new ReplyWriter((ushort)EnumMessageIds.MSG_GAME_SERVER_VERSION_GET_RESP, 0)
-							.U16(Major).U16(Minor).U16(Build).U16(Major).U16(Minor).U16(Build).ToArray();
+							.U16(version[0]).U16(version[1]).U16(version[2]).U16(version[0]).U16(version[1]).U16(version[2]).ToArray();
 						break;
 					case EnumMessageIds.MSG_PLAYER_DATA_GET:
 						reply = PlayerData(player);
@@ -300,8 +296,9 @@ namespace StandIn
 
 		/// <summary>
 		/// PlayerRegMessage: the login session id and cookie must be the login server's; the account's
-		/// player is made on its first register, named as asked (19 if that name is taken) or after
-		/// the account. The reply gives a new game cookie and its minutes, the player and the capital.
+		/// player is made on its first register, named as asked (19 if that name is taken) or, as the
+		/// client expects a new player to be named until it renames itself, "NewPlayer" and a number.
+		/// The reply gives a new game cookie and its minutes, the player and the capital.
 		/// </summary>
 		byte[] Register(JsonElement root, string cookie, ref Player registered)
 		{
@@ -323,7 +320,7 @@ namespace StandIn
 				string name = Text(root, "name");
 				if (string.IsNullOrEmpty(name))
 				{
-					name = FreeName(session.account.name);
+					name = FreeName();
 				}
 				if (world.PlayerByName(name) != null)
 				{
@@ -350,17 +347,15 @@ namespace StandIn
 			return JsonReply("reg", reply, player);
 		}
 
-		/// <summary>The account's name up to its "@", with a number after it if another player has it.</summary>
-		string FreeName(string accountName)
+		/// <summary>"NewPlayer" and the first number from the count of players on that no player has.</summary>
+		string FreeName()
 		{
-			int at = accountName.IndexOf('@');
-			string name = at > 0 ? accountName.Substring(0, at) : accountName;
-			string free = name;
-			for (int i = 2; world.PlayerByName(free) != null; i++)
+			int number = world.players.Count + 1;
+			while (world.PlayerByName("NewPlayer" + number) != null)
 			{
-				free = name + i;
+				number++;
 			}
-			return free;
+			return "NewPlayer" + number;
 		}
 
 		byte[] Json(string req, JsonElement root, Player player)

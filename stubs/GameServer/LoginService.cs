@@ -44,7 +44,7 @@ namespace StandIn
 					reply = Login(Text(request, "un"), Text(request, "pw"));
 					break;
 				case "dlogin":
-					reply = DeviceLogin(Text(request, "login_id"));
+					reply = DeviceLogin(Text(request, "login_id"), Text(request, "android_did"));
 					break;
 				case "dnewacc":
 					reply = DeviceAccount(Text(request, "login_id"), Text(request, "un"), Text(request, "pw"), request);
@@ -53,14 +53,19 @@ namespace StandIn
 					reply = Refresh(Text(request, "id"), Text(request, "c"));
 					break;
 				case "rnp":
-					// The stand-in sends no mail: a known address is answered as if the mail went out.
-					reply = Status(world.accounts.ContainsKey(Text(request, "e")) ? Code.OK : Code.USERNAME_NOT_FOUND);
+					// The stand-in sends no mail: it says it would, and answers as if the mail went out.
+					string email = Text(request, "e") ?? string.Empty;
+					reply = Status(world.accounts.ContainsKey(email) ? Code.OK : Code.USERNAME_NOT_FOUND);
+					if ((int)reply["sta"] == (int)Code.OK)
+					{
+						server.Log("login: would mail " + email + " a link to a new password");
+					}
 					break;
 				default:
 					reply = Status(Code.EXCEPTION);
 					break;
 			}
-			server.Log("login: " + msg + " " + (Text(request, "un") ?? Text(request, "e") ?? string.Empty) + " -> " + reply["sta"]);
+			server.Log("login: " + msg + " " + (Text(request, "un") ?? Text(request, "e") ?? Text(request, "login_id") ?? string.Empty) + " -> " + reply["sta"]);
 			return reply;
 		}
 
@@ -70,11 +75,16 @@ namespace StandIn
 		/// </summary>
 		Dictionary<string, object> NewUser(string name, string password)
 		{
-			if (name == null || world.accounts.ContainsKey(name))
+			return Named(new Account(), name, password);
+		}
+
+		/// <summary>Gives the account the e-mail and password, if no other account has that name, and logs it in.</summary>
+		Dictionary<string, object> Named(Account account, string name, string password)
+		{
+			if (string.IsNullOrEmpty(name) || world.accounts.ContainsKey(name))
 			{
 				return Status(Code.USERNAME_NOT_FREE);
 			}
-			Account account = new Account();
 			account.name = name;
 			account.password = password ?? string.Empty;
 			world.accounts[name] = account;
@@ -95,31 +105,55 @@ namespace StandIn
 			return LoggedIn(account);
 		}
 
-		/// <summary>A device linked by dnewacc logs in; any other id gets OK with no cookie, which the client takes as "log in first", and the server list.</summary>
-		Dictionary<string, object> DeviceLogin(string loginId)
+		/// <summary>
+		/// The device account's account logs in. An empty login id asks only for the server list: OK with
+		/// no cookie, which the client takes as "log in first". A device account seen for the first time
+		/// gets an account of its own with no e-mail, which the client plays as mobile only until its
+		/// settings link one. Chosen: a device account belongs to the device id it was first seen with,
+		/// and another device id naming it is refused.
+		/// </summary>
+		Dictionary<string, object> DeviceLogin(string loginId, string deviceId)
 		{
-			Account account;
-			if (!string.IsNullOrEmpty(loginId) && world.devices.TryGetValue(loginId, out account))
+			if (string.IsNullOrEmpty(loginId))
 			{
-				return LoggedIn(account);
+				Dictionary<string, object> reply = Status(Code.OK);
+				reply["c"] = string.Empty;
+				reply["g"] = Servers();
+				return reply;
 			}
-			Dictionary<string, object> reply = Status(Code.OK);
-			reply["c"] = string.Empty;
-			reply["g"] = Servers();
-			return reply;
+			string firstDevice;
+			if (world.deviceIds.TryGetValue(loginId, out firstDevice) && firstDevice != deviceId)
+			{
+				return Status(Code.DEVICE_ID_NOT_FREE);
+			}
+			Account account;
+			if (!world.devices.TryGetValue(loginId, out account))
+			{
+				account = new Account();
+				account.name = string.Empty;
+				account.password = string.Empty;
+				world.devices[loginId] = account;
+				world.deviceIds[loginId] = deviceId;
+			}
+			return LoggedIn(account);
 		}
 
-		/// <summary>Links a device to a new account ("old" 0) or to an existing one ("old" 1, with its password).</summary>
+		/// <summary>
+		/// Links a device account to a new e-mail account ("old" 0) or to an existing one ("old" 1, with
+		/// its password). The device's own account, which has no e-mail yet, takes the new one's.
+		/// </summary>
 		Dictionary<string, object> DeviceAccount(string loginId, string name, string password, JsonElement request)
 		{
 			JsonElement old;
 			bool existing = request.TryGetProperty("old", out old) && old.ValueKind == JsonValueKind.Number && old.GetInt32() == 1;
-			Account linked;
-			if (!string.IsNullOrEmpty(loginId) && world.devices.TryGetValue(loginId, out linked) && !string.Equals(linked.name, name, System.StringComparison.OrdinalIgnoreCase))
+			Account linked = null;
+			if (!string.IsNullOrEmpty(loginId) && world.devices.TryGetValue(loginId, out linked)
+				&& linked.name != string.Empty && !string.Equals(linked.name, name, System.StringComparison.OrdinalIgnoreCase))
 			{
 				return Status(Code.DEVICE_ID_NOT_FREE);
 			}
-			Dictionary<string, object> reply = existing ? Login(name, password) : NewUser(name, password);
+			Dictionary<string, object> reply = existing ? Login(name, password)
+				: linked != null && linked.name == string.Empty ? Named(linked, name, password) : NewUser(name, password);
 			if ((int)reply["sta"] == (int)Code.OK && !string.IsNullOrEmpty(loginId))
 			{
 				world.devices[loginId] = world.accounts[name];

@@ -11,6 +11,7 @@ namespace StandIn
 {
 	public class Account
 	{
+		/// <summary>The e-mail address; empty for a device's account that none is linked to yet.</summary>
 		public string name;
 		public string password;
 		/// <summary>0 until the account first registers on the game server.</summary>
@@ -168,8 +169,9 @@ namespace StandIn
 
 		readonly DateTime started = DateTime.UtcNow;
 		public readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>(StringComparer.OrdinalIgnoreCase);
-		/// <summary>The device login ids dnewacc linked to accounts.</summary>
+		/// <summary>The accounts of device accounts (the login ids of dlogin and dnewacc), and the device id each was first seen with.</summary>
 		public readonly Dictionary<string, Account> devices = new Dictionary<string, Account>();
+		public readonly Dictionary<string, string> deviceIds = new Dictionary<string, string>();
 		public readonly Dictionary<string, LoginSession> sessions = new Dictionary<string, LoginSession>();
 		public readonly Dictionary<string, GameCookie> gameCookies = new Dictionary<string, GameCookie>();
 		public readonly Dictionary<uint, Player> players = new Dictionary<uint, Player>();

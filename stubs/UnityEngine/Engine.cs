@@ -26,6 +26,9 @@ namespace UnityEngine
 		/// <summary>Builds the root objects of a level; the host registers it.</summary>
 		public static Action<int> LevelLoader;
 
+		/// <summary>The device Android's Java bridge answers for, by static method name; null off Android.</summary>
+		public static Dictionary<string, object> AndroidDevice;
+
 		/// <summary>Every exception a script threw into the engine, as Unity logs and survives them.</summary>
 		public static readonly List<Exception> Exceptions = new List<Exception>();
 
@@ -88,9 +91,16 @@ namespace UnityEngine
 			CallOnAll("LateUpdate");
 			RunDestroys();
 			RunLevelRequests();
+			Input.pressed.Clear();
 		}
 
-		/// <summary>Sends OnApplicationQuit, as the player does when it closes.</summary>
+		/// <summary>Holds a key down for the next frame.</summary>
+		public static void PressKey(KeyCode key)
+		{
+			Input.pressed.Add(key);
+		}
+
+		/// <summary>Sends OnApplicationQuit, then destroys every object, as the player does when it closes.</summary>
 		public static void Quit()
 		{
 			foreach (GameObject go in AllObjects())
@@ -99,6 +109,10 @@ namespace UnityEngine
 				{
 					Call(c, "OnApplicationQuit");
 				}
+			}
+			foreach (GameObject go in RootObjects())
+			{
+				DestroyNow(go);
 			}
 		}
 

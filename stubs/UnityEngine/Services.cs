@@ -1,6 +1,6 @@
 // Stand-in for the Unity 4 engine (UnityEngine.dll): time, input, screen, stored preferences, the
 // application and levels, logging, and the immediate-mode GUI. Not Unity's code: a plain replacement
-// written from what the game's scripts use. Input reports nothing pressed; GUI draws nothing.
+// written from what the game's scripts use. Input reports only the keys the host presses; GUI draws nothing.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -58,18 +58,20 @@ namespace UnityEngine
 		RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306
 	}
 
-	// Nothing is pressed and the pointer rests at the origin: the host plays the user through the scripts' own
-	// handlers instead.
+	// Only the keys the host presses (Engine.PressKey) are down, for one frame; the pointer rests at the origin:
+	// the host plays the user through the scripts' own handlers instead.
 	public sealed class Input
 	{
-		public static bool anyKey { get { return false; } }
+		internal static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>();
+
+		public static bool anyKey { get { return pressed.Count > 0; } }
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
 		public static int touchCount { get { return 0; } }
 
 		public static float GetAxis(string axisName) { return 0f; }
-		public static bool GetKey(KeyCode key) { return false; }
+		public static bool GetKey(KeyCode key) { return pressed.Contains(key); }
 		public static bool GetKey(string name) { return false; }
-		public static bool GetKeyDown(KeyCode key) { return false; }
+		public static bool GetKeyDown(KeyCode key) { return pressed.Contains(key); }
 		public static bool GetMouseButton(int button) { return false; }
 		public static bool GetMouseButtonDown(int button) { return false; }
 		public static bool GetMouseButtonUp(int button) { return false; }
@@ -417,17 +419,28 @@ namespace UnityEngine
 		}
 	}
 
-	// Android's Java bridge is not here: any call fails as it does off Android.
+	// Android's Java bridge is not here: any call fails as it does off Android, unless the host names a
+	// device (Engine.AndroidDevice). Then a static field is an object of the device, and a static method
+	// answers the device's value for its name.
 	public class AndroidJavaObject : IDisposable
 	{
 		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args)
 		{
-			throw new InvalidOperationException("AndroidJavaObject is only available on Android");
+			object answer;
+			if (Engine.AndroidDevice == null || !Engine.AndroidDevice.TryGetValue(methodName, out answer))
+			{
+				throw new InvalidOperationException("AndroidJavaObject is only available on Android");
+			}
+			return (ReturnType)answer;
 		}
 
 		public FieldType GetStatic<FieldType>(string fieldName)
 		{
-			throw new InvalidOperationException("AndroidJavaObject is only available on Android");
+			if (Engine.AndroidDevice == null)
+			{
+				throw new InvalidOperationException("AndroidJavaObject is only available on Android");
+			}
+			return (FieldType)(object)new AndroidJavaObject();
 		}
 
 		public void Dispose()

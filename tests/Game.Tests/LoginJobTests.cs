@@ -1,81 +1,11 @@
-using System;
-using System.Diagnostics;
-using System.IO;
-using System.Threading;
-using Host;
-using GameServer = StandIn.GameServer;
-using Town = StandIn.Town;
 using UnityEngine;
 using Xunit;
-
-// The engine stand-in is one player per process: the tests that drive it take turns.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
+using Town = StandIn.Town;
 
 // The login job as a user does it, through the host's scene building and commands, against the server
 // stand-in on free loopback ports.
-public class LoginJobTests : IDisposable
+public class LoginJobTests : JobTest
 {
-	readonly GameServer server = new GameServer();
-	readonly StringWriter output = new StringWriter();
-	readonly string prefs = Path.Combine(Path.GetTempPath(), "PlayerPrefs-" + Guid.NewGuid() + ".json");
-	Player player;
-
-	public LoginJobTests()
-	{
-		Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", prefs);
-		server.Start(0, 0);
-	}
-
-	public void Dispose()
-	{
-		Engine.Quit();
-		Engine.Reset();
-		server.Stop();
-		File.Delete(prefs);
-	}
-
-	void Start()
-	{
-		if (player != null)
-		{
-			Engine.Quit();
-		}
-		player = new Player("127.0.0.1", server.LoginPort, output);
-	}
-
-	string Run(params string[] lines)
-	{
-		output.GetStringBuilder().Clear();
-		foreach (string line in lines)
-		{
-			player.Execute(line);
-		}
-		return output.ToString().Trim();
-	}
-
-	void RunUntil(Func<bool> done)
-	{
-		Stopwatch clock = Stopwatch.StartNew();
-		while (!done())
-		{
-			Assert.True(clock.Elapsed.TotalSeconds < 20, "timed out");
-			Thread.Sleep(10);
-			player.Frame();
-		}
-	}
-
-	static T Script<T>(string path) where T : Component
-	{
-		return Player.Find(path).GetComponent<T>();
-	}
-
-	void Register(string email)
-	{
-		Run("click Login/newUserButton", "type Login/email " + email, "type Login/pwd1 secret123", "type Login/pwd2 secret123");
-		player.Frame();
-		Run("click Login/loginButton");
-	}
-
 	[Fact]
 	public void RegisteringANewAccountMakesItsPlayerAndShowsTheIntro()
 	{
@@ -92,10 +22,7 @@ public class LoginJobTests : IDisposable
 	[Fact]
 	public void LoggingInWithAWrongPasswordSaysSoAndStaysOnTheLoginScreen()
 	{
-		Start();
-		Register("bob@example.org");
-		RunUntil(() => Application.loadedLevel == 2);
-		Start();
+		Registered("bob@example.org");
 
 		Run("type Login/userNameInput bob@example.org", "type Login/passwordInput wrong-password");
 		player.Frame();
@@ -106,15 +33,9 @@ public class LoginJobTests : IDisposable
 	[Fact]
 	public void LoggingInReachesTheTownViewWithTheServersTown()
 	{
-		Start();
-		Register("carol@example.org");
-		RunUntil(() => Application.loadedLevel == 2);
-		Start();
+		Registered("carol@example.org");
 
-		Run("type Login/userNameInput carol@example.org", "type Login/passwordInput secret123");
-		player.Frame();
-		Run("click Login/loginButton");
-		RunUntil(() => Application.loadedLevel == 3 && Script<TownGameServer>("Landscape").townData.owner_player != 0);
+		LogIn("carol@example.org");
 
 		Town capital = server.World.players[server.World.accounts["carol@example.org"].playerId].capital;
 		TownDetails shown = Script<TownGameServer>("Landscape").townData;

@@ -1,0 +1,118 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using Host;
+using GameServer = StandIn.GameServer;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in is one player per process: the tests that drive it take turns.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// What the job tests share: the server stand-in on free loopback ports, the host's player with its own
+// PlayerPrefs file, the user's commands, and logging in as a user does.
+public abstract class JobTest : IDisposable
+{
+	protected readonly GameServer server = new GameServer();
+	protected readonly StringWriter output = new StringWriter();
+	readonly string prefs = Path.Combine(Path.GetTempPath(), "PlayerPrefs-" + Guid.NewGuid() + ".json");
+	protected Player player;
+
+	protected JobTest()
+	{
+		Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", prefs);
+		server.Start(0, 0);
+	}
+
+	public void Dispose()
+	{
+		Engine.Quit();
+		Engine.Reset();
+		server.Stop();
+		File.Delete(prefs);
+	}
+
+	/// <summary>Starts the game anew, as the host does; a device account and id make it an Android device.</summary>
+	protected void Start(string deviceAccount = null, string deviceId = null)
+	{
+		if (player != null)
+		{
+			Engine.Quit();
+		}
+		player = new Player("127.0.0.1", server.LoginPort, output, deviceAccount, deviceId);
+	}
+
+	protected string Run(params string[] lines)
+	{
+		output.GetStringBuilder().Clear();
+		foreach (string line in lines)
+		{
+			player.Execute(line);
+		}
+		return output.ToString().Trim();
+	}
+
+	protected void RunUntil(Func<bool> done)
+	{
+		Stopwatch clock = Stopwatch.StartNew();
+		while (!done())
+		{
+			Assert.True(clock.Elapsed.TotalSeconds < 20, "timed out");
+			Thread.Sleep(10);
+			player.Frame();
+		}
+	}
+
+	protected static T Script<T>(string path) where T : Component
+	{
+		return Player.Find(path).GetComponent<T>();
+	}
+
+	/// <summary>What the game printed to the console while the commands ran, as Application.OpenURL prints.</summary>
+	protected string Console(params string[] lines)
+	{
+		TextWriter before = System.Console.Out;
+		StringWriter printed = new StringWriter();
+		System.Console.SetOut(printed);
+		try
+		{
+			Run(lines);
+		}
+		finally
+		{
+			System.Console.SetOut(before);
+		}
+		return printed.ToString();
+	}
+
+	protected void Register(string email)
+	{
+		Run("click Login/newUserButton", "type Login/email " + email, "type Login/pwd1 secret123", "type Login/pwd2 secret123");
+		player.Frame();
+		Run("click Login/loginButton");
+	}
+
+	/// <summary>Logs the account in from the login panel and waits for its town.</summary>
+	protected void LogIn(string email, bool rememberMe = false)
+	{
+		Run("type Login/userNameInput " + email, "type Login/passwordInput secret123", "check Login/rememberMeCheck " + rememberMe);
+		player.Frame();
+		Run("click Login/loginButton");
+		RunUntil(InTown);
+	}
+
+	/// <summary>Registers the account and starts anew at the login screen.</summary>
+	protected void Registered(string email)
+	{
+		Start();
+		Register(email);
+		RunUntil(() => Application.loadedLevel == 2);
+		Start();
+	}
+
+	protected static bool InTown()
+	{
+		return Application.loadedLevel == 3 && Script<TownGameServer>("Landscape").townData.owner_player != 0;
+	}
+}
