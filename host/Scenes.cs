@@ -18,6 +18,8 @@ namespace Host
 			public string name;
 			public string tag;
 			public string[] scripts;
+			/// <summary>False for a dialog the scene holds hidden until the code opens it.</summary>
+			public bool active = true;
 
 			public SceneObject(string name, string tag, params string[] scripts)
 			{
@@ -34,7 +36,7 @@ namespace Host
 			{
 				new SceneObject("UI Root", "UIRoot", "UIRootPanels"),
 				new SceneObject("Login", "Untagged", "NewLoginScript"),
-				new SceneObject("PasswordLostQueryDialog", "Untagged", "PasswordLostQueryDialog"),
+				new SceneObject("PasswordLostQueryDialog", "Untagged", "PasswordLostQueryDialog") { active = false },
 			},
 			new[] { new SceneObject("UIManager", "Untagged", "UIManager") },
 			new[] { new SceneObject("Intro", "Untagged", "IntroScript") },
@@ -47,6 +49,8 @@ namespace Host
 				new SceneObject("Landscape", "Landscape", "TownGameServer", "LandscapeController", "ConstructQueue", "ConstructionCosts", "TownUIManager"),
 				new SceneObject("OpenSettingsDialogButton", "Untagged", "OpenSettingsDialogButton"),
 				new SceneObject("LogoutOSD", "Untagged", "LogoutOSD"),
+				new SceneObject("TownTitleOSD", "Untagged", "TownTitleOSD"),
+				new SceneObject("GUIIntroDialogOSD", "Untagged", "GUIIntroDialogOSD"),
 			},
 			new[] { new SceneObject("WorldMapEngine", "Untagged", "WorldMapEngine") },
 		};
@@ -79,6 +83,9 @@ namespace Host
 			{ "UIManager.mainDialogPrefab", "prefab MainLeftScrollDialogScript" },
 			{ "UIManager.logOutDialog", "prefab LogOutConfirmDialog" },
 			{ "UIManager.updateAvailableDialog", "prefab UpdateDialogScript" },
+			{ "UIManager.renamePlayerDialog", "prefab RenamePlayerDialog" },
+			{ "InfoContentscript.guiIntroDialog", "prefab GUIIntroOSD" },
+			{ "GUIIntroDialogOSD.guiIntroDialog", "prefab GUIIntroOSD" },
 			{ "MainLeftScrollDialogScript.settingsPrefab", "prefab SettingsDialogScript" },
 			{ "MainLeftScrollDialogScript.missionPrefab", "prefab MissionElement" },
 			{ "MainLeftScrollDialogScript.messagingPrefab", "prefab InboxHeaderListOSD" },
@@ -86,6 +93,8 @@ namespace Host
 			{ "MainLeftScrollDialogScript.campaignPrefab", "prefab CampaignInfoDialogScript" },
 			{ "SettingsDialogScript.settingsContent", "SettingsContentScript" },
 			{ "SettingsDialogScript.infoContent", "InfoContentscript" },
+			{ "SettingsDialogScript.debugContent", "DebugContentScript" },
+			{ "DebugContentScript.filterItem", "prefab ButtonInitScript,UIButton,BoxCollider,SenderButtonScript" },
 			{ "SettingsContentScript.account", "SettingsAccountScript" },
 			{ "SettingsContentScript.filterItem", "prefab ButtonInitScript,UIButton,BoxCollider,SenderButtonScript" },
 			{ "MissionListTableOSDV2.itemContentGO", "MissionItemContentScript" },
@@ -139,16 +148,15 @@ namespace Host
 				}
 				roots.Add(go);
 			}
-			foreach (GameObject go in roots)
+			for (int i = 0; i < roots.Count; i++)
 			{
-				foreach (MonoBehaviour script in go.GetComponents<MonoBehaviour>())
+				foreach (MonoBehaviour script in roots[i].GetComponents<MonoBehaviour>())
 				{
 					SetInspectorValues(script);
-					FillFields(script, go.transform, 0);
+					FillFields(script, roots[i].transform, 0);
 					SetPlaceholderValues(script);
 				}
-				// A dialog in a scene stays hidden until the code opens it.
-				go.SetActive(go.GetComponent(ComponentType("Popup")) == null);
+				roots[i].SetActive(levels[index][i].active);
 			}
 		}
 

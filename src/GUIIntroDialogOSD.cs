@@ -61,6 +61,7 @@ public class GUIIntroDialogOSD: Popup {
 		
 		UIManager uiManager = gameEngine.uiManager;
 		uiManager.RemoveCurrentDialog(true);
+		uiManager.LaunchDialogCenter(guiIntroDialog, name);
 	}
 	
 	//UPDATE

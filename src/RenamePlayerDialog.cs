@@ -160,7 +160,7 @@ public class RenamePlayerDialog: Popup
 			
 		// Names shorter than three characters, or equal to the current server name, are never
 		// sent.
-		if (newName != gameEngine.PlayerDetails().name && newName.Length > 2)
+		if (newName != gameEngine.PlayerDetails().playerName && newName.Length > 2)
 		{
 			gameEngine.tempName = newName;
 			gameServer.SetPlayerName(gameEngine.PlayerId(), newName);
