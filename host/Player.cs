@@ -22,7 +22,7 @@ namespace Host
 
 		public static readonly string Help =
 			"commands: click PATH | send PATH METHOD [ARG] | type PATH TEXT | submit PATH | pick PATH ITEM\n" +
-			"          | check PATH true|false | key KEY | wait SECONDS | show PATH | field PATH COMPONENT.FIELD[.FIELD|.INDEX..]\n" +
+			"          | check PATH true|false | key KEY [SECONDS] | wait SECONDS | show PATH | field PATH COMPONENT.FIELD[.FIELD|.INDEX..]\n" +
 			"          | tree [PATH] | quit";
 
 		/// <summary>Starts the game; a device account and id make it an Android device, as its account fetcher gives them.</summary>
@@ -46,13 +46,17 @@ namespace Host
 			Engine.Step(dt);
 		}
 
-		/// <summary>Runs frames for the given seconds of real time.</summary>
-		public void Wait(float seconds)
+		/// <summary>Runs frames for the given seconds of real time, doing what is given before each.</summary>
+		public void Wait(float seconds, Action beforeFrame = null)
 		{
 			double end = clock.Elapsed.TotalSeconds + seconds;
 			while (clock.Elapsed.TotalSeconds < end)
 			{
 				Thread.Sleep((int)(FrameTime * 1000));
+				if (beforeFrame != null)
+				{
+					beforeFrame();
+				}
 				Frame();
 			}
 		}
@@ -97,7 +101,9 @@ namespace Host
 						Find(words[1]).GetComponent<UICheckbox>().isChecked = bool.Parse(rest);
 						break;
 					case "key":
-						Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
+						KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), words[1]);
+						Engine.PressKey(key);
+						Wait(rest == "" ? 0f : float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture), () => Engine.PressKey(key));
 						break;
 					case "show":
 						Show(Find(words[1]));

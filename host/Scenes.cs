@@ -20,6 +20,8 @@ namespace Host
 			public string[] scripts;
 			/// <summary>False for a dialog the scene holds hidden until the code opens it.</summary>
 			public bool active = true;
+			/// <summary>More than one: that many objects, numbered from 0 after the name.</summary>
+			public int count = 1;
 
 			public SceneObject(string name, string tag, params string[] scripts)
 			{
@@ -45,15 +47,24 @@ namespace Host
 				new SceneObject("UI Root", "UIRoot", "UIRootPanels"),
 				new SceneObject("Main Camera", "MainCamera", "Camera"),
 				new SceneObject("ZoomInCamera", "ZoomInCamera", "Camera", "ZoomInBehaviour"),
+				new SceneObject("ZoomInCamera/ZoomInCamera", "Untagged", "Camera"),
 				new SceneObject("CenterPanel", "CenterPanelTag", "UIPanel", "CameraTransitionFader"),
-				new SceneObject("Landscape", "Landscape", "TownGameServer", "LandscapeController", "ConstructQueue", "ConstructionCosts", "TownUIManager"),
+				new SceneObject("Landscape", "Landscape", "TownGameServer", "LandscapeController", "LandscapeBuildings", "ConstructQueue", "ConstructionCosts", "TownUIManager", "ClickDetectionTown"),
+				new SceneObject("Village", "Village"),
+				new SceneObject("BoundariesWalk", "BoundariesWalk"),
+				new SceneObject("BoundariesScout", "BoundariesScout"),
+				// The town's building sites, one a block id; chosen: 46, as the highest slot the client names is 45.
+				new SceneObject(BuildingSite, "BuildingArea", "BuildingBehavior") { count = 46 },
 				new SceneObject("OpenSettingsDialogButton", "Untagged", "OpenSettingsDialogButton"),
 				new SceneObject("LogoutOSD", "Untagged", "LogoutOSD"),
 				new SceneObject("TownTitleOSD", "Untagged", "TownTitleOSD"),
 				new SceneObject("GUIIntroDialogOSD", "Untagged", "GUIIntroDialogOSD"),
+				new SceneObject("BuildingBoxInfoChanger", "Untagged", "BuildingBoxInfoChanger"),
 			},
 			new[] { new SceneObject("WorldMapEngine", "Untagged", "WorldMapEngine") },
 		};
+
+		const string BuildingSite = "BuildingSite";
 
 		// The engine prefab that the login script instantiates, with the components the engine looks up on itself.
 		static readonly string[] engineScripts =
@@ -103,6 +114,45 @@ namespace Host
 			{ "InfoContentscript.filterItem", "prefab ButtonInitScript,UIButton,BoxCollider,SenderButtonScript" },
 			{ "InfoContentscript.creditsLabel", "UILabel,UIFontStyle,BoxCollider" },
 			{ "PasswordLostQueryDialog.originalEmail", "scene Login/userNameInput" },
+			{ "TownUIManager.buildingDialog", "prefab BaseBuildingDialogScriptV2" },
+			{ "BaseBuildingDialogScriptV2.myDetails", "" },
+			{ "BaseBuildingDialogScriptV2.actionGrid", "UIPanel,UIDraggablePanel" },
+			{ "BaseBuildingDialogScriptV2.benefitNumberLabel", "UILabel,UIFontStyle" },
+			{ "BaseBuildingDialogScriptV2.buildingCostElement", "UpgradeDialogScript" },
+			{ "WizardTowerDetails.modifyCharButtonPrefab", "prefab HeroDetailsElement child=ButtonInitScript,UIButton,BoxCollider" },
+			{ "WizardTowerDetails.modificationDialog", "prefab CharacterModDialogScript,SubDialog" },
+			{ "CharacterModDialogScript.warcaster_palacePrefab", "prefab WarcasterPalaceScript" },
+			{ "CharacterModDialogScript.warcasterPrefabMale", "prefab Warcaster_morph,Animation" },
+			{ "CharacterModDialogScript.warcasterPrefabFemale", "prefab Warcaster_morph,Animation" },
+			{ "CharacterModDialogScript.sliderPrefab", "prefab ModValueSlider" },
+			// The walking warcaster; its running speed is a designer's value, chosen here as twice its walking speed.
+			{ "WizardTowerDetails.warcater_walkablePrefab", "prefab Warcaster_morph,CasterController,CharacterController,Animation runningSpeed=12" },
+			{ "WizardTowerDetails.warcater_walkableFemalePrefab", "prefab Warcaster_morph,CasterController,CharacterController,Animation runningSpeed=12" },
+			{ "CasterController.rightStick", "" },
+			{ "WizardTowerDetails.warc_controlUiPrefab", "prefab WarcasterControluiScript" },
+			{ "GameEngine.joystickPrefab", "prefab Joystick" },
+			{ "WizardTowerDetails.walkCharButtonPrefab", "prefab HeroDetailsElement child=ButtonInitScript,UIButton,BoxCollider" },
+			{ "TownGameServer._3dGuiPanel", "UIPanel" },
+			{ "BuildingBehavior.scoutTarget", "" },
+			{ "BuildingBehavior.scoutTargetPrefab", "prefab ScoutTargetRotate" },
+			{ "LandscapeController.buildingInfoBox", "prefab BuildingInfoBox" },
+			{ "LandscapeBuildings.emptyBuilding", "prefab EmptySlotDetails" },
+			{ "LandscapeBuildings.constructingPrefab", "prefab NewBuildingDetails" },
+			{ "LandscapeBuildings.emptyBuildersHouse", "prefab BuildersHouseSlotDetails" },
+			{ "LandscapeBuildings.emptyWall", "prefab WallSlotDetails" },
+			{ "LandscapeBuildings.wallConstructing", "prefab Transform; prefab Transform; prefab Transform" },
+			// One prefab a building type, as the type's details script tells them apart.
+			{
+				"LandscapeBuildings.buildings", "prefab WizardTowerDetails buildingType=1; prefab GarrisonDetails buildingType=2; " +
+				"prefab WarehouseDetails buildingType=3; prefab MarketPlaceDetails buildingType=4; prefab TavernDetails buildingType=5; " +
+				"prefab WeaponsmithDetails buildingType=6; prefab ArmorsmithDetails buildingType=7; prefab TaxCollectorDetails buildingType=8; " +
+				"prefab WallDetails buildingType=9; prefab FarmersHouseDetails buildingType=10; prefab SawmillDetails buildingType=11; " +
+				"prefab BlacksmithDetails buildingType=12; prefab StoneMasonDetails buildingType=13; prefab CacheDetails buildingType=14; " +
+				"prefab BuildersHouseDetails buildingType=15; prefab ClassBarracksDetails buildingType=17; prefab ClassBarracksDetails buildingType=18; " +
+				"prefab ClassBarracksDetails buildingType=19; prefab ClassBarracksDetails buildingType=20; prefab ClassBarracksDetails buildingType=21; " +
+				"prefab ClassBarracksDetails buildingType=22; prefab ClassBarracksDetails buildingType=23; prefab CoalitionHouseDetails buildingType=24; " +
+				"prefab ForgeDetails buildingType=25"
+			},
 			{ "CameraTransitionFader.transitionPrefab", "prefab UIPanel,SimplePanelAlphaFader" },
 			{ "IntroBlast.dragon1", "DragonMover" },
 			{ "IntroBlast.dragon2", "DragonMover" },
@@ -137,26 +187,37 @@ namespace Host
 		/// <summary>Builds a level's root objects; the engine stand-in calls it as its level loader.</summary>
 		public void BuildLevel(int index)
 		{
-			List<GameObject> roots = new List<GameObject>();
+			List<GameObject> made = new List<GameObject>();
+			List<SceneObject> entries = new List<SceneObject>();
 			foreach (SceneObject entry in levels[index])
 			{
-				GameObject go = new GameObject(entry.name);
-				go.tag = entry.tag;
-				foreach (string script in entry.scripts)
+				for (int n = 0; n < entry.count; n++)
 				{
-					go.AddComponent(ComponentType(script));
+					// A child the code finds by name: its parent's path, then its name.
+					int slash = entry.name.LastIndexOf('/');
+					GameObject go = new GameObject((entry.count > 1 ? entry.name + n : entry.name).Substring(slash + 1));
+					if (slash > 0)
+					{
+						go.transform.parent = made.Find(other => other.name == entry.name.Substring(0, slash)).transform;
+					}
+					go.tag = entry.tag;
+					foreach (string script in entry.scripts)
+					{
+						go.AddComponent(ComponentType(script));
+					}
+					made.Add(go);
+					entries.Add(entry);
 				}
-				roots.Add(go);
 			}
-			for (int i = 0; i < roots.Count; i++)
+			for (int i = 0; i < made.Count; i++)
 			{
-				foreach (MonoBehaviour script in roots[i].GetComponents<MonoBehaviour>())
+				foreach (MonoBehaviour script in made[i].GetComponents<MonoBehaviour>())
 				{
 					SetInspectorValues(script);
-					FillFields(script, roots[i].transform, 0);
+					FillFields(script, made[i].transform, 0);
 					SetPlaceholderValues(script);
 				}
-				roots[i].SetActive(levels[index][i].active);
+				made[i].SetActive(entries[i].active);
 			}
 		}
 
@@ -168,6 +229,9 @@ namespace Host
 				case "NewLoginScript":
 					Set(script, "gameEnginePrefab", EnginePrefab());
 					Set(script, "cloudServerAddress", loginServerAddress);
+					break;
+				case "BuildingBehavior":
+					Set(script, "blockIdNumber", int.Parse(script.name.Substring(BuildingSite.Length)));
 					break;
 			}
 		}
@@ -235,10 +299,21 @@ namespace Host
 			foreach (FieldInfo field in InspectorFields(component.GetType()))
 			{
 				Type type = field.FieldType;
-				// Unity's serialization gives a scene's text fields an empty text, never null.
-				if (type == typeof(string) && field.GetValue(component) == null)
+				// Unity's serialization gives a scene's text fields an empty text and its arrays and lists none, never null.
+				if (field.GetValue(component) == null && (type == typeof(string) || type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)))
 				{
-					field.SetValue(component, string.Empty);
+					field.SetValue(component, type == typeof(string) ? string.Empty : type.IsArray ? Array.CreateInstance(type.GetElementType(), 0) : Activator.CreateInstance(type));
+				}
+				string key = field.DeclaringType.Name + "." + field.Name;
+				if (type.IsArray && typeof(Object).IsAssignableFrom(type.GetElementType()) && inspector.TryGetValue(key, out string items))
+				{
+					string[] specs = items.Split(';');
+					Array array = Array.CreateInstance(type.GetElementType(), specs.Length);
+					for (int i = 0; i < specs.Length; i++)
+					{
+						array.SetValue(FromSpec(type.GetElementType(), null, specs[i].Trim(), owner), i);
+					}
+					field.SetValue(component, array);
 				}
 				if (!typeof(Object).IsAssignableFrom(type) || type.IsAbstract || field.GetValue(component) as Object != null)
 				{
@@ -251,22 +326,8 @@ namespace Host
 					field.SetValue(component, component.gameObject);
 					continue;
 				}
-				string key = field.DeclaringType.Name + "." + field.Name;
-				Object value;
-				if (inspector.TryGetValue(key, out string spec) && spec.StartsWith("scene ", StringComparison.Ordinal))
-				{
-					value = InScene(type, spec.Substring(6));
-				}
-				else if (inspector.TryGetValue(key, out spec))
-				{
-					bool prefab = spec.StartsWith("prefab ", StringComparison.Ordinal);
-					value = spec == "" ? null : Holder(type, field.Name, prefab ? null : owner,
-						new List<Type>(Array.ConvertAll((prefab ? spec.Substring(7) : spec).Split(','), ComponentType)), 1);
-				}
-				else
-				{
-					value = ExistingSceneScript(type) ?? Placeholder(type, field.Name, owner, depth);
-				}
+				Object value = inspector.TryGetValue(key, out string spec) ? FromSpec(type, field.Name, spec, owner)
+					: ExistingSceneScript(type) ?? Placeholder(type, field.Name, owner, depth);
 				if (value != null)
 				{
 					field.SetValue(component, value);
@@ -316,6 +377,41 @@ namespace Host
 			return null;
 		}
 
+		// The inspector table's value: nothing, an object of the loaded levels, or an object carrying the components
+		// named (under owner, or a prefab), named as given or after its first component, with the field values
+		// that follow the components; "child=COMPONENTS" is its first child, which the code takes by index.
+		Object FromSpec(Type type, string name, string spec, Transform owner)
+		{
+			if (spec == "")
+			{
+				return null;
+			}
+			if (spec.StartsWith("scene ", StringComparison.Ordinal))
+			{
+				return InScene(type, spec.Substring(6));
+			}
+			bool prefab = spec.StartsWith("prefab ", StringComparison.Ordinal);
+			string[] words = (prefab ? spec.Substring(7) : spec).Split(' ');
+			List<Type> components = new List<Type>(Array.ConvertAll(words[0].Split(','), ComponentType));
+			string child = Array.Find(words, word => word.StartsWith("child=", StringComparison.Ordinal));
+			Object made = Holder(type, name ?? components[0].Name, prefab ? null : owner, components.FindAll(c => c != typeof(Transform)), 1,
+				child == null ? null : new List<Type>(Array.ConvertAll(child.Substring(6).Split(','), ComponentType)));
+			GameObject go = made as GameObject ?? ((Component)made).gameObject;
+			for (int i = 1; i < words.Length; i++)
+			{
+				string[] pair = words[i].Split('=');
+				foreach (MonoBehaviour script in go.GetComponents<MonoBehaviour>())
+				{
+					FieldInfo field = script.GetType().GetField(pair[0]);
+					if (field != null)
+					{
+						field.SetValue(script, Convert.ChangeType(pair[1], field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+					}
+				}
+			}
+			return made;
+		}
+
 		// An object of the loaded levels by its path from a root; the component of the field's type, or the object.
 		static Object InScene(Type type, string path)
 		{
@@ -332,13 +428,17 @@ namespace Host
 
 		// An object carrying the components, with their fields filled, under owner, or a prefab where there is
 		// no owner; the component of the field's type, or the object.
-		Object Holder(Type type, string name, Transform owner, List<Type> components, int depth)
+		Object Holder(Type type, string name, Transform owner, List<Type> components, int depth, List<Type> firstChild = null)
 		{
 			GameObject go = new GameObject(name);
 			go.transform.parent = owner;
 			foreach (Type component in components)
 			{
 				go.AddComponent(component);
+			}
+			if (firstChild != null)
+			{
+				Holder(typeof(GameObject), firstChild[0].Name, go.transform, firstChild, depth);
 			}
 			foreach (MonoBehaviour each in go.GetComponents<MonoBehaviour>())
 			{

@@ -271,6 +271,7 @@ namespace StandIn
 			player.account = account;
 			player.name = name;
 			player.gold = StartGold;
+			player.mod = DefaultLook();
 
 			Town town = new Town();
 			int middleX = (int)EnumGlobalIds.g_WORLD_MAP_MAX_X / 2;
@@ -302,6 +303,21 @@ namespace StandIn
 			players[player.id] = player;
 			account.playerId = player.id;
 			return player;
+		}
+
+		/// <summary>
+		/// A new player's warcaster, in the character data the client's CharacterModDialogScript reads and
+		/// saves (single-quoted JSON, a value for every feature): chosen, as nothing gives a new look,
+		/// every feature at 0, which is the male figure with each first choice.
+		/// </summary>
+		static string DefaultLook()
+		{
+			List<string> features = new List<string>();
+			for (int feature = 0; feature < (int)CharacterModDialogScript.ModdableFeatures.ModLast; feature++)
+			{
+				features.Add("'" + feature + "':0");
+			}
+			return "{" + string.Join(",", features) + "}";
 		}
 
 		/// <summary>Mana's room: g_MANA_BASE_CAPACITY for a level 1 wizard tower in the capital, and g_MANA_MULTIPLIER_PER_TOWER_LEVEL per cent of that for each further level.</summary>

@@ -145,14 +145,25 @@ namespace UnityEngine
 	}
 
 	// Moves without collisions; the ground is never touched.
+	// No physics scene: the ground is flat, at the height the character first moved from.
 	public sealed class CharacterController : Collider
 	{
-		public bool isGrounded { get { return false; } }
+		float? ground;
+
+		public bool isGrounded { get { return ground == null || transform.position.y <= ground.Value; } }
 
 		public CollisionFlags Move(Vector3 motion)
 		{
-			transform.position += motion;
-			return CollisionFlags.None;
+			ground = ground ?? transform.position.y;
+			Vector3 position = transform.position + motion;
+			CollisionFlags flags = CollisionFlags.None;
+			if (position.y <= ground.Value)
+			{
+				position.y = ground.Value;
+				flags = CollisionFlags.Below;
+			}
+			transform.position = position;
+			return flags;
 		}
 	}
 
@@ -197,7 +208,8 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 
-		public AnimationClip clip { get; set; }
+		// The model's clip is art the repository does not hold: a blank one.
+		public AnimationClip clip { get; set; } = new AnimationClip();
 		public WrapMode wrapMode { get; set; }
 		public bool isPlaying { get { return false; } }
 

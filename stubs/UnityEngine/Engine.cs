@@ -80,11 +80,14 @@ namespace UnityEngine
 			Time.Advance(dt);
 			RunPendingStarts();
 			fixedTime += Time.deltaTime;
+			float frameTime = Time.deltaTime;
+			Time.deltaTime = Time.fixedDeltaTime;
 			while (fixedTime >= Time.fixedDeltaTime)
 			{
 				fixedTime -= Time.fixedDeltaTime;
 				CallOnAll("FixedUpdate");
 			}
+			Time.deltaTime = frameTime;
 			CallOnAll("Update");
 			RunInvokes();
 			RunCoroutines();

@@ -14,7 +14,8 @@ namespace UnityEngine
 		static readonly Stopwatch clock = Stopwatch.StartNew();
 		static float scale = 1f;
 
-		public static float deltaTime { get; private set; }
+		// Inside FixedUpdate, as in Unity, the fixed step.
+		public static float deltaTime { get; internal set; }
 		public static float time { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
 		public static int frameCount { get; private set; }
@@ -68,7 +69,19 @@ namespace UnityEngine
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
 		public static int touchCount { get { return 0; } }
 
-		public static float GetAxis(string axisName) { return 0f; }
+		// Unity's default axes: the arrow keys and WASD.
+		public static float GetAxis(string axisName)
+		{
+			if (axisName == "Horizontal")
+			{
+				return (pressed.Contains(KeyCode.RightArrow) || pressed.Contains(KeyCode.D) ? 1f : 0f) - (pressed.Contains(KeyCode.LeftArrow) || pressed.Contains(KeyCode.A) ? 1f : 0f);
+			}
+			if (axisName == "Vertical")
+			{
+				return (pressed.Contains(KeyCode.UpArrow) || pressed.Contains(KeyCode.W) ? 1f : 0f) - (pressed.Contains(KeyCode.DownArrow) || pressed.Contains(KeyCode.S) ? 1f : 0f);
+			}
+			return 0f;
+		}
 		public static bool GetKey(KeyCode key) { return pressed.Contains(key); }
 		public static bool GetKey(string name) { return false; }
 		public static bool GetKeyDown(KeyCode key) { return pressed.Contains(key); }

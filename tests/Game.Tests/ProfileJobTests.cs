@@ -133,6 +133,61 @@ public class ProfileJobTests : JobTest
 	}
 
 	[Fact]
+	public void TheBuildingInfoButtonShowsAndHidesTheLevelLabels()
+	{
+		Registered("vic@example.org");
+		LogIn("vic@example.org");
+
+		Run("click BuildingBoxInfoChanger");
+		Assert.Equal("True", Run("field _3dGuiPanel/buildingInfoBox(Clone)/levelParent Transform.gameObject.activeSelf"));
+		Assert.Equal("levelLabel: 1", Run("show _3dGuiPanel/buildingInfoBox(Clone)/levelLabel"));
+
+		Run("click BuildingBoxInfoChanger");
+		Assert.Equal("False", Run("field _3dGuiPanel/buildingInfoBox(Clone)/levelParent Transform.gameObject.activeSelf"));
+		Assert.Equal(0, PlayerPrefs.GetInt("buildingInfoStatus"));
+	}
+
+	void OpenWizardTower()
+	{
+		Run("send BuildingSite0 OnObjectClicked");
+		RunUntil(() => Run("tree heroGridItem").Contains("HeroDetailsElement"));
+	}
+
+	[Fact]
+	public void MyWarcastersLookIsSavedAndShownAgain()
+	{
+		Registered("wes@example.org");
+		LogIn("wes@example.org");
+		OpenWizardTower();
+
+		Run("click heroGridItem/1/ButtonInitScript");
+		RunUntil(() => Run("show modificationDialog(Clone)/charNameLabel") == "charNameLabel: " + Me().name);
+		Run("send modificationDialog(Clone) FemalePressed", "send modificationDialog(Clone) CloseDialog");
+		RunUntilAnswered();
+		Assert.Contains("'21':1", Me().mod);
+
+		Run("click heroGridItem/1/ButtonInitScript");
+		RunUntil(() => Run("field modificationDialog(Clone) CharacterModDialogScript.maleSelected") == "False");
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void MyWarcasterWalksWhereTheStickPoints()
+	{
+		Registered("xia@example.org");
+		LogIn("xia@example.org");
+		OpenWizardTower();
+
+		Run("click heroGridItem/2/ButtonInitScript");
+		RunUntil(() => GameEngine.warcasterUnderControl);
+		Run("key UpArrow 0.5");
+
+		Assert.NotNull(Script<GameEngine>("GameEngine(Clone)").joystickInstance);
+		Assert.True(Script<CasterController>("warcater_walkablePrefab(Clone)").transform.position.z > 1f);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void TheDebugPanelShowsTheLatencyAndTheErrors()
 	{
 		InTownAs("uma@example.org");
