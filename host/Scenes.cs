@@ -20,8 +20,9 @@ namespace Host
 			public string[] scripts;
 			/// <summary>False for a dialog the scene holds hidden until the code opens it.</summary>
 			public bool active = true;
-			/// <summary>More than one: that many objects, numbered from 0 after the name.</summary>
+			/// <summary>More than one: that many objects, numbered from first after the name.</summary>
 			public int count = 1;
+			public int first;
 
 			public SceneObject(string name, string tag, params string[] scripts)
 			{
@@ -53,13 +54,25 @@ namespace Host
 				new SceneObject("Village", "Village"),
 				new SceneObject("BoundariesWalk", "BoundariesWalk"),
 				new SceneObject("BoundariesScout", "BoundariesScout"),
-				// The town's building sites, one a block id; chosen: 46, as the highest slot the client names is 45.
-				new SceneObject(BuildingSite, "BuildingArea", "BuildingBehavior") { count = 46 },
+				// The town's building sites, one a block id; chosen: 46, as the highest slot the client names is 45. The
+				// walls' and the builders house's sites take their own clicks.
+				new SceneObject(BuildingSite + "0", "BuildingArea", "BuildingBehavior"),
+				new SceneObject(BuildingSite + "1", "BuildingArea", "BuildingBehavior", "WallClickDetection", "WallSlotDetails"),
+				new SceneObject(BuildingSite + "2", "BuildingArea", "BuildingBehavior", "BHClickDetection", "BuildersHouseSlotDetails"),
+				new SceneObject(BuildingSite, "BuildingArea", "BuildingBehavior") { first = 3, count = 43 },
 				new SceneObject("OpenSettingsDialogButton", "Untagged", "OpenSettingsDialogButton"),
 				new SceneObject("LogoutOSD", "Untagged", "LogoutOSD"),
 				new SceneObject("TownTitleOSD", "Untagged", "TownTitleOSD"),
 				new SceneObject("GUIIntroDialogOSD", "Untagged", "GUIIntroDialogOSD"),
 				new SceneObject("BuildingBoxInfoChanger", "Untagged", "BuildingBoxInfoChanger"),
+				new SceneObject("UI Root/topRightPanel/ResourcesOSD", "Untagged", "ResourcesOSDScript"),
+				new SceneObject("UI Root/topRightPanel/ResourceDetails", "Untagged", "ResourceDetailScript"),
+				new SceneObject("UI Root/topRightPanel/ResourceExtraDetails", "Untagged", "ResourceExtraDetailsScript"),
+				new SceneObject("UI Root/topLeftPanel/GlobalResourceOSD", "Untagged", "GlobalResourceOSD"),
+				new SceneObject("UI Root/topLeftPanel/TopLeftHintsDialog", "Untagged", "TopLeftHintsDialog"),
+				new SceneObject("UI Root/topLeftPanel/PurchaseScrollDownOSD", "Untagged", "PurchaseScrollDownOSD"),
+				new SceneObject("UI Root/topLeftPanel/GlobalCountDownOSD", "Untagged", "GlobalCountDownOSD"),
+				new SceneObject("CountdownOSD", "Untagged", "CountdownOSD"),
 			},
 			new[] { new SceneObject("WorldMapEngine", "Untagged", "WorldMapEngine") },
 		};
@@ -119,6 +132,20 @@ namespace Host
 			{ "BaseBuildingDialogScriptV2.actionGrid", "UIPanel,UIDraggablePanel" },
 			{ "BaseBuildingDialogScriptV2.benefitNumberLabel", "UILabel,UIFontStyle" },
 			{ "BaseBuildingDialogScriptV2.buildingCostElement", "UpgradeDialogScript" },
+			{ "ResourceExtraDetailsScript.buildingGrid", "UIGrid" },
+			{ "CountdownOSD.buildingPrefab", "prefab HeroMoveCountdown" },
+			{ "CountdownOSD.traningPrefab", "prefab HeroMoveCountdown" },
+			{ "CountdownOSD.castingPrefab", "prefab SpellCastCountdown" },
+			{ "BuildersHouseSlotDetails.buildinDetailsPrefab", "prefab NewBuildingDialogScript" },
+			{ "NewBuildingDialogScript.buildingDetailsElement", "UpgradeDialogScript" },
+			// The HUD's parts that find each other beside them at run time.
+			{ "ResourcesOSDScript.details", "" },
+			{ "ResourcesOSDScript.extraDetails", "" },
+			{ "GlobalResourceOSD.hintsDialog", "" },
+			{ "GlobalResourceOSD.purchaseDialog", "" },
+			{ "PurchaseScrollDownOSD.countdownObject", "" },
+			{ "GlobalCountDownOSD.purchaseDialog", "scene UI Root/topLeftPanel/PurchaseScrollDownOSD" },
+			{ "PurchaseScrollDownOSD.purchaseListItem", "prefab PurchaseListItemScript child=Moonstone_1 child=Moonstone_2 child=Moonstone_3" },
 			{ "WizardTowerDetails.modifyCharButtonPrefab", "prefab HeroDetailsElement child=ButtonInitScript,UIButton,BoxCollider" },
 			{ "WizardTowerDetails.modificationDialog", "prefab CharacterModDialogScript,SubDialog" },
 			{ "CharacterModDialogScript.warcaster_palacePrefab", "prefab WarcasterPalaceScript" },
@@ -134,12 +161,11 @@ namespace Host
 			{ "WizardTowerDetails.walkCharButtonPrefab", "prefab HeroDetailsElement child=ButtonInitScript,UIButton,BoxCollider" },
 			{ "TownGameServer._3dGuiPanel", "UIPanel" },
 			{ "BuildingBehavior.scoutTarget", "" },
+			{ "BuildingDetails.myBuildingSlot", "" },
 			{ "BuildingBehavior.scoutTargetPrefab", "prefab ScoutTargetRotate" },
 			{ "LandscapeController.buildingInfoBox", "prefab BuildingInfoBox" },
 			{ "LandscapeBuildings.emptyBuilding", "prefab EmptySlotDetails" },
 			{ "LandscapeBuildings.constructingPrefab", "prefab NewBuildingDetails" },
-			{ "LandscapeBuildings.emptyBuildersHouse", "prefab BuildersHouseSlotDetails" },
-			{ "LandscapeBuildings.emptyWall", "prefab WallSlotDetails" },
 			{ "LandscapeBuildings.wallConstructing", "prefab Transform; prefab Transform; prefab Transform" },
 			// One prefab a building type, as the type's details script tells them apart.
 			{
@@ -189,34 +215,44 @@ namespace Host
 		{
 			List<GameObject> made = new List<GameObject>();
 			List<SceneObject> entries = new List<SceneObject>();
-			foreach (SceneObject entry in levels[index])
+			// The roots first, their inspector fields filled; then the children, under the roots' objects
+			// where the code looks for them.
+			foreach (bool children in new[] { false, true })
 			{
-				for (int n = 0; n < entry.count; n++)
+				int first = made.Count;
+				foreach (SceneObject entry in levels[index])
 				{
-					// A child the code finds by name: its parent's path, then its name.
 					int slash = entry.name.LastIndexOf('/');
-					GameObject go = new GameObject((entry.count > 1 ? entry.name + n : entry.name).Substring(slash + 1));
-					if (slash > 0)
+					for (int n = 0; n < entry.count && slash > 0 == children; n++)
 					{
-						go.transform.parent = made.Find(other => other.name == entry.name.Substring(0, slash)).transform;
+						GameObject go = new GameObject((entry.count > 1 ? entry.name + (entry.first + n) : entry.name).Substring(slash + 1));
+						if (children)
+						{
+							string[] path = entry.name.Substring(0, slash).Split(new[] { '/' }, 2);
+							Transform parent = made.Find(other => other.name == path[0]).transform;
+							go.transform.parent = path.Length > 1 ? parent.Find(path[1]) : parent;
+						}
+						go.tag = entry.tag;
+						foreach (string script in entry.scripts)
+						{
+							go.AddComponent(ComponentType(script));
+						}
+						made.Add(go);
+						entries.Add(entry);
 					}
-					go.tag = entry.tag;
-					foreach (string script in entry.scripts)
+				}
+				for (int i = first; i < made.Count; i++)
+				{
+					foreach (MonoBehaviour script in made[i].GetComponents<MonoBehaviour>())
 					{
-						go.AddComponent(ComponentType(script));
+						SetInspectorValues(script);
+						FillFields(script, made[i].transform, 0);
+						SetPlaceholderValues(script);
 					}
-					made.Add(go);
-					entries.Add(entry);
 				}
 			}
 			for (int i = 0; i < made.Count; i++)
 			{
-				foreach (MonoBehaviour script in made[i].GetComponents<MonoBehaviour>())
-				{
-					SetInspectorValues(script);
-					FillFields(script, made[i].transform, 0);
-					SetPlaceholderValues(script);
-				}
 				made[i].SetActive(entries[i].active);
 			}
 		}
@@ -379,7 +415,8 @@ namespace Host
 
 		// The inspector table's value: nothing, an object of the loaded levels, or an object carrying the components
 		// named (under owner, or a prefab), named as given or after its first component, with the field values
-		// that follow the components; "child=COMPONENTS" is its first child, which the code takes by index.
+		// that follow the components; each "child=COMPONENTS" (or "child=NAME", an empty object) is one of its first
+		// children, which the code takes by index or by name.
 		Object FromSpec(Type type, string name, string spec, Transform owner)
 		{
 			if (spec == "")
@@ -393,9 +430,8 @@ namespace Host
 			bool prefab = spec.StartsWith("prefab ", StringComparison.Ordinal);
 			string[] words = (prefab ? spec.Substring(7) : spec).Split(' ');
 			List<Type> components = new List<Type>(Array.ConvertAll(words[0].Split(','), ComponentType));
-			string child = Array.Find(words, word => word.StartsWith("child=", StringComparison.Ordinal));
-			Object made = Holder(type, name ?? components[0].Name, prefab ? null : owner, components.FindAll(c => c != typeof(Transform)), 1,
-				child == null ? null : new List<Type>(Array.ConvertAll(child.Substring(6).Split(','), ComponentType)));
+			string[] children = Array.ConvertAll(Array.FindAll(words, word => word.StartsWith("child=", StringComparison.Ordinal)), word => word.Substring(6));
+			Object made = Holder(type, name ?? components[0].Name, prefab ? null : owner, components.FindAll(c => c != typeof(Transform)), 1, children);
 			GameObject go = made as GameObject ?? ((Component)made).gameObject;
 			for (int i = 1; i < words.Length; i++)
 			{
@@ -428,7 +464,7 @@ namespace Host
 
 		// An object carrying the components, with their fields filled, under owner, or a prefab where there is
 		// no owner; the component of the field's type, or the object.
-		Object Holder(Type type, string name, Transform owner, List<Type> components, int depth, List<Type> firstChild = null)
+		Object Holder(Type type, string name, Transform owner, List<Type> components, int depth, string[] children = null)
 		{
 			GameObject go = new GameObject(name);
 			go.transform.parent = owner;
@@ -436,9 +472,12 @@ namespace Host
 			{
 				go.AddComponent(component);
 			}
-			if (firstChild != null)
+			foreach (string child in children ?? new string[0])
 			{
-				Holder(typeof(GameObject), firstChild[0].Name, go.transform, firstChild, depth);
+				string first = child.Split(',')[0];
+				bool named = game.GetType(first) == null && typeof(Object).Assembly.GetType("UnityEngine." + first) == null;
+				Holder(typeof(GameObject), first, go.transform,
+					named ? new List<Type>() : new List<Type>(Array.ConvertAll(child.Split(','), ComponentType)), depth);
 			}
 			foreach (MonoBehaviour each in go.GetComponents<MonoBehaviour>())
 			{

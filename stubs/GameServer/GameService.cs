@@ -115,6 +115,14 @@ namespace StandIn
 						reply = body.Length < 8 ? Error(InvalidRequest) : TownRequest((EnumMessageIds)id,
 							BinaryPrimitives.ReadUInt16BigEndian(body.AsSpan(4)), BinaryPrimitives.ReadUInt16BigEndian(body.AsSpan(6)));
 						break;
+					case EnumMessageIds.MSG_TOWN_BUILDING_MODIFY:
+						reply = body.Length < 12 ? Error(InvalidRequest) : Build(player, BinaryPrimitives.ReadUInt16BigEndian(body.AsSpan(4)),
+							BinaryPrimitives.ReadUInt16BigEndian(body.AsSpan(6)), body[8], body[9], body[10], body[11]);
+						break;
+					case EnumMessageIds.MSG_TOWN_SETTING_SET:
+						reply = body.Length < 10 ? Error(InvalidRequest) : TownSetting(player, BinaryPrimitives.ReadUInt16BigEndian(body.AsSpan(4)),
+							BinaryPrimitives.ReadUInt16BigEndian(body.AsSpan(6)), body[8], body[9]);
+						break;
 					case EnumMessageIds.MSG_HERO_LIST_GET:
 						// Heroes come with the hero jobs: a player has none until then.
 						reply = new ReplyWriter((ushort)EnumMessageIds.MSG_HERO_LIST_GET_RESP, 0).U8(0).Pad(1).ToArray();
@@ -172,8 +180,8 @@ namespace StandIn
 				.U32(world.Mana(player))
 				.U16(World.ManaDelta).Pad(2)
 				.U32(world.ManaMax(player))
-				// Virtual money and moonstones: nothing was bought.
-				.U32(0)
+				// The moonstones to spend; none came from the web or Android stores, where nothing was bought.
+				.U32(player.virtualMoney)
 				.U16(0)
 				.U16(0)
 				.ToArray();
@@ -212,6 +220,10 @@ namespace StandIn
 		byte[] TownRequest(EnumMessageIds id, ushort x, ushort y)
 		{
 			Town town = world.TownAt(x, y);
+			if (town != null)
+			{
+				town.Settle(world.Ticks());
+			}
 			switch (id)
 			{
 				case EnumMessageIds.MSG_TOWN_DATA_GET:
@@ -271,16 +283,223 @@ namespace StandIn
 		/// <summary>TownBuildingsGetMessage's layout: the slots that hold a building, 8 bytes each.</summary>
 		static byte[] TownBuildings(ushort x, ushort y, Town town)
 		{
+			List<BuildingRecord> records = town == null ? new List<BuildingRecord>() : town.BuildingRecords();
 			ReplyWriter reply = new ReplyWriter((ushort)EnumMessageIds.MSG_TOWN_BUILDINGS_GET_RESP, town == null ? NoTown : (ushort)0)
-				.U16(x).U16(y).U16(town == null ? 0 : town.buildings.Count);
-			if (town != null)
+				.U16(x).U16(y).U16(records.Count);
+			foreach (BuildingRecord record in records)
 			{
-				foreach (Building building in town.buildings)
-				{
-					reply.U8(building.slot).U8(building.type).U8(building.level).U8(building.status).U32(building.timeToReady);
-				}
+				reply.U8(record.slot).U8(record.type).U8(record.level).U8(record.status).U32(record.timeToReady);
 			}
 			return reply.ToArray();
+		}
+
+		/// <summary>
+		/// TownDetailsSetMessage: an order to build one level up or down (mode 0 now, with nothing else
+		/// under way; mode 2 after the orders waiting), or to finish the order under way on the slot at
+		/// once (mode 1). The rules are the client's: the costs and times of its ConstructionCosts
+		/// table (times divided by the time scale), the food against what the farms leave (food_delta),
+		/// less 2 per cent for each level of the builders house, the maximum level of SharedConstantsBuildingCountMax, a place in the queue for the moonstones
+		/// of g_BUILDING_QUEUE_n_COST by the orders already there (at most g_TOWN_CONSTRUCTION_QUEUE_MAX
+		/// waiting), and finishing at once for CommonUtils.CalculateInstaBuildCost of the time left.
+		/// Chosen where the client says nothing: an order is paid when it is given; taking a level down
+		/// costs nothing and takes as long as building that level did; food counts once a level stands.
+		/// </summary>
+		byte[] Build(Player player, ushort x, ushort y, byte slot, byte type, byte level, byte mode)
+		{
+			Town town = world.TownAt(x, y);
+			uint now = world.Ticks();
+			ushort error = 0;
+			uint readyAt = 0;
+			if (town == null)
+			{
+				error = NoTown;
+			}
+			else if (town.owner != player)
+			{
+				error = (ushort)EnumErrorIds.g_ERROR_TOWN_PLAYER_NOT_OWNER;
+			}
+			else if (slot >= (int)EnumGlobalIds.g_TOWN_SLOT_MAX)
+			{
+				error = (ushort)EnumErrorIds.g_ERROR_TOWN_SLOT_OUT_OF_RANGE;
+			}
+			else
+			{
+				town.Settle(now);
+				error = mode == 1 ? FinishNow(player, town, slot, now) : Order(player, town, slot, type, level, mode, now, out readyAt);
+			}
+			return new ReplyWriter((ushort)EnumMessageIds.MSG_TOWN_BUILDING_MODIFY_RESP, error).U16(x).U16(y).U8(slot).Pad(1)
+				.U32(readyAt).U8(type).U8(level).U8(mode).Pad(1).ToArray();
+		}
+
+		ushort Order(Player player, Town town, byte slot, byte type, byte level, byte mode, uint now, out uint readyAt)
+		{
+			readyAt = 0;
+			int planned = town.PlannedLevel(slot);
+			Building standing = town.At(slot);
+			int waiting = town.constructions.Count;
+			if (mode != 0 && mode != 2)
+			{
+				return (ushort)EnumErrorIds.g_ERROR_TOWN_BUILD_MODE_UNKNOWN;
+			}
+			if (type == (byte)EnumBuildingIds.g_TOWN_BUILDING_FREE || type >= (byte)EnumBuildingIds.g_TOWN_BUILDING_TYPE_MAX)
+			{
+				return (ushort)EnumErrorIds.g_ERROR_TOWN_BUILD_TYPE_UNKNOWN;
+			}
+			if ((standing != null && standing.type != type) || town.constructions.Exists(order => order.slot == slot && order.type != type))
+			{
+				return (ushort)EnumErrorIds.g_ERROR_TOWN_BUILD_SLOT_MISMATCH;
+			}
+			if (level != planned + 1 && level != planned - 1)
+			{
+				return (ushort)EnumErrorIds.g_ERROR_TOWN_BUILD_LEVEL_MISMATCH;
+			}
+			bool up = level > planned;
+			if (up && level > MaxLevel(type))
+			{
+				return (ushort)EnumErrorIds.g_ERROR_TOWN_BUILD_MAX_LEVEL;
+			}
+			if (mode == 0 && waiting > 0)
+			{
+				return (ushort)EnumErrorIds.g_ERROR_TOWN_BUILD_IN_PROGRESS;
+			}
+			if (mode == 2 && waiting > (int)EnumGlobalIds.g_TOWN_CONSTRUCTION_QUEUE_MAX)
+			{
+				return (ushort)EnumErrorIds.g_ERROR_TOWN_CONSTRUCTION_QUEUE_FULL;
+			}
+			uint place = mode == 2 ? QueueCost(waiting) : 0;
+			if (place > player.virtualMoney)
+			{
+				return (ushort)EnumErrorIds.g_ERROR_NO_VIRTUAL_MONEY;
+			}
+			ConstructionCosts.BuildingCost cost = BuildingCost(type, up ? level : planned);
+			if (up)
+			{
+				town.SettleResources(now);
+				if (cost.cost_gold > player.gold)
+				{
+					return (ushort)EnumErrorIds.g_ERROR_PLAYER_NOT_ENOUGH_GOLD;
+				}
+				if (cost.cost_iron > town.iron || cost.cost_lumber > town.lumber || cost.cost_stone > town.stone)
+				{
+					return (ushort)EnumErrorIds.g_ERROR_TOWN_NO_RESOURCES;
+				}
+				if (cost.cost_food > 0 && cost.cost_food > town.FoodLeft())
+				{
+					return (ushort)EnumErrorIds.g_ERROR_TOWN_NO_FOOD;
+				}
+				player.gold -= cost.cost_gold;
+				town.iron -= cost.cost_iron;
+				town.lumber -= cost.cost_lumber;
+				town.stone -= cost.cost_stone;
+			}
+			player.virtualMoney -= place;
+			Construction order = new Construction { slot = slot, type = type, targetLevel = level, up = up };
+			// Each level of the builders house takes 2 per cent off the time, as the client shows it.
+			uint time = (uint)Math.Round(cost.time_to_ready * (100 - 2 * town.Level(EnumBuildingIds.g_TOWN_BUILDING_BUILDERS_HOUSE)) / 100.0);
+			order.duration = Math.Max(1, time / world.timeScale);
+			order.readyAt = (waiting > 0 ? town.constructions[waiting - 1].readyAt : now) + order.duration;
+			town.constructions.Add(order);
+			readyAt = order.readyAt;
+			return 0;
+		}
+
+		/// <summary>Finishes the order under way on the slot now; the orders after it move up.</summary>
+		ushort FinishNow(Player player, Town town, byte slot, uint now)
+		{
+			if (town.constructions.Count == 0 || town.constructions[0].slot != slot)
+			{
+				return (ushort)EnumErrorIds.g_ERROR_TOWN_BUILD_INSTANT_NOT_POSSIBLE;
+			}
+			uint price = CommonUtils.CalculateInstaBuildCost((int)(town.constructions[0].readyAt - now));
+			if (price > player.virtualMoney)
+			{
+				return (ushort)EnumErrorIds.g_ERROR_NO_VIRTUAL_MONEY;
+			}
+			player.virtualMoney -= price;
+			uint at = now;
+			foreach (Construction order in town.constructions)
+			{
+				order.readyAt = order == town.constructions[0] ? now : at + order.duration;
+				at = order.readyAt;
+			}
+			town.Settle(now);
+			return 0;
+		}
+
+		/// <summary>The moonstones for a place in the queue behind the orders already there.</summary>
+		static uint QueueCost(int orders)
+		{
+			switch (orders)
+			{
+				case 1:
+					return (uint)EnumGlobalIds.g_BUILDING_QUEUE_1_COST;
+				case 2:
+					return (uint)EnumGlobalIds.g_BUILDING_QUEUE_2_COST;
+				case 3:
+					return (uint)EnumGlobalIds.g_BUILDING_QUEUE_3_COST;
+				default:
+					return (uint)EnumGlobalIds.g_BUILDING_QUEUE_4_COST;
+			}
+		}
+
+		/// <summary>The cost of building a type to a level, as the client's ConstructionCosts reckons it from the shared table.</summary>
+		static ConstructionCosts.BuildingCost BuildingCost(int type, int level)
+		{
+			ushort[,] table = new SharedConstantsBuildingCosts().BuildingCosts;
+			ConstructionCosts.BuildingCost cost = new ConstructionCosts.BuildingCost();
+			cost.type = table[type, 0];
+			cost.cost_pow = table[type, 1] / 100.0f;
+			cost.time_pow = table[type, 2] / 100.0f;
+			cost.maint_multpl = table[type, 3] / 100.0f;
+			cost.time_to_ready = table[type, 4];
+			cost.cost_gold = table[type, 5];
+			cost.init_cost_food = table[type, 6] / 100.0f;
+			cost.cost_iron = table[type, 7];
+			cost.cost_lumber = table[type, 8];
+			cost.cost_stone = table[type, 9];
+			cost.MultiplyByLevels((ushort)level, 0);
+			return cost;
+		}
+
+		static int MaxLevel(int type)
+		{
+			ushort[,] table = new SharedConstantsBuildingCountMax().BuildingCountMax;
+			for (int i = 0; i < table.GetLength(0); i++)
+			{
+				if (table[i, 0] == type)
+				{
+					return table[i, 2];
+				}
+			}
+			return 50;
+		}
+
+		/// <summary>TownSettingSetMessage: the evade limit (setting 0) or the reinforcement policy (1) of the player's own town.</summary>
+		byte[] TownSetting(Player player, ushort x, ushort y, byte setting, byte value)
+		{
+			Town town = world.TownAt(x, y);
+			ushort error = 0;
+			if (town == null)
+			{
+				error = NoTown;
+			}
+			else if (town.owner != player)
+			{
+				error = (ushort)EnumErrorIds.g_ERROR_TOWN_PLAYER_NOT_OWNER;
+			}
+			else if (setting == 0)
+			{
+				town.defenceLimit = value;
+			}
+			else if (setting == 1)
+			{
+				town.reinforcements = value;
+			}
+			else
+			{
+				error = (ushort)EnumErrorIds.g_ERROR_TOWN_INVALID_SETTING;
+			}
+			return new ReplyWriter((ushort)EnumMessageIds.MSG_TOWN_SETTING_SET_RESP, error).U8(setting).U8(value).ToArray();
 		}
 
 		/// <summary>PlayerMissionStatusMessage's layout: each path's current mission; no shared missions run.</summary>
@@ -474,6 +693,11 @@ namespace StandIn
 					reply["oname"] = new List<object>();
 					reply["name"] = new List<object>();
 					break;
+				case "vpg":
+					// The moonstone packs on sale: a short list, chosen, as nothing in the client names them.
+					reply["key"] = "stand-in";
+					reply["list"] = new List<object> { Pack("moonstones_50", 50, 499), Pack("moonstones_120", 120, 999), Pack("moonstones_300", 300, 1999) };
+					break;
 				case "rig":
 					// No report exists, so none of those asked for is found.
 					reply["uid"] = player.id;
@@ -484,6 +708,16 @@ namespace StandIn
 					break;
 			}
 			return JsonReply(req, reply, player);
+		}
+
+		static Dictionary<string, object> Pack(string productId, int amount, int priceInCents)
+		{
+			Dictionary<string, object> pack = new Dictionary<string, object>();
+			pack["pid"] = productId;
+			pack["amo"] = amount;
+			pack["typ"] = (int)EnumPurchaseType.g_PURCHASE_TYPE_MOONSTONE;
+			pack["cen"] = priceInCents;
+			return pack;
 		}
 
 		/// <summary>TownInfoJSONMessage: the name and owner of each town asked for by its coordinates, in parallel arrays.</summary>

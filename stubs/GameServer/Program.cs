@@ -1,7 +1,8 @@
 // Stand-in for the game's login server and game server (not rebuilt): starts both on 127.0.0.1 until
 // Ctrl+C. Options: --login-port N (default 3000, the client's ServerConnector.loginServerPort) and
 // --game-port N (default 3001, the port the login server gives the client); 0 takes a free port.
-// --min-client-version MAJOR.MINOR.BUILD (default 1.0.0, the shipped client's) is the oldest client it takes.
+// --min-client-version MAJOR.MINOR.BUILD (default 1.0.0, the shipped client's) is the oldest client it takes;
+// --towns N (default 1) is how many towns a new player gets; --time-scale N (default 1) divides building times.
 using System;
 using System.Threading;
 
@@ -28,9 +29,17 @@ namespace StandIn
 				{
 					server.MinClientVersion = Array.ConvertAll(args[i + 1].Split('.'), int.Parse);
 				}
+				else if (i + 1 < args.Length && args[i] == "--towns")
+				{
+					server.World.newPlayerTowns = int.Parse(args[i + 1]);
+				}
+				else if (i + 1 < args.Length && args[i] == "--time-scale")
+				{
+					server.World.timeScale = uint.Parse(args[i + 1]);
+				}
 				else
 				{
-					Console.Error.WriteLine("usage: GameServer [--login-port N] [--game-port N] [--min-client-version MAJOR.MINOR.BUILD]");
+					Console.Error.WriteLine("usage: GameServer [--login-port N] [--game-port N] [--min-client-version MAJOR.MINOR.BUILD] [--towns N] [--time-scale N]");
 					return 2;
 				}
 			}

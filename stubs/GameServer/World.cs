@@ -38,6 +38,8 @@ namespace StandIn
 		public string mod = string.Empty;
 		public ushort coalitionId = (ushort)EnumGlobalIds.g_ALLIANCE_NONE;
 		public uint gold;
+		/// <summary>Moonstones, the client's virtual money.</summary>
+		public uint virtualMoney;
 		public double mana;
 		public uint manaAt;
 		public Town capital;
@@ -47,6 +49,25 @@ namespace StandIn
 	}
 
 	public class Building
+	{
+		public byte slot;
+		public byte type;
+		public byte level;
+	}
+
+	/// <summary>An order for one slot's building, one level up or down, ready at readyAt.</summary>
+	public class Construction
+	{
+		public byte slot;
+		public byte type;
+		public byte targetLevel;
+		public bool up;
+		public uint duration;
+		public uint readyAt;
+	}
+
+	/// <summary>One record of the client's TownBuildingsGetMessage.</summary>
+	public struct BuildingRecord
 	{
 		public byte slot;
 		public byte type;
@@ -67,6 +88,8 @@ namespace StandIn
 		public byte defenceLimit = (byte)EnumTownSettingDefendLimitIds.g_TSETTING_DEFEND_ALWAYS;
 		public byte reinforcements = (byte)EnumTownSettingReinforcementIds.g_TSETTING_REINFORCEMENTS_ALLOW_ALL;
 		public readonly List<Building> buildings = new List<Building>();
+		/// <summary>The building orders in turn: the first is under way, the others wait for it.</summary>
+		public readonly List<Construction> constructions = new List<Construction>();
 		/// <summary>Iron, lumber and stone as they stood at tick resourcesAt.</summary>
 		public double iron;
 		public double lumber;
@@ -148,6 +171,85 @@ namespace StandIn
 			double amount = stored + Production(producer) * (now - resourcesAt) / 3600.0;
 			return (uint)Math.Min(Math.Floor(amount), StorageMax());
 		}
+
+		/// <summary>Counts the resources up to tick at, so that a change of production or a payment starts from there.</summary>
+		public void SettleResources(uint at)
+		{
+			iron = Amount(iron, EnumBuildingIds.g_TOWN_BUILDING_IRON, at);
+			lumber = Amount(lumber, EnumBuildingIds.g_TOWN_BUILDING_LUMBER, at);
+			stone = Amount(stone, EnumBuildingIds.g_TOWN_BUILDING_STONE, at);
+			resourcesAt = at;
+		}
+
+		public Building At(int slot)
+		{
+			return buildings.Find(building => building.slot == slot);
+		}
+
+		/// <summary>The level the slot's building will stand at when the orders for it are done.</summary>
+		public int PlannedLevel(int slot)
+		{
+			Building building = At(slot);
+			int level = building == null ? 0 : building.level;
+			foreach (Construction order in constructions)
+			{
+				if (order.slot == slot)
+				{
+					level = order.targetLevel;
+				}
+			}
+			return level;
+		}
+
+		/// <summary>Completes the orders whose time has come, each at its own tick; a building taken down to level 0 is gone.</summary>
+		public void Settle(uint now)
+		{
+			while (constructions.Count > 0 && constructions[0].readyAt <= now)
+			{
+				Construction done = constructions[0];
+				SettleResources(done.readyAt);
+				constructions.RemoveAt(0);
+				Building building = At(done.slot);
+				if (building == null)
+				{
+					building = new Building { slot = done.slot, type = done.type };
+					buildings.Add(building);
+				}
+				building.level = done.targetLevel;
+				if (building.level == 0)
+				{
+					buildings.Remove(building);
+				}
+			}
+		}
+
+		/// <summary>
+		/// The buildings as the client reads them: each slot at its level, with the order under way on it
+		/// (status 1 up, 2 down, and its ready tick; a new building at level 0); then each waiting order
+		/// at its target level (status 3 up, 4 down).
+		/// </summary>
+		public List<BuildingRecord> BuildingRecords()
+		{
+			List<BuildingRecord> records = new List<BuildingRecord>();
+			Construction current = constructions.Count > 0 ? constructions[0] : null;
+			foreach (Building building in buildings)
+			{
+				bool busy = current != null && current.slot == building.slot;
+				records.Add(new BuildingRecord { slot = building.slot, type = building.type, level = building.level,
+					status = (byte)(busy ? (current.up ? 1 : 2) : 0), timeToReady = busy ? current.readyAt : 0 });
+			}
+			if (current != null && At(current.slot) == null)
+			{
+				records.Add(new BuildingRecord { slot = current.slot, type = current.type, level = 0, status = 1, timeToReady = current.readyAt });
+			}
+			for (int i = 1; i < constructions.Count; i++)
+			{
+				Construction order = constructions[i];
+				records.Add(new BuildingRecord { slot = order.slot, type = order.type, level = order.targetLevel,
+					status = (byte)(order.up ? 3 : 4), timeToReady = order.readyAt });
+			}
+			return records;
+		}
 	}
 
 	public class GameCookie
@@ -165,6 +267,12 @@ namespace StandIn
 
 		/// <summary>Gold and mana a new player starts with, and mana's growth an hour (chosen: no table gives them).</summary>
 		public const uint StartGold = 1000;
+		/// <summary>Moonstones a new player starts with, so that spending them can be tried (chosen: purchases answer unpaid here).</summary>
+		public const uint StartMoonstones = 50;
+		/// <summary>How many towns a new player gets (the first is the capital); the stand-in's --towns option.</summary>
+		public int newPlayerTowns = 1;
+		/// <summary>Building times are divided by it; the stand-in's --time-scale option.</summary>
+		public uint timeScale = 1;
 		public const int ManaDelta = (int)EnumGlobalIds.g_MANA_BASE_CAPACITY / 10;
 
 		readonly DateTime started = DateTime.UtcNow;
@@ -261,8 +369,9 @@ namespace StandIn
 		/// slot (g_SLOT_WIZARD_TOWER), and no other building: the builders house in slot 2 is the
 		/// first the player builds, as the town view lets only slots 0 and 2 be used until it stands.
 		/// Iron, lumber and stone start full at the base storage (no warehouse), and grow by the base
-		/// production; the player starts with StartGold gold, no moonstones or virtual money, and full
-		/// mana (g_MANA_BASE_CAPACITY for a level 1 tower).
+		/// production; the player starts with StartGold gold, StartMoonstones moonstones, and full
+		/// mana (g_MANA_BASE_CAPACITY for a level 1 tower). Further towns (newPlayerTowns) are made the
+		/// same way, next on the grid.
 		/// </summary>
 		public Player NewPlayer(Account account, string name)
 		{
@@ -271,8 +380,22 @@ namespace StandIn
 			player.account = account;
 			player.name = name;
 			player.gold = StartGold;
+			player.virtualMoney = StartMoonstones;
 			player.mod = DefaultLook();
+			for (int i = 0; i < newPlayerTowns; i++)
+			{
+				player.towns.Add(NewTown(player, name));
+			}
+			player.capital = player.towns[0];
+			player.mana = ManaMax(player);
+			player.manaAt = Ticks();
+			players[player.id] = player;
+			account.playerId = player.id;
+			return player;
+		}
 
+		Town NewTown(Player player, string name)
+		{
 			Town town = new Town();
 			int middleX = (int)EnumGlobalIds.g_WORLD_MAP_MAX_X / 2;
 			int middleY = (int)EnumGlobalIds.g_WORLD_MAP_MAX_Y / 2;
@@ -295,14 +418,7 @@ namespace StandIn
 			town.resourcesAt = Ticks();
 			town.iron = town.lumber = town.stone = town.StorageMax();
 			towns[town.x * (int)EnumGlobalIds.g_WORLD_MAP_MAX_Y + town.y] = town;
-
-			player.capital = town;
-			player.towns.Add(town);
-			player.mana = ManaMax(player);
-			player.manaAt = Ticks();
-			players[player.id] = player;
-			account.playerId = player.id;
-			return player;
+			return town;
 		}
 
 		/// <summary>
