@@ -56,10 +56,11 @@ namespace Host
 				new SceneObject("BoundariesScout", "BoundariesScout"),
 				// The town's building sites, one a block id; chosen: 46, as the highest slot the client names is 45. The
 				// walls' and the builders house's sites take their own clicks.
-				new SceneObject(BuildingSite + "0", "BuildingArea", "BuildingBehavior"),
-				new SceneObject(BuildingSite + "1", "BuildingArea", "BuildingBehavior", "WallClickDetection", "WallSlotDetails"),
-				new SceneObject(BuildingSite + "2", "BuildingArea", "BuildingBehavior", "BHClickDetection", "BuildersHouseSlotDetails"),
-				new SceneObject(BuildingSite, "BuildingArea", "BuildingBehavior") { first = 3, count = 43 },
+				new SceneObject("Village/BuildingSite1", "Untagged"),
+				new SceneObject(Block + "0", "BuildingArea", "BuildingBehavior"),
+				new SceneObject(Block + "1", "BuildingArea", "BuildingBehavior", "WallClickDetection", "WallSlotDetails"),
+				new SceneObject(Block + "2", "BuildingArea", "BuildingBehavior", "BHClickDetection", "BuildersHouseSlotDetails"),
+				new SceneObject(Block, "BuildingArea", "BuildingBehavior") { first = 3, count = 43 },
 				new SceneObject("OpenSettingsDialogButton", "Untagged", "OpenSettingsDialogButton"),
 				new SceneObject("LogoutOSD", "Untagged", "LogoutOSD"),
 				new SceneObject("TownTitleOSD", "Untagged", "TownTitleOSD"),
@@ -77,7 +78,8 @@ namespace Host
 			new[] { new SceneObject("WorldMapEngine", "Untagged", "WorldMapEngine") },
 		};
 
-		const string BuildingSite = "BuildingSite";
+		// The building sites, under the village's BuildingSite1 where GameEngine.ZoomToBlock looks for them.
+		const string Block = "Village/BuildingSite1/Block";
 
 		// The engine prefab that the login script instantiates, with the components the engine looks up on itself.
 		static readonly string[] engineScripts =
@@ -137,6 +139,19 @@ namespace Host
 			{ "CountdownOSD.traningPrefab", "prefab HeroMoveCountdown" },
 			{ "CountdownOSD.castingPrefab", "prefab SpellCastCountdown" },
 			{ "BuildersHouseSlotDetails.buildinDetailsPrefab", "prefab NewBuildingDialogScript" },
+			{ "WallSlotDetails.buildinDetailsPrefab", "prefab NewBuildingDialogScript" },
+			{ "TownUIManager.newBuildingDialog", "prefab NewBuildingDialogScript" },
+			{ "GarrisonDetails.summaryElementPrefab", "prefab HeroDetailsElement child=ButtonInitScript,UIButton,BoxCollider" },
+			{ "GarrisonDetails.actionsElementPrefab", "prefab HeroDetailsElement child=ButtonInitScript,UIButton,BoxCollider" },
+			{ "GarrisonDetails.defenceElementPrefab", "prefab HeroDetailsElement child=ButtonInitScript,UIButton,BoxCollider" },
+			{ "GarrisonDetails.defencePlanDialog", "prefab DefencePlannerDialogScript" },
+			{ "ResourcesOSDScript.buildingLinkPrefab", "prefab BuildingQuicklinkScript" },
+			{ "ResourceExtraDetailsScript.buildingRowPrefab", "prefab ResourceOverviewScript" },
+			{ "TownTitleOSD.townListPrefab", "prefab TownListDialogScript" },
+			{ "TownListDialogScript.townListItemPrefab", "prefab TownListItemScript" },
+			{ "InstantElementScript.instantButton", "ButtonInitScript,UIButton,BoxCollider" },
+			{ "RandomVillagerEngineNavMesh.villagerPrefab", "prefab VillagerMoveNavMesh" },
+			{ "NewBuildingDialogScript.buildingCardPrefab", "prefab BuildingCardScript,ButtonInitScript,UIButton,BoxCollider" },
 			{ "NewBuildingDialogScript.buildingDetailsElement", "UpgradeDialogScript" },
 			// The HUD's parts that find each other beside them at run time.
 			{ "ResourcesOSDScript.details", "" },
@@ -167,6 +182,7 @@ namespace Host
 			{ "LandscapeBuildings.emptyBuilding", "prefab EmptySlotDetails" },
 			{ "LandscapeBuildings.constructingPrefab", "prefab NewBuildingDetails" },
 			{ "LandscapeBuildings.wallConstructing", "prefab Transform; prefab Transform; prefab Transform" },
+			{ "LandscapeBuildings.wallUpgrading", "prefab NewBuildingDetails" },
 			// One prefab a building type, as the type's details script tells them apart.
 			{
 				"LandscapeBuildings.buildings", "prefab WizardTowerDetails buildingType=1; prefab GarrisonDetails buildingType=2; " +
@@ -267,7 +283,7 @@ namespace Host
 					Set(script, "cloudServerAddress", loginServerAddress);
 					break;
 				case "BuildingBehavior":
-					Set(script, "blockIdNumber", int.Parse(script.name.Substring(BuildingSite.Length)));
+					Set(script, "blockIdNumber", int.Parse(script.name.Substring("Block".Length)));
 					break;
 			}
 		}

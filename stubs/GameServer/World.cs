@@ -225,22 +225,24 @@ namespace StandIn
 
 		/// <summary>
 		/// The buildings as the client reads them: each slot at its level, with the order under way on it
-		/// (status 1 up, 2 down, and its ready tick; a new building at level 0); then each waiting order
-		/// at its target level (status 3 up, 4 down).
+		/// (status 1 up, 2 down, and its ready tick; a new building at level 0), or, where orders wait
+		/// for it, the ready tick of its last one, as the client expects a waiting slot to count down;
+		/// then each waiting order at its target level (status 3 up, 4 down).
 		/// </summary>
 		public List<BuildingRecord> BuildingRecords()
 		{
 			List<BuildingRecord> records = new List<BuildingRecord>();
 			Construction current = constructions.Count > 0 ? constructions[0] : null;
-			foreach (Building building in buildings)
+			List<byte> slots = buildings.ConvertAll(building => building.slot);
+			slots.AddRange(constructions.ConvertAll(order => order.slot).FindAll(slot => At(slot) == null));
+			foreach (byte slot in new HashSet<byte>(slots))
 			{
-				bool busy = current != null && current.slot == building.slot;
-				records.Add(new BuildingRecord { slot = building.slot, type = building.type, level = building.level,
-					status = (byte)(busy ? (current.up ? 1 : 2) : 0), timeToReady = busy ? current.readyAt : 0 });
-			}
-			if (current != null && At(current.slot) == null)
-			{
-				records.Add(new BuildingRecord { slot = current.slot, type = current.type, level = 0, status = 1, timeToReady = current.readyAt });
+				Building building = At(slot);
+				Construction last = constructions.FindLast(order => order.slot == slot);
+				bool busy = current != null && current.slot == slot;
+				records.Add(new BuildingRecord { slot = slot, type = building != null ? building.type : last.type,
+					level = building != null ? building.level : (byte)0, status = (byte)(busy ? (current.up ? 1 : 2) : 0),
+					timeToReady = busy ? current.readyAt : last != null ? last.readyAt : 0 });
 			}
 			for (int i = 1; i < constructions.Count; i++)
 			{
@@ -371,7 +373,7 @@ namespace StandIn
 		/// Iron, lumber and stone start full at the base storage (no warehouse), and grow by the base
 		/// production; the player starts with StartGold gold, StartMoonstones moonstones, and full
 		/// mana (g_MANA_BASE_CAPACITY for a level 1 tower). Further towns (newPlayerTowns) are made the
-		/// same way, next on the grid.
+		/// same way, next on the grid, named after the player and their number.
 		/// </summary>
 		public Player NewPlayer(Account account, string name)
 		{
@@ -384,7 +386,7 @@ namespace StandIn
 			player.mod = DefaultLook();
 			for (int i = 0; i < newPlayerTowns; i++)
 			{
-				player.towns.Add(NewTown(player, name));
+				player.towns.Add(NewTown(player, i == 0 ? name : name + " " + (i + 1)));
 			}
 			player.capital = player.towns[0];
 			player.mana = ManaMax(player);

@@ -149,7 +149,7 @@ public class ProfileJobTests : JobTest
 
 	void OpenWizardTower()
 	{
-		Run("send BuildingSite0 OnObjectClicked");
+		Run("send Block0 OnObjectClicked");
 		RunUntil(() => Run("tree heroGridItem").Contains("HeroDetailsElement"));
 	}
 
