@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -74,6 +75,8 @@ namespace Host
 				new SceneObject("UI Root/topLeftPanel/PurchaseScrollDownOSD", "Untagged", "PurchaseScrollDownOSD"),
 				new SceneObject("UI Root/topLeftPanel/GlobalCountDownOSD", "Untagged", "GlobalCountDownOSD"),
 				new SceneObject("CountdownOSD", "Untagged", "CountdownOSD"),
+				new SceneObject("UnitSummaryOSD", "Untagged", "UnitSummaryOSD"),
+				new SceneObject("TroopsOSD", "Untagged", "TroopsOSD"),
 			},
 			new[] { new SceneObject("WorldMapEngine", "Untagged", "WorldMapEngine") },
 		};
@@ -98,7 +101,8 @@ namespace Host
 		};
 
 		// Inspector values a blank placeholder would not do for, by script and field: "" leaves the field
-		// empty, as the code fills it at run time; "scene PATH" is an object of the loaded levels; otherwise
+		// empty, as the code fills it at run time; "scene PATH" is an object of the loaded levels, or of the same
+		// object where PATH starts with "./"; otherwise
 		// an object carrying the components named, an asset outside the scene where the list starts with
 		// "prefab ".
 		static readonly Dictionary<string, string> inspector = new Dictionary<string, string>
@@ -110,6 +114,11 @@ namespace Host
 			{ "UIManager.logOutDialog", "prefab LogOutConfirmDialog" },
 			{ "UIManager.updateAvailableDialog", "prefab UpdateDialogScript" },
 			{ "UIManager.renamePlayerDialog", "prefab RenamePlayerDialog" },
+			{ "UIManager.renameDialog", "prefab HeroNameChangeDialog,DialogCore" },
+			{ "HeroNameChangeDialog.inputExt", "" },
+			{ "DialogCore.dialogBackgroundPrefab", "prefab DialogTemplate" },
+			{ "DialogCore.dialogContents", "UIAnchor" },
+			{ "UIManager.confimationDialog", "prefab HeroReleaseConfirmationDialog" },
 			{ "InfoContentscript.guiIntroDialog", "prefab GUIIntroOSD" },
 			{ "GUIIntroDialogOSD.guiIntroDialog", "prefab GUIIntroOSD" },
 			{ "MainLeftScrollDialogScript.settingsPrefab", "prefab SettingsDialogScript" },
@@ -131,13 +140,26 @@ namespace Host
 			{ "PasswordLostQueryDialog.originalEmail", "scene Login/userNameInput" },
 			{ "TownUIManager.buildingDialog", "prefab BaseBuildingDialogScriptV2" },
 			{ "BaseBuildingDialogScriptV2.myDetails", "" },
-			{ "BaseBuildingDialogScriptV2.actionGrid", "UIPanel,UIDraggablePanel" },
+			{ "BaseBuildingDialogScriptV2.actionGrid", "UIPanel,UIDraggablePanel child=UIGrid" },
+			{ "BaseBuildingDialogScriptV2.heroTemplate", "prefab HeroCardScript" },
+			{ "BaseBuildingDialogScriptV2.heroGridItem", "scene ./actionGrid/UIGrid" },
+			{ "TownUIManager.heroDetailsDialog", "prefab HeroRecruitDialogScript" },
+			{ "TownUIManager.classBarrackDialog", "prefab ClassBarrackDialogScript,UnitRecruitSlider,SoldierRecruitDialogDetails,HeroRecruitDialogScript" },
+			{ "HeroRecruitDialogScript.actionGrid", "UIPanel,UIDraggablePanel child=UIGrid" },
+			{ "ClassBarrackDialogScript.actionGrid", "UIPanel,UIDraggablePanel child=UIGrid" },
+			{ "ClassBarracksDetails.heroCardPrefab", "prefab HeroCardScript" },
+			{ "ClassBarracksDetails.unitCardPrefab", "prefab UnitCardScript" },
+			// The heroes' and soldiers' models the zoomed camera shows, one a class.
+			{ "ZoomInBehaviour.heroPrefabs", string.Join("; ", Enumerable.Repeat("prefab FormationHeroStack", 7)) },
+			{ "ZoomInBehaviour.unitPrefabs", string.Join("; ", Enumerable.Repeat("prefab FormationUnitStack", 7)) },
 			{ "BaseBuildingDialogScriptV2.benefitNumberLabel", "UILabel,UIFontStyle" },
 			{ "BaseBuildingDialogScriptV2.buildingCostElement", "UpgradeDialogScript" },
 			{ "ResourceExtraDetailsScript.buildingGrid", "UIGrid" },
 			{ "CountdownOSD.buildingPrefab", "prefab HeroMoveCountdown" },
 			{ "CountdownOSD.traningPrefab", "prefab HeroMoveCountdown" },
 			{ "CountdownOSD.castingPrefab", "prefab SpellCastCountdown" },
+			{ "BHClickDetection.details", "scene ." },
+			{ "WallClickDetection.details", "scene ." },
 			{ "BuildersHouseSlotDetails.buildinDetailsPrefab", "prefab NewBuildingDialogScript" },
 			{ "WallSlotDetails.buildinDetailsPrefab", "prefab NewBuildingDialogScript" },
 			{ "TownUIManager.newBuildingDialog", "prefab NewBuildingDialogScript" },
@@ -145,6 +167,16 @@ namespace Host
 			{ "GarrisonDetails.actionsElementPrefab", "prefab HeroDetailsElement child=ButtonInitScript,UIButton,BoxCollider" },
 			{ "GarrisonDetails.defenceElementPrefab", "prefab HeroDetailsElement child=ButtonInitScript,UIButton,BoxCollider" },
 			{ "GarrisonDetails.defencePlanDialog", "prefab DefencePlannerDialogScript" },
+			{ "GarrisonDetails.armySummaryDialog", "prefab ArmySummaryDialogScript" },
+			{ "GarrisonDetails.actionSummaryDialog", "prefab ActionsSummaryScript" },
+			{ "ArmySummaryDialogScript.unitHeaderPrefab", "prefab UnitHeaderListItem" },
+			{ "ArmySummaryDialogScript.unitSummaryListItemPrefab", "prefab UnitValueListItem" },
+			{ "ArmySummaryDialogScript.unitListItemPrefab", "prefab UnitValueListItem" },
+			{ "ArmySummaryDialogScript.bonusElement", "BonusElementScript" },
+			{ "ActionsSummaryScript.actionListItemPrefab", "prefab ActionListItemScript" },
+			{ "ActionsSummaryScript.incomingFilter", "MessageFilterItemScript child=ButtonInitScript,UIButton,BoxCollider" },
+			{ "ActionsSummaryScript.outgoingFilter", "MessageFilterItemScript child=ButtonInitScript,UIButton,BoxCollider" },
+			{ "ActionsSummaryScript.allFilter", "MessageFilterItemScript child=ButtonInitScript,UIButton,BoxCollider" },
 			{ "ResourcesOSDScript.buildingLinkPrefab", "prefab BuildingQuicklinkScript" },
 			{ "ResourceExtraDetailsScript.buildingRowPrefab", "prefab ResourceOverviewScript" },
 			{ "TownTitleOSD.townListPrefab", "prefab TownListDialogScript" },
@@ -213,7 +245,7 @@ namespace Host
 			{ "UIRootPanels.centerPanel", "UIPanel" },
 		};
 
-		const int PlaceholderDepth = 3;
+		const int PlaceholderDepth = 4;
 
 		static readonly Assembly game = Assembly.Load("Game");
 		readonly int loginServerPort;
@@ -441,7 +473,7 @@ namespace Host
 			}
 			if (spec.StartsWith("scene ", StringComparison.Ordinal))
 			{
-				return InScene(type, spec.Substring(6));
+				return InScene(type, spec.Substring(6), owner);
 			}
 			bool prefab = spec.StartsWith("prefab ", StringComparison.Ordinal);
 			string[] words = (prefab ? spec.Substring(7) : spec).Split(' ');
@@ -464,11 +496,12 @@ namespace Host
 			return made;
 		}
 
-		// An object of the loaded levels by its path from a root; the component of the field's type, or the object.
-		static Object InScene(Type type, string path)
+		// An object of the loaded levels by its path from a root, or from the owner ("./PATH"); the component of the
+		// field's type, or the object.
+		static Object InScene(Type type, string path, Transform owner)
 		{
 			string[] parts = path.Split(new[] { '/' }, 2);
-			GameObject go = Engine.RootObjects().Find(root => root.name == parts[0]);
+			GameObject go = parts[0] == "." ? owner.gameObject : Engine.RootObjects().Find(root => root.name == parts[0]);
 			go = parts.Length > 1 ? go.transform.Find(parts[1]).gameObject : go;
 			return type == typeof(GameObject) ? go : (Object)go.GetComponent(type);
 		}

@@ -14,7 +14,7 @@ using GameEngineLib;
 
 namespace StandIn
 {
-	public class GameService
+	public partial class GameService
 	{
 		const ushort InvalidRequest = (ushort)ID_gameEngineSystemResp.InvalidRequest;
 		const ushort UnknownRequest = (ushort)ID_gameEngineSystemResp.Unknownrequest;
@@ -88,6 +88,7 @@ namespace StandIn
 			}
 			else
 			{
+				SettleSpell(player);
 				switch ((EnumMessageIds)id)
 				{
 					case EnumMessageIds.MSG_GAME_SERVER_TIME_GET:
@@ -123,9 +124,14 @@ namespace StandIn
 						reply = body.Length < 10 ? Error(InvalidRequest) : TownSetting(player, BinaryPrimitives.ReadUInt16BigEndian(body.AsSpan(4)),
 							BinaryPrimitives.ReadUInt16BigEndian(body.AsSpan(6)), body[8], body[9]);
 						break;
+					case EnumMessageIds.MSG_TOWN_BARRACK_STATUS_GET:
+					case EnumMessageIds.MSG_TOWN_BARRACK_RECRUIT:
 					case EnumMessageIds.MSG_HERO_LIST_GET:
-						// Heroes come with the hero jobs: a player has none until then.
-						reply = new ReplyWriter((ushort)EnumMessageIds.MSG_HERO_LIST_GET_RESP, 0).U8(0).Pad(1).ToArray();
+					case EnumMessageIds.MSG_HERO_DATA_GET:
+					case EnumMessageIds.MSG_HERO_RECRUIT:
+					case EnumMessageIds.MSG_HERO_RELEASE:
+					case EnumMessageIds.MSG_HERO_AWAKE:
+						reply = Army((EnumMessageIds)id, player, body);
 						break;
 					case EnumMessageIds.MSG_PLAYER_MISSION_STATUS_GET:
 						reply = MissionStatus(player);
@@ -171,9 +177,9 @@ namespace StandIn
 		{
 			return new ReplyWriter((ushort)EnumMessageIds.MSG_PLAYER_DATA_GET_RESP, 0)
 				.U16(player.coalitionId)
-				.U8((int)EnumSpellIds.g_SPELL_NONE).Pad(3)
-				.U32(0)
-				.U32(0)
+				.U8(player.spell).Pad(3)
+				.U32(player.spellTarget)
+				.U32(player.spellReadyAt)
 				.U32(player.gold)
 				// Gold an hour: nothing earns or costs gold yet (no tax collector, no troops).
 				.U32(0)
@@ -265,8 +271,8 @@ namespace StandIn
 			uint now = world.Ticks();
 			return new ReplyWriter((ushort)EnumMessageIds.MSG_TOWN_RESOURCES_GET_RESP, 0).U16(x).U16(y).Pad(2)
 				.U32(town.BuildingsFood())
-				// Troops' food and gold: the town has no troops yet.
-				.U32(0)
+				.U32(town.TroopsFood())
+				// Troops' gold: nothing in the client's tables costs gold an hour.
 				.U32(0)
 				.U32(town.FoodLeft())
 				.U32(town.Amount(town.iron, EnumBuildingIds.g_TOWN_BUILDING_IRON, now))
@@ -687,11 +693,10 @@ namespace StandIn
 					reply["list"] = new List<object>();
 					break;
 				case "hig":
-					// Heroes come with the hero jobs: none of those asked for is found until then.
-					reply["uids"] = new List<object>();
-					reply["hid"] = new List<object>();
-					reply["oname"] = new List<object>();
-					reply["name"] = new List<object>();
+					HeroInfos(root, reply);
+					break;
+				case "his":
+					HeroName(player, root, reply);
 					break;
 				case "vpg":
 					// The moonstone packs on sale: a short list, chosen, as nothing in the client names them.

@@ -46,6 +46,38 @@ namespace StandIn
 		public readonly List<Town> towns = new List<Town>();
 		/// <summary>The current mission of each path, zero-based: 0 is a path's first mission.</summary>
 		public readonly byte[] missions = new byte[(int)EnumMissions.g_MISSION_PATH_MAX];
+		public readonly List<Hero> heroes = new List<Hero>();
+		/// <summary>The spell the player casts (EnumSpellIds), on what, and until when.</summary>
+		public byte spell = (byte)EnumSpellIds.g_SPELL_NONE;
+		public uint spellTarget;
+		public uint spellReadyAt;
+	}
+
+	public class Hero
+	{
+		public byte id;
+		public byte classId;
+		public byte level;
+		public byte state = (byte)EnumHeroStateIds.g_HERO_STATE_NORMAL;
+		public byte hitPoints;
+		public byte hitPointsMax;
+		public string name = string.Empty;
+		public Town home;
+		public ushort armyId = (ushort)EnumGlobalIds.g_PLAYER_ARMY_NONE;
+	}
+
+	/// <summary>Soldiers of one class in training, ready one after another every perSoldier seconds from startAt.</summary>
+	public class Recruitment
+	{
+		public byte classId;
+		public uint count;
+		public uint perSoldier;
+		public uint startAt;
+
+		public uint ReadyAt(uint soldiers)
+		{
+			return startAt + perSoldier * soldiers;
+		}
 	}
 
 	public class Building
@@ -88,6 +120,10 @@ namespace StandIn
 		public byte defenceLimit = (byte)EnumTownSettingDefendLimitIds.g_TSETTING_DEFEND_ALWAYS;
 		public byte reinforcements = (byte)EnumTownSettingReinforcementIds.g_TSETTING_REINFORCEMENTS_ALLOW_ALL;
 		public readonly List<Building> buildings = new List<Building>();
+		/// <summary>Soldiers by class (EnumCharacterClassIds), idle and injured, and those in training.</summary>
+		public readonly uint[] soldiers = new uint[(int)EnumCharacterClassIds.g_TYPE_COUNT];
+		public readonly uint[] injured = new uint[(int)EnumCharacterClassIds.g_TYPE_COUNT];
+		public readonly List<Recruitment> recruitments = new List<Recruitment>();
 		/// <summary>The building orders in turn: the first is under way, the others wait for it.</summary>
 		public readonly List<Construction> constructions = new List<Construction>();
 		/// <summary>Iron, lumber and stone as they stood at tick resourcesAt.</summary>
@@ -160,10 +196,34 @@ namespace StandIn
 			return total;
 		}
 
-		/// <summary>The food left for more buildings and troops: what the farms give less what the buildings take.</summary>
+		/// <summary>The food left for more buildings and troops: what the farms give less what the buildings and troops take.</summary>
 		public int FoodLeft()
 		{
-			return Production(EnumBuildingIds.g_TOWN_BUILDING_FOOD) - (int)BuildingsFood();
+			return Production(EnumBuildingIds.g_TOWN_BUILDING_FOOD) - (int)BuildingsFood() - (int)TroopsFood();
+		}
+
+		/// <summary>
+		/// The troops' food: a soldier's upkeep (SharedConstantsUnitAttributes column 10) for each soldier,
+		/// idle, injured or in training, and a hero's (column 8) for each hero at home here (chosen: the
+		/// client shows both as upkeep and says nothing of when it starts).
+		/// </summary>
+		public uint TroopsFood()
+		{
+			short[,] units = new SharedConstantsUnitAttributes().UnitAttributes;
+			uint food = 0;
+			for (int i = 0; i < soldiers.Length; i++)
+			{
+				food += (uint)units[i, 10] * (soldiers[i] + injured[i]);
+			}
+			foreach (Recruitment recruitment in recruitments)
+			{
+				food += (uint)units[recruitment.classId, 10] * recruitment.count;
+			}
+			foreach (Hero hero in owner.heroes)
+			{
+				food += hero.home == this ? (uint)units[hero.classId, 8] : 0;
+			}
+			return food;
 		}
 
 		public uint Amount(double stored, EnumBuildingIds producer, uint now)
@@ -204,6 +264,17 @@ namespace StandIn
 		/// <summary>Completes the orders whose time has come, each at its own tick; a building taken down to level 0 is gone.</summary>
 		public void Settle(uint now)
 		{
+			foreach (Recruitment recruitment in recruitments.ToArray())
+			{
+				uint done = Math.Min(recruitment.count, (now - recruitment.startAt) / recruitment.perSoldier);
+				soldiers[recruitment.classId] += done;
+				recruitment.count -= done;
+				recruitment.startAt += done * recruitment.perSoldier;
+				if (recruitment.count == 0)
+				{
+					recruitments.Remove(recruitment);
+				}
+			}
 			while (constructions.Count > 0 && constructions[0].readyAt <= now)
 			{
 				Construction done = constructions[0];

@@ -111,6 +111,32 @@ public abstract class JobTest : IDisposable
 		Start();
 	}
 
+	/// <summary>Registers the account, gives its capital the buildings (slot, type, level) in the stand-in's state, logs in to it, and gives it back.</summary>
+	protected StandIn.Town InTownWith(string email, params int[] buildings)
+	{
+		server.World.timeScale = 60;
+		Registered(email);
+		StandIn.Town town = Capital(email);
+		for (int i = 0; i < buildings.Length; i += 3)
+		{
+			town.buildings.Add(new StandIn.Building { slot = (byte)buildings[i], type = (byte)buildings[i + 1], level = (byte)buildings[i + 2] });
+		}
+		LogIn(email);
+		return town;
+	}
+
+	protected StandIn.Town Capital(string email)
+	{
+		return server.World.players[server.World.accounts[email].playerId].capital;
+	}
+
+	/// <summary>Clicks a building's site, as the town's click detection sends it, and waits for its dialog.</summary>
+	protected void OpenBuilding(int slot)
+	{
+		Run("send Block" + slot + " OnObjectClicked");
+		RunUntil(() => Run("tree centerPanel").Contains("Dialog"));
+	}
+
 	protected static bool InTown()
 	{
 		return Application.loadedLevel == 3 && Script<TownGameServer>("Landscape").townData.owner_player != 0;

@@ -150,7 +150,7 @@ public class ProfileJobTests : JobTest
 	void OpenWizardTower()
 	{
 		Run("send Block0 OnObjectClicked");
-		RunUntil(() => Run("tree heroGridItem").Contains("HeroDetailsElement"));
+		RunUntil(() => Run("tree actionGrid").Contains("HeroDetailsElement"));
 	}
 
 	[Fact]
@@ -160,13 +160,13 @@ public class ProfileJobTests : JobTest
 		LogIn("wes@example.org");
 		OpenWizardTower();
 
-		Run("click heroGridItem/1/ButtonInitScript");
+		Run("click actionGrid/UIGrid/1/ButtonInitScript");
 		RunUntil(() => Run("show modificationDialog(Clone)/charNameLabel") == "charNameLabel: " + Me().name);
 		Run("send modificationDialog(Clone) FemalePressed", "send modificationDialog(Clone) CloseDialog");
 		RunUntilAnswered();
 		Assert.Contains("'21':1", Me().mod);
 
-		Run("click heroGridItem/1/ButtonInitScript");
+		Run("click actionGrid/UIGrid/1/ButtonInitScript");
 		RunUntil(() => Run("field modificationDialog(Clone) CharacterModDialogScript.maleSelected") == "False");
 		Assert.Empty(Engine.Exceptions);
 	}
@@ -178,7 +178,7 @@ public class ProfileJobTests : JobTest
 		LogIn("xia@example.org");
 		OpenWizardTower();
 
-		Run("click heroGridItem/2/ButtonInitScript");
+		Run("click actionGrid/UIGrid/2/ButtonInitScript");
 		RunUntil(() => GameEngine.warcasterUnderControl);
 		Run("key UpArrow 0.5");
 

@@ -10,17 +10,9 @@ public class TownJobTests : JobTest
 {
 	Town town;
 
-	/// <summary>Registers the account, gives its capital the buildings (slot, type, level), and logs in to it.</summary>
 	void InTown(string email, params int[] buildings)
 	{
-		server.World.timeScale = 60;
-		Registered(email);
-		town = server.World.players[server.World.accounts[email].playerId].capital;
-		for (int i = 0; i < buildings.Length; i += 3)
-		{
-			town.buildings.Add(new Building { slot = (byte)buildings[i], type = (byte)buildings[i + 1], level = (byte)buildings[i + 2] });
-		}
-		LogIn(email);
+		town = InTownWith(email, buildings);
 	}
 
 	const int BuildersHouse = 2, Farm = 3, Garrison = 4;
@@ -32,11 +24,6 @@ public class TownJobTests : JobTest
 		return (LandscapeBuildings.StoredBuilding)Script<TownGameServer>("Landscape").townData.BuildingSlots()[slot];
 	}
 
-	void OpenBuilding(int slot)
-	{
-		Run("send Block" + slot + " OnObjectClicked");
-		RunUntil(() => Run("tree centerPanel").Contains("Dialog"));
-	}
 
 	[Fact]
 	public void MyTownShowsItsBuildingsResourcesAndQueue()
@@ -101,6 +88,17 @@ public class TownJobTests : JobTest
 		RunUntil(() => Slot(Farm).buildingType == (int)EnumBuildingIds.g_TOWN_BUILDING_FOOD && Slot(Farm).buildingLevel == 1);
 
 		Assert.Equal(iron - Script<ConstructionCosts>("Landscape").BuildingCostFor(10, 1).cost_iron, town.iron);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void TheBuildersHouseIsBuiltOnItsOwnSite()
+	{
+		InTown("deb@example.org");
+
+		OpenBuilding(BuildersHouse);
+		Run("click buildingDetailsElement/okButton");
+		RunUntil(() => Slot(BuildersHouse).buildingType == (int)EnumBuildingIds.g_TOWN_BUILDING_BUILDERS_HOUSE && Slot(BuildersHouse).buildingLevel == 1);
 		Assert.Empty(Engine.Exceptions);
 	}
 
@@ -202,7 +200,7 @@ public class TownJobTests : JobTest
 		InTown("kay@example.org", BuildersHouse, (int)EnumBuildingIds.g_TOWN_BUILDING_BUILDERS_HOUSE, 1, Garrison, (int)EnumBuildingIds.g_TOWN_BUILDING_BARRACKS, 1);
 
 		OpenBuilding(Garrison);
-		Run("click heroGridItem/defenceElementPrefab(Clone)/ButtonInitScript", "check defencePlanDialog(Clone)/dodgeBox true",
+		Run("click actionGrid/UIGrid/defenceElementPrefab(Clone)/ButtonInitScript", "check defencePlanDialog(Clone)/dodgeBox true",
 			"check defencePlanDialog(Clone)/acceptNoneBox true");
 		RunUntil(() => Script<TownGameServer>("Landscape").townData.settingsAllowReinforcements == town.reinforcements
 			&& town.reinforcements == (byte)EnumTownSettingReinforcementIds.g_TSETTING_REINFORCEMENTS_ALLOW_NONE);
