@@ -22,8 +22,8 @@ namespace Host
 
 		public static readonly string Help =
 			"commands: click PATH | send PATH METHOD [ARG] | type PATH TEXT | submit PATH | pick PATH ITEM\n" +
-			"          | check PATH true|false | key KEY [SECONDS] | wait SECONDS | show PATH | field PATH COMPONENT.FIELD[.FIELD|.INDEX..]\n" +
-			"          | tree [PATH] | quit";
+			"          | check PATH true|false | key KEY [SECONDS] | drag X1 Y1 X2 Y2 | touch PATH OTHER | wait SECONDS\n" +
+			"          | show PATH | field PATH COMPONENT.FIELD[.FIELD|.INDEX..] | tree [PATH] | quit";
 
 		/// <summary>Starts the game; a device account and id make it an Android device, as its account fetcher gives them.</summary>
 		public Player(string loginServerAddress, int loginServerPort, TextWriter output, string deviceAccount = null, string deviceId = null)
@@ -59,6 +59,19 @@ namespace Host
 				}
 				Frame();
 			}
+		}
+
+		/// <summary>Presses the left button at one screen point, moves the pointer to the other over half a second, and lets go there.</summary>
+		void Drag(Vector3 from, Vector3 to)
+		{
+			Engine.Pointer(from, true);
+			Frame();
+			double start = clock.Elapsed.TotalSeconds;
+			Wait(0.5f, () => Engine.Pointer(Vector3.Lerp(from, to, (float)((clock.Elapsed.TotalSeconds - start) / 0.5)), true));
+			Engine.Pointer(to, true);
+			Frame();
+			Engine.Pointer(to, false);
+			Frame();
 		}
 
 		/// <summary>Carries out one command line; returns false on quit.</summary>
@@ -104,6 +117,13 @@ namespace Host
 						KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), words[1]);
 						Engine.PressKey(key);
 						Wait(rest == "" ? 0f : float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture), () => Engine.PressKey(key));
+						break;
+					case "touch":
+						Find(words[1]).SendMessage("OnTriggerEnter", Find(rest).GetComponent<Collider>(), SendMessageOptions.DontRequireReceiver);
+						break;
+					case "drag":
+						float[] at = Array.ConvertAll((words[1] + " " + rest).Split(' '), n => float.Parse(n, System.Globalization.CultureInfo.InvariantCulture));
+						Drag(new Vector3(at[0], at[1], 0), new Vector3(at[2], at[3], 0));
 						break;
 					case "show":
 						Show(Find(words[1]));

@@ -24,6 +24,7 @@ namespace Host
 			/// <summary>More than one: that many objects, numbered from first after the name.</summary>
 			public int count = 1;
 			public int first;
+			public Vector3 position;
 
 			public SceneObject(string name, string tag, params string[] scripts)
 			{
@@ -77,8 +78,27 @@ namespace Host
 				new SceneObject("CountdownOSD", "Untagged", "CountdownOSD"),
 				new SceneObject("UnitSummaryOSD", "Untagged", "UnitSummaryOSD"),
 				new SceneObject("TroopsOSD", "Untagged", "TroopsOSD"),
+				new SceneObject("GoToMapOSD", "Untagged", "GoToMapOSD"),
+				// The scout bird that flies over another player's town, and its HUD.
+				new SceneObject("ScoutBird", "ScoutBird", "ScoutBirdMoveScript"),
+				new SceneObject("UI Root/topPanel/ScoutUI", "Untagged", "ScoutUiScript"),
 			},
-			new[] { new SceneObject("WorldMapEngine", "Untagged", "WorldMapEngine") },
+			new[]
+			{
+				new SceneObject("UI Root", "UIRoot", "UIRootPanels"),
+				// The camera looks at the map from the point the world map engine centres and a drag pans.
+				new SceneObject("cameraGroundCenter", "Untagged", "WorldCameraFocus"),
+				new SceneObject("cameraGroundCenter/Main Camera", "MainCamera", "Camera") { position = new Vector3(0, 0, -10) },
+				new SceneObject("CenterPanel", "CenterPanelTag", "UIPanel", "CameraTransitionFader"),
+				new SceneObject("townPH", "Untagged"),
+				new SceneObject("WorldMapEngine", "Untagged", "WorldMapEngine", "WorldUIManager", "WorldMapOSD"),
+				new SceneObject("WorldMap", "Untagged", "ClickDetection", "WorldMapClick", "BoxCollider"),
+				new SceneObject("Coordinate_input_x", "Untagged", "UIInput"),
+				new SceneObject("Coordinate_input_y", "Untagged", "UIInput"),
+				new SceneObject("CenterCameraToCoordinate", "Untagged", "CenterCameraToCoordinate"),
+				new SceneObject("GoToTownOSD", "Untagged", "GoToTownOSD"),
+				new SceneObject("FavoritesDialog", "Untagged", "FavoritesDialog"),
+			},
 		};
 
 		// The building sites, under the village's BuildingSite1 where GameEngine.ZoomToBlock looks for them.
@@ -159,6 +179,31 @@ namespace Host
 			{ "CountdownOSD.traningPrefab", "prefab HeroMoveCountdown" },
 			{ "CountdownOSD.castingPrefab", "prefab SpellCastCountdown" },
 			{ "BHClickDetection.details", "scene ." },
+			{ "GameEngine.worldTilesPlaceholder", "" },
+			{ "GameEngine.townCacheParent", "prefab UIPanel" },
+			{ "WorldMapEngine.townPH", "scene townPH" },
+			{ "WorldMapEngine.cameraGroundCenter", "scene cameraGroundCenter" },
+			{ "ClickDetection.panTarget", "scene cameraGroundCenter" },
+			// The map's towns and camps, and the meshes a town takes by its size.
+			{ "WorldMapEngine.townIconPrefab", "prefab CityBehaviour,BoxCollider" },
+			{ "WorldMapEngine.banditTownPrefab", "prefab CityBehaviour,BoxCollider" },
+			{ "WorldMapEngine.witchHutPrefab", "prefab CityBehaviour,BoxCollider" },
+			{ "WorldMapEngine.forgeCityPrefab", "prefab CityBehaviour,BoxCollider" },
+			{ "WorldMapEngine.cityPanelPrefab", "prefab CityNamePanelScript,UIPanel" },
+			{ "CityBehaviour.cityMesh", "MeshFilter" },
+			{ "WorldMapEngine.cityMeshes", "Transform child=VillageSmall:MeshFilter child=village:MeshFilter child=villageBig:MeshFilter child=town:MeshFilter child=city:MeshFilter child=metropolis:MeshFilter child=metropolisMega:MeshFilter child=megapolis:MeshFilter child=hugepolis:MeshFilter child=SuperPolis:MeshFilter" },
+			{ "WorldUIManager.mapTownDialog", "prefab TownDialog" },
+			{ "ButtonInitScript.buttonBackground", "UISprite" },
+			{ "UIManager.playerCardPrefab", "prefab PlayerCardScript" },
+			{ "UIManager.coalitionCardPrefab", "prefab CoalitionCardScript,DialogCore" },
+			{ "CoalitionCardScript.coalitionMemberItemPrefab", "prefab CoalitionMemberItem,ButtonInitScript,UIButton,BoxCollider" },
+			{ "CoalitionCardScript.expandDescriptionLabel", "UILabel,UIFontStyle,Linkyfier" },
+			{ "FavoritesDialog.listRowPrefab", "prefab ButtonInitScript,UIButton,BoxCollider" },
+			{ "FavoritesDialog.myTable", "UITable" },
+			{ "FavoritesDialog.x_input", "scene Coordinate_input_x" },
+			{ "FavoritesDialog.y_input", "scene Coordinate_input_y" },
+			{ "CenterCameraToCoordinate.coordinateX", "scene Coordinate_input_x" },
+			{ "CenterCameraToCoordinate.coordinateY", "scene Coordinate_input_y" },
 			{ "WallClickDetection.details", "scene ." },
 			{ "BuildersHouseSlotDetails.buildinDetailsPrefab", "prefab NewBuildingDialogScript" },
 			{ "WallSlotDetails.buildinDetailsPrefab", "prefab NewBuildingDialogScript" },
@@ -209,7 +254,14 @@ namespace Host
 			{ "TownGameServer._3dGuiPanel", "UIPanel" },
 			{ "BuildingBehavior.scoutTarget", "" },
 			{ "BuildingDetails.myBuildingSlot", "" },
-			{ "BuildingBehavior.scoutTargetPrefab", "prefab ScoutTargetRotate" },
+			{ "BuildingBehavior.scoutTargetPrefab", "prefab ScoutTargetRotate,BoxCollider" },
+			{ "ScoutBirdMoveScript.crowAnimator", "Animation" },
+			{ "ScoutBirdMoveScript.cameraLauncher", "CreatureCameraLauncher" },
+			{ "CreatureCameraLauncher.cam", "CreatureCameraScript" },
+			{ "ScoutUiScript.exitButton", "UIButtonMessage,UIButton" },
+			{ "ScoutUiScript.scoutReportPrefab", "prefab ScoutReportDialog" },
+			{ "ScoutReportDialog.scoutDetailsElement", "ScoutDetails" },
+			{ "ScoutDetails.armyUnitItemPrefab", "prefab ActionUnitItemScript" },
 			{ "LandscapeController.buildingInfoBox", "prefab BuildingInfoBox" },
 			{ "LandscapeBuildings.emptyBuilding", "prefab EmptySlotDetails" },
 			{ "LandscapeBuildings.constructingPrefab", "prefab NewBuildingDetails" },
@@ -280,6 +332,7 @@ namespace Host
 							Transform parent = made.Find(other => other.name == path[0]).transform;
 							go.transform.parent = path.Length > 1 ? parent.Find(path[1]) : parent;
 						}
+						go.transform.localPosition = entry.position;
 						go.tag = entry.tag;
 						foreach (string script in entry.scripts)
 						{
@@ -463,8 +516,8 @@ namespace Host
 
 		// The inspector table's value: nothing, an object of the loaded levels, or an object carrying the components
 		// named (under owner, or a prefab), named as given or after its first component, with the field values
-		// that follow the components; each "child=COMPONENTS" (or "child=NAME", an empty object) is one of its first
-		// children, which the code takes by index or by name.
+		// that follow the components; each "child=COMPONENTS" (or "child=NAME", an empty object, or
+		// "child=NAME:COMPONENTS") is one of its first children, which the code takes by index or by name.
 		Object FromSpec(Type type, string name, string spec, Transform owner)
 		{
 			if (spec == "")
@@ -523,10 +576,11 @@ namespace Host
 			}
 			foreach (string child in children ?? new string[0])
 			{
-				string first = child.Split(',')[0];
-				bool named = game.GetType(first) == null && typeof(Object).Assembly.GetType("UnityEngine." + first) == null;
-				Holder(typeof(GameObject), first, go.transform,
-					named ? new List<Type>() : new List<Type>(Array.ConvertAll(child.Split(','), ComponentType)), depth);
+				string[] parts = child.Split(':');
+				string first = parts[0].Split(',')[0];
+				bool named = parts.Length > 1 || game.GetType(first) == null && typeof(Object).Assembly.GetType("UnityEngine." + first) == null;
+				string[] kinds = parts.Length > 1 ? parts[1].Split(',') : named ? new string[0] : parts[0].Split(',');
+				Holder(typeof(GameObject), first, go.transform, new List<Type>(Array.ConvertAll(kinds, ComponentType)), depth);
 			}
 			foreach (MonoBehaviour each in go.GetComponents<MonoBehaviour>())
 			{

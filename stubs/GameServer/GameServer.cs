@@ -163,7 +163,7 @@ namespace StandIn
 			}
 		}
 
-		/// <summary>Requests one after another, each answered in turn, until the client closes.</summary>
+		/// <summary>Requests one after another, each answered in turn, and after the reply the frames queued for the player, until the client closes.</summary>
 		async Task ServeGame(TcpClient client)
 		{
 			client.NoDelay = true;
@@ -175,11 +175,21 @@ namespace StandIn
 				while ((request = await ReadFrame(stream)) != null)
 				{
 					byte[] reply;
+					List<byte[]> pushes = new List<byte[]>();
 					lock (world)
 					{
 						reply = game.Handle(request, ref registered);
+						if (registered != null)
+						{
+							pushes.AddRange(registered.pushes);
+							registered.pushes.Clear();
+						}
 					}
 					await stream.WriteAsync(Frame(reply));
+					foreach (byte[] push in pushes)
+					{
+						await stream.WriteAsync(Frame(push));
+					}
 				}
 			}
 			finally

@@ -133,6 +133,17 @@ namespace StandIn
 					case EnumMessageIds.MSG_HERO_AWAKE:
 						reply = Army((EnumMessageIds)id, player, body);
 						break;
+					case EnumMessageIds.MSG_ALLIANCE_DATA_GET:
+					case EnumMessageIds.MSG_ALLIANCE_MEMBER_LIST_GET:
+					case EnumMessageIds.MSG_ALLIANCE_WAR_STATES_GET:
+						reply = body.Length < 6 ? Error(InvalidRequest) : CoalitionRequest((EnumMessageIds)id, BinaryPrimitives.ReadUInt16BigEndian(body.AsSpan(4)));
+						break;
+					case EnumMessageIds.MSG_WORLD_DYNAMIC_MAP_GET:
+						reply = body.Length < 16 ? Error(InvalidRequest) : WorldTiles(body);
+						break;
+					case EnumMessageIds.MSG_SPELL_TOWN_SCOUT:
+						reply = body.Length < 12 ? Error(InvalidRequest) : Scout(player, body);
+						break;
 					case EnumMessageIds.MSG_PLAYER_MISSION_STATUS_GET:
 						reply = MissionStatus(player);
 						break;
@@ -208,7 +219,7 @@ namespace StandIn
 		byte[] OthersData(uint userId)
 		{
 			Player other;
-			if (!world.players.TryGetValue(userId, out other))
+			if (!world.players.TryGetValue(userId, out other) && !world.npcs.TryGetValue(userId, out other))
 			{
 				return new ReplyWriter((ushort)EnumMessageIds.MSG_PLAYER_OTHERS_DATA_GET_RESP, NotFound)
 					.U16((int)EnumGlobalIds.g_ALLIANCE_NONE).U32(userId).U16(0).ToArray();
@@ -685,12 +696,19 @@ namespace StandIn
 					reply["list"] = new List<object>();
 					break;
 				case "rhg":
-					// Reports come with the jobs that make them: the inbox is empty until then.
-					reply["uid"] = player.id;
-					reply["t_c"] = 0;
-					reply["ind"] = Number(root, "ind");
-					reply["tim"] = 0;
-					reply["list"] = new List<object>();
+					ReportHeaders(player, root, reply);
+					break;
+				case "ang":
+					CoalitionNames(root, reply);
+					break;
+				case "aig":
+					CoalitionInfo(root, reply);
+					break;
+				case "asg":
+					CoalitionRanks(root, reply);
+					break;
+				case "psg":
+					PlayerRanks(root, reply);
 					break;
 				case "hig":
 					HeroInfos(root, reply);
@@ -704,9 +722,10 @@ namespace StandIn
 					reply["list"] = new List<object> { Pack("moonstones_50", 50, 499), Pack("moonstones_120", 120, 999), Pack("moonstones_300", 300, 1999) };
 					break;
 				case "rig":
-					// No report exists, so none of those asked for is found.
-					reply["uid"] = player.id;
-					reply["list"] = new List<object>();
+					ReportInfos(player, root, reply);
+					break;
+				case "riu":
+					ReportUpdate(player, root, reply);
 					break;
 				default:
 					reply["sta"] = UnknownRequest;

@@ -51,6 +51,48 @@ namespace StandIn
 		public byte spell = (byte)EnumSpellIds.g_SPELL_NONE;
 		public uint spellTarget;
 		public uint spellReadyAt;
+		/// <summary>The player's inbox, oldest first.</summary>
+		public readonly List<Report> reports = new List<Report>();
+		/// <summary>Frames the game server sends unasked on the player's connection, after its next reply.</summary>
+		public readonly List<byte[]> pushes = new List<byte[]>();
+	}
+
+	/// <summary>One report of an inbox: the client's report header, and the keys of its details beyond the header's.</summary>
+	public class Report
+	{
+		public string id;
+		/// <summary>EnumReportTypes.</summary>
+		public byte type;
+		public uint time;
+		public Player from;
+		public Player to;
+		public bool read;
+		public bool archived;
+		/// <summary>Until when what the report announces runs (an incoming army's arrival); 0 for none.</summary>
+		public uint expires;
+		public readonly Dictionary<string, object> details = new Dictionary<string, object>();
+	}
+
+	public class Coalition
+	{
+		public ushort id;
+		public string name;
+		/// <summary>As the client sets it: base64 of the text.</summary>
+		public string description = string.Empty;
+		/// <summary>The leader and the two deputies by player id; 0 for an empty place.</summary>
+		public uint leader;
+		public uint deputy1;
+		public uint deputy2;
+		public readonly List<Player> members = new List<Player>();
+		/// <summary>The war state with other coalitions, by their ids.</summary>
+		public readonly Dictionary<ushort, WarState> wars = new Dictionary<ushort, WarState>();
+	}
+
+	public class WarState
+	{
+		/// <summary>EnumAllianceWarStates.</summary>
+		public byte state;
+		public uint changedAt;
 	}
 
 	public class Hero
@@ -167,6 +209,21 @@ namespace StandIn
 				}
 			}
 			return total;
+		}
+
+		/// <summary>
+		/// What a raid leaves of each of iron, lumber and stone: g_RESOURCE_STASH_BASE_CAPACITY for a stash of
+		/// level 1, grown by g_RESOURCE_STASH_MULTIPLIER per cent on each further level, as the client shows it.
+		/// </summary>
+		public uint StashCapacity()
+		{
+			double capacity = 0;
+			for (int level = 1; level <= Level(EnumBuildingIds.g_TOWN_BUILDING_STASH); level++)
+			{
+				capacity = level == 1 ? (int)EnumGlobalIds.g_RESOURCE_STASH_BASE_CAPACITY
+					: Math.Round(capacity * (int)EnumGlobalIds.g_RESOURCE_STASH_MULTIPLIER / 100.0, MidpointRounding.AwayFromZero);
+			}
+			return (uint)capacity;
 		}
 
 		/// <summary>The room for each of iron, lumber and stone: the base, grown by the warehouse's levels.</summary>
@@ -357,6 +414,9 @@ namespace StandIn
 		public readonly Dictionary<string, GameCookie> gameCookies = new Dictionary<string, GameCookie>();
 		public readonly Dictionary<uint, Player> players = new Dictionary<uint, Player>();
 		public readonly Dictionary<int, Town> towns = new Dictionary<int, Town>();
+		/// <summary>The NPCs that hold the camps on the map, by id from g_NPC_UID_START: the client names an even id's town a bandit village, an odd one's a witch hut.</summary>
+		public readonly Dictionary<uint, Player> npcs = new Dictionary<uint, Player>();
+		public readonly Dictionary<ushort, Coalition> coalitions = new Dictionary<ushort, Coalition>();
 		/// <summary>Game server connections that registered a player.</summary>
 		public int online;
 
@@ -460,6 +520,7 @@ namespace StandIn
 				player.towns.Add(NewTown(player, i == 0 ? name : name + " " + (i + 1)));
 			}
 			player.capital = player.towns[0];
+			PlaceCamps(player.capital);
 			player.mana = ManaMax(player);
 			player.manaAt = Ticks();
 			players[player.id] = player;
@@ -495,6 +556,25 @@ namespace StandIn
 		}
 
 		/// <summary>
+		/// Chosen, as nothing in the client places them: next to each new capital a bandit village and a
+		/// witch hut, on the free tiles above it and above right (the capitals' grid leaves odd rows free),
+		/// each held by ten soldiers of the first class and no building.
+		/// </summary>
+		void PlaceCamps(Town capital)
+		{
+			for (int i = 0; i < 2; i++)
+			{
+				Player npc = new Player { id = (uint)EnumGlobalIds.g_NPC_UID_START + (uint)npcs.Count, name = string.Empty };
+				Town camp = new Town { x = (ushort)(capital.x + i), y = (ushort)(capital.y + 1), owner = npc, name = string.Empty, resourcesAt = Ticks() };
+				camp.soldiers[(int)EnumCharacterClassIds.g_TYPE_CANON_OPERATOR] = 10;
+				npc.towns.Add(camp);
+				npc.capital = camp;
+				npcs[npc.id] = npc;
+				towns[camp.x * (int)EnumGlobalIds.g_WORLD_MAP_MAX_Y + camp.y] = camp;
+			}
+		}
+
+		/// <summary>
 		/// A new player's warcaster, in the character data the client's CharacterModDialogScript reads and
 		/// saves (single-quoted JSON, a value for every feature): chosen, as nothing gives a new look,
 		/// every feature at 0, which is the male figure with each first choice.
@@ -507,6 +587,25 @@ namespace StandIn
 				features.Add("'" + feature + "':0");
 			}
 			return "{" + string.Join(",", features) + "}";
+		}
+
+		/// <summary>Files a new report in a player's inbox, made now.</summary>
+		public Report NewReport(Player inbox, EnumReportTypes type, Player from, Player to)
+		{
+			Report report = new Report { id = NewToken(), type = (byte)type, time = Ticks(), from = from, to = to };
+			inbox.reports.Add(report);
+			return report;
+		}
+
+		/// <summary>A player's population: the food its towns' buildings take, as the client counts a town's.</summary>
+		public static uint Population(Player player)
+		{
+			uint population = 0;
+			foreach (Town town in player.towns)
+			{
+				population += town.BuildingsFood();
+			}
+			return population;
 		}
 
 		/// <summary>Mana's room: g_MANA_BASE_CAPACITY for a level 1 wizard tower in the capital, and g_MANA_MULTIPLIER_PER_TOWER_LEVEL per cent of that for each further level.</summary>

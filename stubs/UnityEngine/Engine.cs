@@ -95,12 +95,20 @@ namespace UnityEngine
 			RunDestroys();
 			RunLevelRequests();
 			Input.pressed.Clear();
+			Input.heldBefore = Input.held;
 		}
 
 		/// <summary>Holds a key down for the next frame.</summary>
 		public static void PressKey(KeyCode key)
 		{
 			Input.pressed.Add(key);
+		}
+
+		/// <summary>Puts the pointer at a screen position for the next frame, the left button held or not.</summary>
+		public static void Pointer(Vector3 position, bool held)
+		{
+			Input.pointer = position;
+			Input.held = held;
 		}
 
 		/// <summary>Sends OnApplicationQuit, then destroys every object, as the player does when it closes.</summary>

@@ -59,14 +59,18 @@ namespace UnityEngine
 		RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306
 	}
 
-	// Only the keys the host presses (Engine.PressKey) are down, for one frame; the pointer rests at the origin:
-	// the host plays the user through the scripts' own handlers instead.
+	// Only the keys the host presses (Engine.PressKey) are down, for one frame, and the left button is held only
+	// where the host drags the pointer (Engine.Pointer); otherwise the host plays the user through the scripts' own
+	// handlers instead.
 	public sealed class Input
 	{
 		internal static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>();
+		internal static Vector3 pointer;
+		internal static bool held;
+		internal static bool heldBefore;
 
 		public static bool anyKey { get { return pressed.Count > 0; } }
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
+		public static Vector3 mousePosition { get { return pointer; } }
 		public static int touchCount { get { return 0; } }
 
 		// Unity's default axes: the arrow keys and WASD.
@@ -85,9 +89,9 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { return pressed.Contains(key); }
 		public static bool GetKey(string name) { return false; }
 		public static bool GetKeyDown(KeyCode key) { return pressed.Contains(key); }
-		public static bool GetMouseButton(int button) { return false; }
-		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool GetMouseButtonUp(int button) { return false; }
+		public static bool GetMouseButton(int button) { return button == 0 && held; }
+		public static bool GetMouseButtonDown(int button) { return button == 0 && held && !heldBefore; }
+		public static bool GetMouseButtonUp(int button) { return button == 0 && !held && heldBefore; }
 
 		public static Touch GetTouch(int index)
 		{

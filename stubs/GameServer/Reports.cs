@@ -1,0 +1,100 @@
+// Stand-in for the game's game server (not rebuilt): the players' inboxes. The report headers and
+// details, answered from the state as the client's ReportHeadersGetJSONMessage and
+// ReportInfoGetJSONMessage read them, and a new report's header pushed to its owner unasked.
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json;
+using GameEngineLib;
+
+namespace StandIn
+{
+	public partial class GameService
+	{
+		/// <summary>The most headers one reply holds, as many as the client asks for at a time.</summary>
+		const int HeadersMax = 50;
+
+		static Dictionary<string, object> Header(Report report)
+		{
+			return new Dictionary<string, object>
+			{
+				{ "_id", report.id }, { "fro", report.from.id }, { "fname", report.from.name }, { "to", report.to.id },
+				{ "rname", report.to.name }, { "tim", report.time }, { "r", report.read ? 1 : 0 }, { "typ", report.type },
+				{ "ex", report.archived ? uint.MaxValue : report.expires }
+			};
+		}
+
+		static List<string> ReportIds(JsonElement root)
+		{
+			JsonElement rids;
+			return root.TryGetProperty("rids", out rids) && rids.ValueKind == JsonValueKind.Array
+				? rids.EnumerateArray().Where(id => id.ValueKind == JsonValueKind.String).Select(id => id.GetString()).ToList() : new List<string>();
+		}
+
+		/// <summary>ReportInfoUpdateJSONMessage: the action (EnumReportActions: read, archive, delete, unarchive) on each of the player's reports asked for.</summary>
+		void ReportUpdate(Player player, JsonElement root, Dictionary<string, object> reply)
+		{
+			List<string> ids = ReportIds(root);
+			EnumReportActions action = (EnumReportActions)Number(root, "act");
+			if (action < EnumReportActions.g_REPORT_ACTION_MARK_AS_READ || action > EnumReportActions.g_REPORT_ACTION_UNARCHIVE)
+			{
+				reply["sta"] = InvalidRequest;
+				return;
+			}
+			List<Report> found = player.reports.Where(report => ids.Contains(report.id)).ToList();
+			foreach (Report report in found)
+			{
+				report.read |= action == EnumReportActions.g_REPORT_ACTION_MARK_AS_READ;
+				report.archived = action == EnumReportActions.g_REPORT_ACTION_SET_AS_ARCHIVED
+					|| (report.archived && action != EnumReportActions.g_REPORT_ACTION_UNARCHIVE);
+				if (action == EnumReportActions.g_REPORT_ACTION_DELETE)
+				{
+					player.reports.Remove(report);
+				}
+			}
+			reply["uid"] = player.id;
+			reply["rids"] = found.ConvertAll(report => (object)report.id);
+		}
+
+		/// <summary>ReportHeadersGetJSONMessage: the player's reports made at or after tim, oldest first, from index ind.</summary>
+		void ReportHeaders(Player player, JsonElement root, Dictionary<string, object> reply)
+		{
+			long since = Number(root, "tim");
+			List<Report> found = player.reports.Where(report => report.time >= since).ToList();
+			int start = (int)System.Math.Max(Number(root, "ind"), 0);
+			reply["uid"] = player.id;
+			reply["t_c"] = found.Count;
+			reply["ind"] = start;
+			reply["tim"] = world.Ticks();
+			reply["list"] = found.Skip(start).Take(HeadersMax).Select(report => (object)Header(report)).ToList();
+		}
+
+		/// <summary>ReportInfoGetJSONMessage: each of the player's reports asked for by id, its header's keys and its details.</summary>
+		void ReportInfos(Player player, JsonElement root, Dictionary<string, object> reply)
+		{
+			List<string> ids = ReportIds(root);
+			reply["uid"] = player.id;
+			reply["list"] = player.reports.Where(report => ids.Contains(report.id)).Select(report =>
+			{
+				Dictionary<string, object> entry = Header(report);
+				foreach (KeyValuePair<string, object> detail in report.details)
+				{
+					entry[detail.Key] = detail.Value;
+				}
+				return (object)entry;
+			}).ToList();
+		}
+
+		/// <summary>Sends a new report's header to its owner unasked, as a pushed reply to the headers request.</summary>
+		void Push(Player owner, Report report)
+		{
+			Dictionary<string, object> push = Result("rhgr", 0);
+			push["p"] = 1;
+			push["uid"] = owner.id;
+			push["t_c"] = 1;
+			push["ind"] = 0;
+			push["tim"] = report.time;
+			push["list"] = new List<object> { Header(report) };
+			owner.pushes.Add(JsonSerializer.SerializeToUtf8Bytes(push));
+		}
+	}
+}
