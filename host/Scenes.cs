@@ -194,6 +194,8 @@ namespace Host
 			{ "WorldMapEngine.cityMeshes", "Transform child=VillageSmall:MeshFilter child=village:MeshFilter child=villageBig:MeshFilter child=town:MeshFilter child=city:MeshFilter child=metropolis:MeshFilter child=metropolisMega:MeshFilter child=megapolis:MeshFilter child=hugepolis:MeshFilter child=SuperPolis:MeshFilter" },
 			{ "WorldUIManager.mapTownDialog", "prefab TownDialog" },
 			{ "ButtonInitScript.buttonBackground", "UISprite" },
+			{ "UIManager.sendResourcesDialog", "prefab SendResourcesScript" },
+			{ "WorldMapEngine.armyIconPrefab", "prefab ArmyBehaviour,BoxCollider" },
 			{ "UIManager.playerCardPrefab", "prefab PlayerCardScript" },
 			{ "UIManager.coalitionCardPrefab", "prefab CoalitionCardScript,DialogCore" },
 			{ "CoalitionCardScript.coalitionMemberItemPrefab", "prefab CoalitionMemberItem,ButtonInitScript,UIButton,BoxCollider" },

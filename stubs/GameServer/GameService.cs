@@ -45,6 +45,7 @@ namespace StandIn
 			}
 			using (document)
 			{
+				SettleArmies(world.Ticks());
 				JsonElement root = document.RootElement;
 				if (root.ValueKind != JsonValueKind.Object)
 				{
@@ -140,6 +141,13 @@ namespace StandIn
 						break;
 					case EnumMessageIds.MSG_WORLD_DYNAMIC_MAP_GET:
 						reply = body.Length < 16 ? Error(InvalidRequest) : WorldTiles(body);
+						break;
+					case EnumMessageIds.MSG_TRADE_CARAVAN_SEND:
+						reply = body.Length < 24 ? Error(InvalidRequest) : SendCaravan(player, body);
+						break;
+					case EnumMessageIds.MSG_ARMY_INFO_GET:
+						reply = body.Length < 10 ? Error(InvalidRequest) : ArmyInfo(BinaryPrimitives.ReadUInt32BigEndian(body.AsSpan(4)),
+							BinaryPrimitives.ReadUInt16BigEndian(body.AsSpan(8)));
 						break;
 					case EnumMessageIds.MSG_SPELL_TOWN_SCOUT:
 						reply = body.Length < 12 ? Error(InvalidRequest) : Scout(player, body);
@@ -254,9 +262,7 @@ namespace StandIn
 					return new ReplyWriter((ushort)EnumMessageIds.MSG_TOWN_ALL_GET_RESP, town == null ? NoTown : (ushort)0).U16(x).U16(y)
 						.Part(TownData(x, y, town)).Part(TownResources(x, y, town)).Part(TownBuildings(x, y, town)).ToArray();
 				default:
-					// ArmyTownListGetMessage's layout. Armies come with the army jobs: a town has none until then.
-					return new ReplyWriter((ushort)EnumMessageIds.MSG_TOWN_ARMY_LIST_GET_RESP, town == null ? NoTown : (ushort)0)
-						.U16(x).U16(y).U16(0).ToArray();
+					return TownArmies(x, y, town);
 			}
 		}
 

@@ -108,6 +108,45 @@ namespace StandIn
 		public ushort armyId = (ushort)EnumGlobalIds.g_PLAYER_ARMY_NONE;
 	}
 
+	/// <summary>An army on the map, on its way from start to destination: trade caravans with their load.</summary>
+	public class Army
+	{
+		public ushort id;
+		public Player owner;
+		public Town home;
+		public ushort startX;
+		public ushort startY;
+		public ushort destinationX;
+		public ushort destinationY;
+		/// <summary>Tiles an hour.</summary>
+		public ushort speed;
+		public uint departedAt;
+		public uint arrivesAt;
+		/// <summary>EnumArmyStateIds.</summary>
+		public byte state;
+		/// <summary>The caravans it takes.</summary>
+		public byte units;
+		public uint iron;
+		public uint lumber;
+		public uint stone;
+
+		/// <summary>Where it is at tick now, on the straight line from start to destination, to the tile.</summary>
+		public ushort X(uint now)
+		{
+			return (ushort)Math.Round(startX + (destinationX - startX) * Travelled(now));
+		}
+
+		public ushort Y(uint now)
+		{
+			return (ushort)Math.Round(startY + (destinationY - startY) * Travelled(now));
+		}
+
+		double Travelled(uint now)
+		{
+			return arrivesAt <= departedAt ? 1 : Math.Clamp((now - (double)departedAt) / (arrivesAt - departedAt), 0, 1);
+		}
+	}
+
 	/// <summary>Soldiers of one class in training, ready one after another every perSoldier seconds from startAt.</summary>
 	public class Recruitment
 	{
@@ -417,6 +456,7 @@ namespace StandIn
 		/// <summary>The NPCs that hold the camps on the map, by id from g_NPC_UID_START: the client names an even id's town a bandit village, an odd one's a witch hut.</summary>
 		public readonly Dictionary<uint, Player> npcs = new Dictionary<uint, Player>();
 		public readonly Dictionary<ushort, Coalition> coalitions = new Dictionary<ushort, Coalition>();
+		public readonly List<Army> armies = new List<Army>();
 		/// <summary>Game server connections that registered a player.</summary>
 		public int online;
 

@@ -174,4 +174,30 @@ public class MapJobTests : JobTest
 		Assert.True(town.coalitionHighlightCityIndicator.activeSelf);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void ResourcesSentToATownArriveByCaravanButNotMoreThanTheTownHolds()
+	{
+		Town other = server.World.NewPlayer(new Account { name = "other-gil" }, "Zed").capital;
+		mine = InTownWith("gil@example.org", 2, (int)EnumBuildingIds.g_TOWN_BUILDING_BUILDERS_HOUSE, 1,
+			3, (int)EnumBuildingIds.g_TOWN_BUILDING_WAREHOUSE, 2, 4, (int)EnumBuildingIds.g_TOWN_BUILDING_MARKET_PLACE, 1);
+		server.World.timeScale = 1000;
+		other.lumber = 0;
+		RunUntil(() => Script<GameEngine>("GameEngine(Clone)").TradeEngine().maxCaravans == 1);
+		Run("click GoToMapOSD");
+		RunUntil(() => Application.loadedLevel == 4 && GameObject.Find(TileName(other)) != null);
+		Run("send " + TileName(other) + " OnObjectClicked", "click mapTownDialog(Clone)/sendResourcesButton");
+
+		Run("type sendResourcesDialog(Clone)/lumberInput 5000");
+		RunUntil(() => Run("show sendResourcesDialog(Clone)/errorLabel") == "errorLabel: %%ERR_NO_RESOURCES");
+		Assert.Equal("error: sendResourcesButton is disabled", Run("click sendResourcesDialog(Clone)/sendResourcesButton"));
+
+		Run("type sendResourcesDialog(Clone)/lumberInput 300");
+		RunUntil(() => Script<UIButton>("sendResourcesDialog(Clone)/sendResourcesButton").isEnabled);
+		Run("send sendResourcesDialog(Clone) SendResources");
+		RunUntil(() => other.owner.reports.Exists(report => report.type == (byte)EnumReportTypes.g_REPORT_TRADE));
+		Assert.True(other.lumber >= 300);
+		RunUntil(() => Script<GameEngine>("GameEngine(Clone)").InboxMessages().Exists(header => header.reportType == (byte)EnumReportTypes.g_REPORT_TRADE));
+		Assert.Empty(Engine.Exceptions);
+	}
 }
