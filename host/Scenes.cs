@@ -98,6 +98,8 @@ namespace Host
 				new SceneObject("CenterCameraToCoordinate", "Untagged", "CenterCameraToCoordinate"),
 				new SceneObject("GoToTownOSD", "Untagged", "GoToTownOSD"),
 				new SceneObject("FavoritesDialog", "Untagged", "FavoritesDialog"),
+				new SceneObject("UI Root/topLeftPanel/PurchaseScrollDownOSD", "Untagged", "PurchaseScrollDownOSD"),
+				new SceneObject("UI Root/topLeftPanel/GlobalCountDownOSD", "Untagged", "GlobalCountDownOSD"),
 			},
 		};
 
@@ -239,6 +241,14 @@ namespace Host
 			{ "GlobalResourceOSD.purchaseDialog", "" },
 			{ "PurchaseScrollDownOSD.countdownObject", "" },
 			{ "GlobalCountDownOSD.purchaseDialog", "scene UI Root/topLeftPanel/PurchaseScrollDownOSD" },
+			{ "GlobalCountDownOSD.heroPrefab", "prefab HeroMoveCountdown" },
+			{ "GlobalCountDownOSD.spellPrefab", "prefab SpellCastCountdown" },
+			{ "GlobalCountDownOSD.actionSummaryDialog", "prefab ActionsSummaryScript" },
+			{ "GlobalCountDownOSD.caravanActionsDialog", "prefab CaravanActivitiesDialog" },
+			{ "UIManager.troopSelectorDialog", "prefab TroopSelectorScript" },
+			{ "TroopSelectorScript.heroListItem", "prefab HeroListItem" },
+			{ "HeroListItem.unitPlate", "" },
+			{ "UnitPlateScript.troopStatisticsPrefab", "prefab TroopStatisticsScript" },
 			{ "PurchaseScrollDownOSD.purchaseListItem", "prefab PurchaseListItemScript child=Moonstone_1 child=Moonstone_2 child=Moonstone_3" },
 			{ "WizardTowerDetails.modifyCharButtonPrefab", "prefab HeroDetailsElement child=ButtonInitScript,UIButton,BoxCollider" },
 			{ "WizardTowerDetails.modificationDialog", "prefab CharacterModDialogScript,SubDialog" },

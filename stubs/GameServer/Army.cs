@@ -160,8 +160,7 @@ namespace StandIn
 				return new ReplyWriter((ushort)EnumMessageIds.MSG_HERO_DATA_GET_RESP, (ushort)EnumErrorIds.g_ERROR_HERO_INVALID_ID).Pad(46).ToArray();
 			}
 			return new ReplyWriter((ushort)EnumMessageIds.MSG_HERO_DATA_GET_RESP, 0).U16(hero.home.x).U16(hero.home.y)
-				// Experience: nothing earns it yet (battles come with the armies).
-				.U16(0)
+				.U16(hero.experience)
 				.U16(CommonUtils.GetHeroPower(hero.hitPoints, Units[hero.classId, 1])).U16(CommonUtils.GetHeroPower(hero.hitPoints, Units[hero.classId, 2]))
 				// Skills and equipment: none (equipping is not offered by the client).
 				.Pad(16)

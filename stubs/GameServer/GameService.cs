@@ -114,7 +114,7 @@ namespace StandIn
 					case EnumMessageIds.MSG_TOWN_BUILDINGS_GET:
 					case EnumMessageIds.MSG_TOWN_ALL_GET:
 					case EnumMessageIds.MSG_TOWN_ARMY_LIST_GET:
-						reply = body.Length < 8 ? Error(InvalidRequest) : TownRequest((EnumMessageIds)id,
+						reply = body.Length < 8 ? Error(InvalidRequest) : TownRequest((EnumMessageIds)id, player,
 							BinaryPrimitives.ReadUInt16BigEndian(body.AsSpan(4)), BinaryPrimitives.ReadUInt16BigEndian(body.AsSpan(6)));
 						break;
 					case EnumMessageIds.MSG_TOWN_BUILDING_MODIFY:
@@ -145,8 +145,11 @@ namespace StandIn
 					case EnumMessageIds.MSG_TRADE_CARAVAN_SEND:
 						reply = body.Length < 24 ? Error(InvalidRequest) : SendCaravan(player, body);
 						break;
+					case EnumMessageIds.MSG_ARMY_MOVE_NEW:
+						reply = body.Length < 116 ? Error(InvalidRequest) : MoveArmy(player, body);
+						break;
 					case EnumMessageIds.MSG_ARMY_INFO_GET:
-						reply = body.Length < 10 ? Error(InvalidRequest) : ArmyInfo(BinaryPrimitives.ReadUInt32BigEndian(body.AsSpan(4)),
+						reply = body.Length < 10 ? Error(InvalidRequest) : ArmyInfo(player, BinaryPrimitives.ReadUInt32BigEndian(body.AsSpan(4)),
 							BinaryPrimitives.ReadUInt16BigEndian(body.AsSpan(8)));
 						break;
 					case EnumMessageIds.MSG_SPELL_TOWN_SCOUT:
@@ -242,7 +245,7 @@ namespace StandIn
 		}
 
 		/// <summary>The requests for one town; a tile without a town gets g_ERROR_TOWN_NO_TOWN with the coordinates and the rest zero.</summary>
-		byte[] TownRequest(EnumMessageIds id, ushort x, ushort y)
+		byte[] TownRequest(EnumMessageIds id, Player player, ushort x, ushort y)
 		{
 			Town town = world.TownAt(x, y);
 			if (town != null)
@@ -262,7 +265,7 @@ namespace StandIn
 					return new ReplyWriter((ushort)EnumMessageIds.MSG_TOWN_ALL_GET_RESP, town == null ? NoTown : (ushort)0).U16(x).U16(y)
 						.Part(TownData(x, y, town)).Part(TownResources(x, y, town)).Part(TownBuildings(x, y, town)).ToArray();
 				default:
-					return TownArmies(x, y, town);
+					return TownArmies(player, x, y, town);
 			}
 		}
 

@@ -13,14 +13,22 @@ namespace StandIn
 		/// <summary>The most headers one reply holds, as many as the client asks for at a time.</summary>
 		const int HeadersMax = 50;
 
+		/// <summary>The keys of a battle report that its header carries too.</summary>
+		static readonly string[] HeaderDetails = { "duids", "dname", "auids", "aname", "win" };
+
 		static Dictionary<string, object> Header(Report report)
 		{
-			return new Dictionary<string, object>
+			Dictionary<string, object> header = new Dictionary<string, object>
 			{
 				{ "_id", report.id }, { "fro", report.from.id }, { "fname", report.from.name }, { "to", report.to.id },
 				{ "rname", report.to.name }, { "tim", report.time }, { "r", report.read ? 1 : 0 }, { "typ", report.type },
 				{ "ex", report.archived ? uint.MaxValue : report.expires }
 			};
+			foreach (string key in HeaderDetails.Where(report.details.ContainsKey))
+			{
+				header[key] = report.details[key];
+			}
+			return header;
 		}
 
 		static List<string> ReportIds(JsonElement root)

@@ -106,14 +106,25 @@ namespace StandIn
 		public string name = string.Empty;
 		public Town home;
 		public ushort armyId = (ushort)EnumGlobalIds.g_PLAYER_ARMY_NONE;
+		public ushort experience;
 	}
 
-	/// <summary>An army on the map, on its way from start to destination: trade caravans with their load.</summary>
+	/// <summary>
+	/// An army on the map, on its way from start to destination: heroes and soldiers, or trade caravans
+	/// with their load (and soldiers coming home with their loot), or standing in another's town.
+	/// </summary>
 	public class Army
 	{
 		public ushort id;
 		public Player owner;
 		public Town home;
+		/// <summary>What it was sent to do (ArmyMoveNewMessage's mode), and whether it is on its way home.</summary>
+		public byte mode;
+		public bool returning;
+		/// <summary>Soldiers by class (EnumCharacterClassIds), and its heroes.</summary>
+		public readonly uint[] soldiers = new uint[(int)EnumCharacterClassIds.g_TYPE_COUNT];
+		public readonly List<Hero> heroes = new List<Hero>();
+		public uint gold;
 		public ushort startX;
 		public ushort startY;
 		public ushort destinationX;

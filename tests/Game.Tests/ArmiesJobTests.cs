@@ -1,0 +1,124 @@
+using System.Linq;
+using GameEngineLib;
+using StandIn;
+using UnityEngine;
+using Xunit;
+using Player = StandIn.Player;
+using Town = StandIn.Town;
+
+// The jobs of armies on the move as a user does them, from the host against the server stand-in. The
+// troops they start from, and the other player with its town, are made through the stand-in's state.
+public class ArmiesJobTests : JobTest
+{
+	const int Spearman = (int)EnumHeroClassIds.g_HERO_CLASS_SPEARMAN;
+	Town mine;
+	Town other;
+
+	/// <summary>My town with a garrison, spearmen and a hero, the other player's town with a few spearmen, and the map open on it.</summary>
+	void ReadyToSend(string email, uint spearmen = 20, uint defenders = 2, Town target = null)
+	{
+		other = target ?? server.World.NewPlayer(new Account { name = "other-" + email }, "Zed").capital;
+		other.soldiers[Spearman] = defenders;
+		mine = InTownWith(email, 2, (int)EnumBuildingIds.g_TOWN_BUILDING_BUILDERS_HOUSE, 1, 4, (int)EnumBuildingIds.g_TOWN_BUILDING_BARRACKS, 3);
+		mine.soldiers[Spearman] = spearmen;
+		mine.owner.heroes.Add(new Hero { id = 0, classId = Spearman, level = 1, hitPoints = 8, hitPointsMax = 8, home = mine, name = "Wendel" });
+		server.World.timeScale = 1000;
+		Script<HeroEngine>("GameEngine(Clone)").RefreshHeroesAndSoldiers();
+		RunUntil(() => Script<HeroEngine>("GameEngine(Clone)").GetCurrentIdleSoldiersByClass(Spearman) == spearmen);
+		Run("click GoToMapOSD");
+		RunUntil(() => Application.loadedLevel == 4 && GameObject.Find("town_" + other.x + "_" + other.y) != null);
+	}
+
+	/// <summary>Picks the hero and every spearman in the troop selector the button opens, and sends them.</summary>
+	void Send(string button, bool hero = true)
+	{
+		Run("send town_" + other.x + "_" + other.y + " OnObjectClicked", "click mapTownDialog(Clone)/" + button);
+		if (hero)
+		{
+			RunUntil(() => GameObject.Find("heroListItem(Clone)") != null);
+			Run("send troopSelectorDialog(Clone) HeroPressed 0");
+		}
+		Run("send troopSelectorDialog(Clone) UnitPlatePressed " + Spearman, "send troopSlider SelectAll", "send troopSelectorDialog(Clone) SendTroops");
+	}
+
+	static bool InInbox(EnumReportTypes type)
+	{
+		return Script<GameEngine>("GameEngine(Clone)").InboxMessages().Exists(header => header.reportType == (byte)type);
+	}
+
+	[Fact]
+	public void AnAttackFightsTheTownAndItsSurvivorsComeHome()
+	{
+		ReadyToSend("abe@example.org");
+
+		Send("attackButton");
+		RunUntil(() => server.World.armies.Count == 1);
+		Assert.Equal(0u, mine.soldiers[Spearman]);
+		Assert.Contains(other.owner.reports, report => report.type == (byte)EnumReportTypes.g_REPORT_INCOMING_ATTACK);
+		RunUntil(() => InInbox(EnumReportTypes.g_REPORT_BATTLE_ATTACK) && server.World.armies.Count == 0);
+
+		Assert.Equal(0u, other.soldiers[Spearman]);
+		Assert.InRange(mine.soldiers[Spearman], 1u, 19u);
+		Assert.Equal(1, other.owner.reports.Count(report => report.type == (byte)EnumReportTypes.g_REPORT_BATTLE_DEFEND));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void ALostAttackLeavesTheHeroInAComaAndNobodyCannotBeSent()
+	{
+		ReadyToSend("bea@example.org", spearmen: 1, defenders: 50);
+
+		Send("attackButton");
+		RunUntil(() => InInbox(EnumReportTypes.g_REPORT_BATTLE_ATTACK) && server.World.armies.Count == 0);
+		Assert.Equal((byte)EnumHeroStateIds.g_HERO_STATE_INJURED, mine.owner.heroes[0].state);
+		Assert.Equal(0u, mine.soldiers[Spearman]);
+
+		Run("send town_" + other.x + "_" + other.y + " OnObjectClicked", "click mapTownDialog(Clone)/attackButton", "send troopSelectorDialog(Clone) SendTroops");
+		player.Wait(1);
+		Assert.Empty(server.World.armies);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void ARaidCarriesLootHome()
+	{
+		ReadyToSend("cal@example.org");
+		mine.lumber = 0;
+
+		Send("robButton");
+		RunUntil(() => InInbox(EnumReportTypes.g_REPORT_BATTLE_RAID_ATTACK) && server.World.armies.Count == 0);
+
+		uint loot = (uint)((System.Collections.Generic.List<object>)mine.owner.reports.Find(report => report.type == (byte)EnumReportTypes.g_REPORT_BATTLE_RAID_ATTACK).details["lol"])[0];
+		Assert.True(loot > 0 && mine.lumber >= loot);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void ReinforcementsStayInTheOtherTownAndTheMovingArmyIsCountedDown()
+	{
+		ReadyToSend("dot@example.org");
+
+		Send("reinforceButton");
+		RunUntil(() => Run("show GlobalCountDownOSD").Contains("namelabel: Zed"));
+		RunUntil(() => server.World.armies.Count == 1 && server.World.armies[0].state == (byte)EnumArmyStateIds.g_ARMY_STATE_IDLE);
+
+		Assert.Contains(other.owner.reports, report => report.type == (byte)EnumReportTypes.g_REPORT_INCOMING_REINFORCEMENTS);
+		Assert.Contains(mine.owner.reports, report => report.type == (byte)EnumReportTypes.g_REPORT_REINFORCEMENTS_ARRIVED);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void TheAttackedPlayerSeesTheAttackComing()
+	{
+		Registered("gus@example.org");
+		ReadyToSend("fox@example.org", target: Capital("gus@example.org"));
+		server.World.timeScale = 1;
+		Send("attackButton", hero: false);
+		RunUntil(() => server.World.armies.Count == 1);
+
+		Start();
+		LogIn("gus@example.org");
+		RunUntil(() => Run("show GlobalCountDownOSD").Contains("namelabel: " + mine.owner.name));
+		Assert.Empty(Engine.Exceptions);
+	}
+}
