@@ -14,6 +14,7 @@ using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text.Json;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace StandIn
@@ -24,6 +25,9 @@ namespace StandIn
 		readonly LoginService login;
 		readonly GameService game;
 		readonly List<TcpClient> clients = new List<TcpClient>();
+		/// <summary>Each registered player's connection, and the lock of its writes.</summary>
+		readonly Dictionary<Player, (NetworkStream stream, SemaphoreSlim writing)> connections = new Dictionary<Player, (NetworkStream, SemaphoreSlim)>();
+		readonly CancellationTokenSource stopping = new CancellationTokenSource();
 		X509Certificate2 certificate;
 		TcpListener loginListener;
 		TcpListener gameListener;
@@ -60,10 +64,12 @@ namespace StandIn
 			GamePort = ((IPEndPoint)gameListener.LocalEndpoint).Port;
 			_ = Accept(loginListener, ServeLogin);
 			_ = Accept(gameListener, ServeGame);
+			_ = Tick();
 		}
 
 		public void Stop()
 		{
+			stopping.Cancel();
 			loginListener.Stop();
 			gameListener.Stop();
 			lock (clients)
@@ -163,11 +169,12 @@ namespace StandIn
 			}
 		}
 
-		/// <summary>Requests one after another, each answered in turn, and after the reply the frames queued for the player, until the client closes.</summary>
+		/// <summary>Requests one after another, each answered in turn, until the client closes; the player's connection takes the frames pushed to it.</summary>
 		async Task ServeGame(TcpClient client)
 		{
 			client.NoDelay = true;
 			NetworkStream stream = client.GetStream();
+			SemaphoreSlim writing = new SemaphoreSlim(1, 1);
 			Player registered = null;
 			try
 			{
@@ -175,21 +182,16 @@ namespace StandIn
 				while ((request = await ReadFrame(stream)) != null)
 				{
 					byte[] reply;
-					List<byte[]> pushes = new List<byte[]>();
 					lock (world)
 					{
 						reply = game.Handle(request, ref registered);
 						if (registered != null)
 						{
-							pushes.AddRange(registered.pushes);
-							registered.pushes.Clear();
+							connections[registered] = (stream, writing);
 						}
 					}
-					await stream.WriteAsync(Frame(reply));
-					foreach (byte[] push in pushes)
-					{
-						await stream.WriteAsync(Frame(push));
-					}
+					await Write(stream, writing, reply);
+					await Push();
 				}
 			}
 			finally
@@ -199,8 +201,71 @@ namespace StandIn
 					lock (world)
 					{
 						world.online--;
+						if (connections.TryGetValue(registered, out var connection) && connection.stream == stream)
+						{
+							connections.Remove(registered);
+						}
 					}
 				}
+			}
+		}
+
+		/// <summary>Twice a second, what the time brings (the armies' arrivals), and the frames it pushes.</summary>
+		async Task Tick()
+		{
+			while (!stopping.IsCancellationRequested)
+			{
+				try
+				{
+					await Task.Delay(500, stopping.Token);
+				}
+				catch (TaskCanceledException)
+				{
+					return;
+				}
+				lock (world)
+				{
+					game.Settle();
+				}
+				await Push();
+			}
+		}
+
+		/// <summary>Writes the frames queued for each connected player, unasked, as the client takes them at any time.</summary>
+		async Task Push()
+		{
+			List<(NetworkStream stream, SemaphoreSlim writing, byte[] frame)> frames = new List<(NetworkStream, SemaphoreSlim, byte[])>();
+			lock (world)
+			{
+				foreach (KeyValuePair<Player, (NetworkStream stream, SemaphoreSlim writing)> connection in connections)
+				{
+					connection.Key.pushes.ForEach(frame => frames.Add((connection.Value.stream, connection.Value.writing, frame)));
+					connection.Key.pushes.Clear();
+				}
+			}
+			foreach (var (stream, writing, frame) in frames)
+			{
+				try
+				{
+					await Write(stream, writing, frame);
+				}
+				catch (Exception e) when (e is IOException || e is ObjectDisposedException)
+				{
+					// That player went away.
+				}
+			}
+		}
+
+		static async Task Write(NetworkStream stream, SemaphoreSlim writing, byte[] payload)
+		{
+			await writing.WaitAsync();
+			try
+			{
+				await stream.WriteAsync(Frame(payload));
+			}
+			finally
+			{
+				writing.Release();
 			}
 		}
 

@@ -31,6 +31,12 @@ namespace StandIn
 			this.world = world;
 		}
 
+		/// <summary>What the time has brought until now: the armies' arrivals.</summary>
+		public void Settle()
+		{
+			SettleArmies(world.Ticks());
+		}
+
 		/// <summary>The reply to one frame; registered is the player the connection registered, if any.</summary>
 		public byte[] Handle(byte[] request, ref Player registered)
 		{

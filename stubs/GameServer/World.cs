@@ -53,7 +53,7 @@ namespace StandIn
 		public uint spellReadyAt;
 		/// <summary>The player's inbox, oldest first.</summary>
 		public readonly List<Report> reports = new List<Report>();
-		/// <summary>Frames the game server sends unasked on the player's connection, after its next reply.</summary>
+		/// <summary>Frames the game server sends unasked on the player's connection.</summary>
 		public readonly List<byte[]> pushes = new List<byte[]>();
 	}
 
