@@ -111,8 +111,9 @@ namespace StandIn
 		/// <summary>
 		/// ArmyMoveNewMessage: heroes (up to five a class, by id) and soldiers of the player's town sent to a
 		/// tile: mode 1 moves them (into the garrison of one's own town, or to stand in another's as its
-		/// reinforcement), 2 attacks and 3 raids a town. They go at the speed of their slowest class (column 5).
-		/// A town's owner hears of an attack, a raid or a reinforcement on its way at once.
+		/// reinforcement), 2 attacks and 3 raids a town, 50-53 take heroes on the shared mission of that path
+		/// while it runs. They go at the speed of their slowest class (column 5). A town's owner hears of an
+		/// attack, a raid or a reinforcement on its way at once.
 		/// </summary>
 		byte[] MoveArmy(Player player, byte[] body)
 		{
@@ -134,6 +135,8 @@ namespace StandIn
 			List<Hero> heroes = heroIds.Select(id => player.heroes.Find(hero => hero.id == id)).ToList();
 			uint now = world.Ticks();
 			town?.Settle(now);
+			bool onMission = mode >= (byte)EnumArmyStateIds.g_ARMY_STATE_MISSION_1 && mode <= (byte)EnumArmyStateIds.g_ARMY_STATE_MISSION_4;
+			SharedMission mission = onMission ? MissionOf(player, mode) : null;
 			ushort error = 0;
 			if (town == null)
 			{
@@ -143,16 +146,25 @@ namespace StandIn
 			{
 				error = (ushort)EnumErrorIds.g_ERROR_TOWN_PLAYER_NOT_OWNER;
 			}
-			else if (mode != (byte)EnumArmyStateIds.g_ARMY_STATE_MOVING && mode != (byte)EnumArmyStateIds.g_ARMY_STATE_MOVING_ATTACK
+			else if (!onMission && mode != (byte)EnumArmyStateIds.g_ARMY_STATE_MOVING && mode != (byte)EnumArmyStateIds.g_ARMY_STATE_MOVING_ATTACK
 				&& mode != (byte)EnumArmyStateIds.g_ARMY_STATE_MOVING_RAID)
 			{
 				error = (ushort)EnumErrorIds.g_ERROR_ARMY_MOVE_UNKNOWN_MODE;
 			}
-			else if (target == null)
+			else if (onMission && (mission == null || mission.expiresAt == uint.MaxValue || mission.expiresAt <= now || mission.progress >= 100
+				|| mission.x != toX || mission.y != toY))
+			{
+				error = (ushort)EnumErrorIds.g_ERROR_ARMY_INVALID_MISSION;
+			}
+			else if (onMission && heroes.Count == 0)
+			{
+				error = (ushort)EnumErrorIds.g_ERROR_ARMY_MISSON_NO_HERO;
+			}
+			else if (!onMission && target == null)
 			{
 				error = (ushort)EnumErrorIds.g_ERROR_ARMY_CANNOT_MOVE_TO_EMPTY;
 			}
-			else if (mode != (byte)EnumArmyStateIds.g_ARMY_STATE_MOVING && target.owner == player)
+			else if (!onMission && mode != (byte)EnumArmyStateIds.g_ARMY_STATE_MOVING && target.owner == player)
 			{
 				error = (ushort)EnumErrorIds.g_ERROR_ARMY_CANNOT_ATTACK_OWN;
 			}
@@ -168,12 +180,19 @@ namespace StandIn
 			{
 				error = (ushort)EnumErrorIds.g_ERROR_ARMY_MOVE_NO_UNITS;
 			}
+			Army army = error == 0 ? NewArmy(player, town, toX, toY, now) : null;
+			if (army != null)
+			{
+				army.speed = (ushort)Enumerable.Range(0, soldiers.Length).Where(classId => soldiers[classId] > 0)
+					.Concat(heroes.Select(hero => (int)hero.classId)).Min(classId => Units[classId, 5]);
+				army.arrivesAt = now + TravelTime(army);
+				error = onMission && army.arrivesAt > mission.expiresAt ? (ushort)EnumErrorIds.g_ERROR_ARMY_MISSION_ARRIVAL_TOO_LATE : (ushort)0;
+			}
 			ReplyWriter reply = new ReplyWriter((ushort)EnumMessageIds.MSG_ARMY_MOVE_NEW_RESP, error);
 			if (error != 0)
 			{
 				return reply.Pad(17).ToArray();
 			}
-			Army army = NewArmy(player, town, toX, toY, now);
 			army.mode = mode;
 			army.state = mode;
 			for (int classId = 0; classId < soldiers.Length; classId++)
@@ -183,16 +202,13 @@ namespace StandIn
 			}
 			heroes.ForEach(hero => hero.armyId = army.id);
 			army.heroes.AddRange(heroes);
-			army.speed = (ushort)Enumerable.Range(0, soldiers.Length).Where(classId => soldiers[classId] > 0)
-				.Concat(heroes.Select(hero => (int)hero.classId)).Min(classId => Units[classId, 5]);
-			army.arrivesAt = now + TravelTime(army);
 			world.armies.Add(army);
 			if (mode == (byte)EnumArmyStateIds.g_ARMY_STATE_MOVING_ATTACK || mode == (byte)EnumArmyStateIds.g_ARMY_STATE_MOVING_RAID)
 			{
 				AnnounceArmy(army, target.owner, mode == (byte)EnumArmyStateIds.g_ARMY_STATE_MOVING_ATTACK
 					? EnumReportTypes.g_REPORT_INCOMING_ATTACK : EnumReportTypes.g_REPORT_INCOMING_RAID);
 			}
-			else if (target.owner != player)
+			else if (!onMission && target.owner != player)
 			{
 				AnnounceArmy(army, target.owner, EnumReportTypes.g_REPORT_INCOMING_REINFORCEMENTS);
 			}
@@ -310,7 +326,11 @@ namespace StandIn
 				.OrderBy(army => army.arrivesAt).ToList())
 			{
 				Town target = world.TownAt(army.destinationX, army.destinationY);
-				if (army.returning || target == null)
+				if (army.mode >= (byte)EnumArmyStateIds.g_ARMY_STATE_MISSION_1 && !army.returning)
+				{
+					OnMission(army);
+				}
+				else if (army.returning || target == null)
 				{
 					Disband(army, army.home);
 				}

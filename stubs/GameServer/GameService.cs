@@ -164,6 +164,9 @@ namespace StandIn
 					case EnumMessageIds.MSG_PLAYER_MISSION_STATUS_GET:
 						reply = MissionStatus(player);
 						break;
+					case EnumMessageIds.MSG_PLAYER_MISSION_CLAIM:
+						reply = body.Length < 8 ? Error(InvalidRequest) : ClaimMission(player, body[4], body[7] != 0);
+						break;
 					case EnumMessageIds.MSG_CAMPAIGN_LIST_GET:
 						// No campaign runs on the stand-in.
 						reply = new ReplyWriter((ushort)EnumMessageIds.MSG_CAMPAIGN_LIST_GET_RESP, 0).Pad(1).U8(0).ToArray();
@@ -532,17 +535,6 @@ namespace StandIn
 				error = (ushort)EnumErrorIds.g_ERROR_TOWN_INVALID_SETTING;
 			}
 			return new ReplyWriter((ushort)EnumMessageIds.MSG_TOWN_SETTING_SET_RESP, error).U8(setting).U8(value).ToArray();
-		}
-
-		/// <summary>PlayerMissionStatusMessage's layout: each path's current mission; no shared missions run.</summary>
-		static byte[] MissionStatus(Player player)
-		{
-			ReplyWriter reply = new ReplyWriter((ushort)EnumMessageIds.MSG_PLAYER_MISSION_STATUS_GET_RESP, 0);
-			foreach (byte mission in player.missions)
-			{
-				reply.U8(mission);
-			}
-			return reply.U8(0).Pad(1).ToArray();
 		}
 
 		/// <summary>

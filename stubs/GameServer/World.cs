@@ -46,6 +46,8 @@ namespace StandIn
 		public readonly List<Town> towns = new List<Town>();
 		/// <summary>The current mission of each path, zero-based: 0 is a path's first mission.</summary>
 		public readonly byte[] missions = new byte[(int)EnumMissions.g_MISSION_PATH_MAX];
+		/// <summary>The shared missions, one a shared path from g_MISSION_PATH_SHARED_1, in order, as the client takes them by place.</summary>
+		public readonly List<SharedMission> sharedMissions = new List<SharedMission>();
 		public readonly List<Hero> heroes = new List<Hero>();
 		/// <summary>The spell the player casts (EnumSpellIds), on what, and until when.</summary>
 		public byte spell = (byte)EnumSpellIds.g_SPELL_NONE;
@@ -71,6 +73,27 @@ namespace StandIn
 		/// <summary>Until when what the report announces runs (an incoming army's arrival); 0 for none.</summary>
 		public uint expires;
 		public readonly Dictionary<string, object> details = new Dictionary<string, object>();
+	}
+
+	/// <summary>A shared mission at a spot of the map, as the client's mission status reads it.</summary>
+	public class SharedMission
+	{
+		public byte path;
+		public ushort x;
+		public ushort y;
+		/// <summary>EnumSharedMissons.</summary>
+		public byte type;
+		public byte level;
+		/// <summary>The hero levels that complete it.</summary>
+		public ushort difficulty;
+		/// <summary>Hours it runs once accepted.</summary>
+		public byte duration;
+		/// <summary>EnumMissonsRewards, and how much.</summary>
+		public byte rewardType;
+		public ushort rewardAmount;
+		/// <summary>Until when it runs; uint.MaxValue until it is accepted.</summary>
+		public uint expiresAt = uint.MaxValue;
+		public byte progress;
 	}
 
 	public class Coalition
@@ -572,6 +595,10 @@ namespace StandIn
 			}
 			player.capital = player.towns[0];
 			PlaceCamps(player.capital);
+			for (int i = 0; i < SharedMissionsOfPlayer; i++)
+			{
+				player.sharedMissions.Add(NewSharedMission(player, (byte)((int)EnumMissions.g_MISSION_PATH_SHARED_1 + i), i));
+			}
 			player.mana = ManaMax(player);
 			player.manaAt = Ticks();
 			players[player.id] = player;
@@ -623,6 +650,26 @@ namespace StandIn
 				npcs[npc.id] = npc;
 				towns[camp.x * (int)EnumGlobalIds.g_WORLD_MAP_MAX_Y + camp.y] = camp;
 			}
+		}
+
+		/// <summary>How many shared missions a player has at a time (chosen).</summary>
+		public const int SharedMissionsOfPlayer = 2;
+
+		/// <summary>
+		/// A new shared mission of the path, the next of the client's mission types in turn; chosen, as
+		/// nothing in the client sets them: on the free row below the capital, as many hero levels to
+		/// complete as its level, eight hours once accepted, and its level times 100 gold, lumber, iron
+		/// or stone by turns.
+		/// </summary>
+		public SharedMission NewSharedMission(Player player, byte path, int turn)
+		{
+			int type = 1 + turn % ((int)EnumSharedMissons.g_SHARED_MISSION_TYPE_MAX - 1);
+			byte level = (byte)(1 + turn % 3);
+			EnumMissonsRewards[] rewards = { EnumMissonsRewards.g_MISSION_REWARD_GOLD, EnumMissonsRewards.g_MISSION_REWARD_LUMBER,
+				EnumMissonsRewards.g_MISSION_REWARD_IRON, EnumMissonsRewards.g_MISSION_REWARD_STONE };
+			return new SharedMission { path = path, x = (ushort)(player.capital.x + path - (int)EnumMissions.g_MISSION_PATH_SHARED_1),
+				y = (ushort)(player.capital.y - 1), type = (byte)type, level = level, difficulty = level, duration = 8,
+				rewardType = (byte)rewards[turn % rewards.Length], rewardAmount = (ushort)(100 * level) };
 		}
 
 		/// <summary>

@@ -635,7 +635,7 @@ namespace UnityEngine
 		}
 
 		// Copies a field's value as Unity's serializer does: engine objects by reference (pointed at the
-		// copies inside the cloned hierarchy), arrays, lists and [Serializable] classes by value.
+		// copies inside the cloned hierarchy), arrays, lists and the scripts' [Serializable] classes by value.
 		static bool TryCloneValue(object value, Dictionary<Object, Object> map, int depth, out object result)
 		{
 			result = value;
@@ -683,7 +683,10 @@ namespace UnityEngine
 				result = copy;
 				return true;
 			}
-			if (type.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(type))
+			// Unity serializes the scripts' own [Serializable] classes, not the framework's (an ArrayList keeps
+			// the new object's own value).
+			if (type.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(type)
+				&& !(type.Namespace ?? string.Empty).StartsWith("System", StringComparison.Ordinal))
 			{
 				object copy = RuntimeHelpers.GetUninitializedObject(type);
 				CopyFields(value, copy, map, depth + 1);

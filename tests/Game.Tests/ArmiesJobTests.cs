@@ -121,4 +121,29 @@ public class ArmiesJobTests : JobTest
 		RunUntil(() => Run("show GlobalCountDownOSD").Contains("namelabel: " + mine.owner.name));
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void HeroesSentOnASharedMissionTakeItForwardAndComeHome()
+	{
+		ReadyToSend("eli@example.org");
+		SharedMission mission = mine.owner.sharedMissions[0];
+		Run("click GoToTownOSD");
+		RunUntil(() => Application.loadedLevel == 3);
+		Run("send UIManager LaunchMissionDialog");
+		RunUntil(() => GameObject.Find("missionPrefab(Clone)") != null);
+		Run("send missionPrefab(Clone) SecondPagePressed");
+		RunUntil(() => Run("tree sharedMissionElement/myTable").Contains("01_1"));
+
+		Run("send sharedMissionElement MissionAccept");
+		RunUntil(() => mission.expiresAt != uint.MaxValue && GameObject.Find("heroListItem(Clone)") != null
+			&& Script<UIButton>("sharedMissionElement/heroList/heroListItem(Clone)/heroButton").isEnabled);
+		Run("send sharedMissionElement HeroPressed 0", "send sharedMissionElement SendTroops");
+		RunUntil(() => server.World.armies.Count == 1);
+		RunUntil(() => server.World.armies.Count == 0);
+
+		Assert.Equal(100, mission.progress);
+		Assert.True(mine.owner.heroes[0].experience > 0);
+		Assert.Equal((ushort)EnumGlobalIds.g_PLAYER_ARMY_NONE, mine.owner.heroes[0].armyId);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
