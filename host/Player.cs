@@ -166,7 +166,7 @@ namespace Host
 			{
 				if (root.name == parts[0])
 				{
-					Transform found = parts.Length > 1 ? root.transform.Find(parts[1]) : root.transform;
+					Transform found = parts.Length > 1 ? Below(root.transform, parts[1]) : root.transform;
 					if (found != null)
 					{
 						return found.gameObject;
@@ -177,7 +177,7 @@ namespace Host
 			{
 				foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
 				{
-					Transform found = t.name != parts[0] ? null : parts.Length > 1 ? t.Find(parts[1]) : t;
+					Transform found = t.name != parts[0] ? null : parts.Length > 1 ? Below(t, parts[1]) : t;
 					if (found != null)
 					{
 						return found.gameObject;
@@ -185,6 +185,31 @@ namespace Host
 				}
 			}
 			throw new HostException("no object " + path);
+		}
+
+		// A path below an object, as Transform.Find takes it, where "NAME#N" is the Nth child of that name (from 1):
+		// a list's rows often share one.
+		static Transform Below(Transform from, string path)
+		{
+			foreach (string part in path.Split('/'))
+			{
+				string[] nameAndIndex = part.Split('#');
+				int index = nameAndIndex.Length > 1 ? int.Parse(nameAndIndex[1]) : 1;
+				Transform next = null;
+				for (int i = 0; i < from.childCount && next == null; i++)
+				{
+					if (from.GetChild(i).name == nameAndIndex[0] && --index == 0)
+					{
+						next = from.GetChild(i);
+					}
+				}
+				if (next == null)
+				{
+					return null;
+				}
+				from = next;
+			}
+			return from;
 		}
 
 		// What NGUI's camera does when the pointer clicks an object: selects it and sends OnClick.

@@ -3860,6 +3860,7 @@ public class InboxHeaderListOSD : Popup
 
     private void NGuiInputSubmit(string input)
     {
+        InputSubmitted(input);
     }
 
     private void InputSubmitted(string input)

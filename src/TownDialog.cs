@@ -311,7 +311,7 @@ public class TownDialog : WorldDialogBase
 			}
 			else
 			{
-				messageButton.gameObject.SetActive(false);
+				messageButton.gameObject.SetActive(true);
 			}
 		}
 		

@@ -734,6 +734,18 @@ namespace StandIn
 				case "riu":
 					ReportUpdate(player, root, reply);
 					break;
+				case "ms":
+					SendPrivateMessage(player, root, reply);
+					break;
+				case "cms":
+					SendCoalitionMessage(player, root, reply);
+					break;
+				case "rahg":
+					CoalitionMessages(root, reply);
+					break;
+				case "ard":
+					RemoveCoalitionMessage(player, root, reply);
+					break;
 				default:
 					reply["sta"] = UnknownRequest;
 					break;

@@ -92,6 +92,101 @@ namespace StandIn
 			}).ToList();
 		}
 
+		/// <summary>A copy of a message for one inbox, its text as the client sent it (base64); the writer's own copy is read.</summary>
+		Report Message(Player inbox, EnumReportTypes type, Player from, Player to, string text)
+		{
+			Report report = world.NewReport(inbox, type, from, to);
+			report.read = inbox == from;
+			report.details["mes"] = text;
+			if (inbox != from)
+			{
+				Push(inbox, report);
+			}
+			return report;
+		}
+
+		/// <summary>ReportMessageSendJSONMessage: a private message to a player, by id (or by name), into both inboxes; the writer gets its copy's id.</summary>
+		void SendPrivateMessage(Player player, JsonElement root, Dictionary<string, object> reply)
+		{
+			string text = Text(root, "mes");
+			long to = Number(root, "to");
+			Player receiver = to > 0 && to <= uint.MaxValue && world.players.TryGetValue((uint)to, out Player byId) ? byId
+				: string.IsNullOrEmpty(Text(root, "rname")) ? null : world.PlayerByName(Text(root, "rname"));
+			if (string.IsNullOrEmpty(text))
+			{
+				reply["sta"] = InvalidRequest;
+			}
+			else if (receiver == null || receiver == player)
+			{
+				reply["sta"] = NotFound;
+			}
+			else
+			{
+				Message(receiver, EnumReportTypes.g_REPORT_MESSAGE, player, receiver, text);
+				reply["_id"] = Message(player, EnumReportTypes.g_REPORT_MESSAGE, player, receiver, text).id;
+			}
+		}
+
+		/// <summary>ReportCoalitionMessageSendJSONMessage: a message to the writer's coalition, into each member's inbox; the writer gets its copy's id.</summary>
+		void SendCoalitionMessage(Player player, JsonElement root, Dictionary<string, object> reply)
+		{
+			string text = Text(root, "mes");
+			Coalition coalition = CoalitionById(Number(root, "cid"));
+			if (coalition == null)
+			{
+				reply["sta"] = NoCoalition;
+			}
+			else if (player.coalitionId != coalition.id)
+			{
+				reply["sta"] = (int)EnumErrorIds.g_ERROR_ALLIANCE_NOT_IN_ALLIANCE;
+			}
+			else if (string.IsNullOrEmpty(text))
+			{
+				reply["sta"] = InvalidRequest;
+			}
+			else
+			{
+				foreach (Player member in coalition.members.Where(member => member != player))
+				{
+					Message(member, EnumReportTypes.g_REPORT_MESSAGE_ALLIANCE, player, member, text).details["cid"] = coalition.id;
+				}
+				Report own = Message(player, EnumReportTypes.g_REPORT_MESSAGE_ALLIANCE, player, player, text);
+				own.details["cid"] = coalition.id;
+				reply["_id"] = own.id;
+			}
+		}
+
+		/// <summary>The invitations a coalition has sent, still in their invitees' inboxes.</summary>
+		IEnumerable<Report> Invitations(long coalitionId)
+		{
+			return world.players.Values.SelectMany(player => player.reports).Where(report => report.type == (byte)EnumReportTypes.g_REPORT_ALLIANCE_INVITE
+				&& report.details.TryGetValue("cid", out object cid) && System.Convert.ToInt64(cid) == coalitionId);
+		}
+
+		/// <summary>ReportCoalitionHeadersGetJSONMessage: the coalition's invitations made at or after tim, from index ind.</summary>
+		void CoalitionMessages(JsonElement root, Dictionary<string, object> reply)
+		{
+			long since = Number(root, "tim");
+			reply["list"] = Invitations(Number(root, "cid")).Where(report => report.time >= since).OrderBy(report => report.time)
+				.Skip((int)System.Math.Max(Number(root, "ind"), 0)).Take(HeadersMax).Select(report => (object)new Dictionary<string, object>
+				{
+					{ "_id", report.id }, { "typ", report.type }, { "tim", report.time }, { "to", report.to.id }, { "rname", report.to.name }
+				}).ToList();
+		}
+
+		/// <summary>CoalitionMessageRemoveJSONMessage: one of the coalition's invitations taken back, by a member.</summary>
+		void RemoveCoalitionMessage(Player player, JsonElement root, Dictionary<string, object> reply)
+		{
+			long coalitionId = Number(root, "cid");
+			Report invitation = Invitations(coalitionId).FirstOrDefault(report => report.id == Text(root, "id"));
+			if (player.coalitionId != coalitionId || invitation == null)
+			{
+				reply["sta"] = NotFound;
+				return;
+			}
+			invitation.to.reports.Remove(invitation);
+		}
+
 		/// <summary>Sends a new report's header to its owner unasked, as a pushed reply to the headers request.</summary>
 		void Push(Player owner, Report report)
 		{

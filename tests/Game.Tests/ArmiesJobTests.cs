@@ -146,4 +146,29 @@ public class ArmiesJobTests : JobTest
 		Assert.Equal((ushort)EnumGlobalIds.g_PLAYER_ARMY_NONE, mine.owner.heroes[0].armyId);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void ABattleReportIsWatchedAsAReplay()
+	{
+		ReadyToSend("fay@example.org");
+		Send("attackButton");
+		RunUntil(() => InInbox(EnumReportTypes.g_REPORT_BATTLE_ATTACK) && server.World.armies.Count == 0);
+
+		Run("send town_" + other.x + "_" + other.y + " OnObjectClicked", "click mapTownDialog(Clone)/messageButton");
+		RunUntil(() => GameObject.Find("messagingPrefab(Clone)") != null);
+		Run("click messagingPrefab(Clone)/battleReportsSelectedBtn");
+		RunUntil(() => Script<UITable>("messagingPrefab(Clone)/messagesTable").transform.childCount == 1);
+		Run("click messagingPrefab(Clone)/messagesTable/" + Script<UITable>("messagingPrefab(Clone)/messagesTable").transform.GetChild(0).name);
+		RunUntil(() => Run("show messageContextPrefab(Clone)").Contains("%%BTN_VIEW_BATTLE"));
+		Transform items = Host.Player.Find("messageContextPrefab(Clone)/table").transform;
+		int view = Enumerable.Range(0, items.childCount).First(i => items.GetChild(i).GetComponent<ButtonInitScript>().buttonLabel.text == "%%BTN_VIEW_BATTLE");
+		Run("click messageContextPrefab(Clone)/table/itemPrefab(Clone)#" + (view + 1));
+		RunUntil(() => Application.loadedLevel == 3 && GameObject.Find("battleViewPrefab(Clone)") != null
+			&& Run("show battleViewPrefab(Clone)/rightPanelTable") != "");
+		Assert.Contains("buttonLabel: " + other.owner.name, Run("show battleViewPrefab(Clone)/rightPanelTable"));
+		Assert.Contains("buttonLabel: " + mine.owner.name, Run("show battleViewPrefab(Clone)/leftPanelTable"));
+		Run("send battleViewPrefab(Clone) ExitPressed");
+		RunUntil(() => GameObject.Find("battleViewPrefab(Clone)") == null);
+		Assert.Empty(Engine.Exceptions);
+	}
 }

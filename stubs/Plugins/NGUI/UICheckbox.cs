@@ -1,4 +1,4 @@
-// Replacement for NGUI 2.x's UICheckbox: a click toggles it. A change of state shows or hides
+// Replacement for NGUI 2.x's UICheckbox: it starts as startsChecked says, and a click toggles it. A change of state shows or hides
 // checkSprite, calls onStateChange and sends functionName to eventReceiver with the new state.
 using UnityEngine;
 
@@ -11,14 +11,28 @@ public class UICheckbox : MonoBehaviour
 	public string functionName = "OnActivate";
 	public OnStateChange onStateChange;
 
-	// Checked at first, as NGUI's startsChecked is by default.
-	bool mChecked = true;
+	public bool startsChecked = true;
 
+	bool mChecked = true;
+	bool mStarted;
+
+	void Start()
+	{
+		mStarted = true;
+		mChecked = startsChecked;
+	}
+
+	// Before Start a change only sets the state it starts with, without events, as in NGUI.
 	public bool isChecked
 	{
 		get { return mChecked; }
 		set
 		{
+			if (!mStarted)
+			{
+				mChecked = startsChecked = value;
+				return;
+			}
 			if (mChecked == value)
 			{
 				return;
