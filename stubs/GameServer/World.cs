@@ -687,10 +687,10 @@ namespace StandIn
 			return "{" + string.Join(",", features) + "}";
 		}
 
-		/// <summary>Files a new report in a player's inbox, made now.</summary>
+		/// <summary>Files a new report in a player's inbox, made now (at 1 at the earliest: the client asks for the reports after its last one's time, 0 at first).</summary>
 		public Report NewReport(Player inbox, EnumReportTypes type, Player from, Player to)
 		{
-			Report report = new Report { id = NewToken(), type = (byte)type, time = Ticks(), from = from, to = to };
+			Report report = new Report { id = NewToken(), type = (byte)type, time = Math.Max(1, Ticks()), from = from, to = to };
 			inbox.reports.Add(report);
 			return report;
 		}
