@@ -93,6 +93,7 @@ public class CoalitionDiplomacyDialog : GameBaseObject
 	void HandlebuttonClickedEvent (int id)
 	{
 		LogError("CoalitionDiplomacyDialog::HandlebuttonClickedEvent - id: "+id);
+		gameEngine.uiManager.LaunchCoalitionCard().SetCoalitionValue((ushort)id);
 	}
 
 	// Use this for initialization

@@ -328,9 +328,9 @@ public class MyCoalitionPageScript : CoalitionPageBase
 		LogError("MyCoalitionPageScript::ModifyCoalition");
 		UIInputExtender ext = nameInput.gameObject.GetComponent<UIInputExtender>();
 
-		// The name is read only from an enabled extender. Without one, tempName stays empty and
-		// the name is never sent.
-		string tempName = string.Empty;
+		// Each field is read from its extender when one is enabled, otherwise from the plain
+		// UIInput text.
+		string tempName = nameInput.text;
 		if(ext != null && ext.enabled)
 		{
 			tempName = ext.GetText();

@@ -124,6 +124,11 @@ public class MyCoalitionScript : GameBaseObject
 
 	void HandleShowPlBtnbuttonClickedEvent (int id)
 	{
+		if(pcScript == null)
+		{
+			pcScript = gameEngine.uiManager.LaunchPlayerCard();
+		}
+		pcScript.SetValues(currentlyselectedPlayer);
 	}
 
 	void HandleAddToLeadBtnbuttonClickedEvent (int id)

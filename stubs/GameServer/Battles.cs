@@ -116,6 +116,10 @@ namespace StandIn
 			{
 				Loot(army, target, at);
 			}
+			// The rankings' counts (chosen): the attacker's loot and the defenders it felled, the town owner's the attackers it felled.
+			army.owner.loot += army.gold + army.iron + army.lumber + army.stone;
+			army.owner.kills += fallen - fallenAttackers;
+			target.owner.kills += fallenAttackers;
 			helpers.FindAll(helper => helper.heroes.Count == 0 && helper.soldiers.All(count => count == 0)).ForEach(helper => world.armies.Remove(helper));
 
 			List<Player> defending = new[] { target.owner }.Concat(helpers.Select(helper => helper.owner)).Distinct().ToList();

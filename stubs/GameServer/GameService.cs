@@ -140,6 +140,19 @@ namespace StandIn
 					case EnumMessageIds.MSG_HERO_AWAKE:
 						reply = Army((EnumMessageIds)id, player, body);
 						break;
+					case EnumMessageIds.MSG_ALLIANCE_NEW:
+						reply = NewCoalition(player);
+						break;
+					case EnumMessageIds.MSG_ALLIANCE_PLAYER_INVITE:
+					case EnumMessageIds.MSG_ALLIANCE_MEMBER_REMOVE:
+						reply = body.Length < 12 ? Error(InvalidRequest) : id == (ushort)EnumMessageIds.MSG_ALLIANCE_PLAYER_INVITE
+							? Invite(player, BinaryPrimitives.ReadUInt16BigEndian(body.AsSpan(4)), BinaryPrimitives.ReadUInt32BigEndian(body.AsSpan(8)))
+							: RemoveMember(player, BinaryPrimitives.ReadUInt16BigEndian(body.AsSpan(4)), BinaryPrimitives.ReadUInt32BigEndian(body.AsSpan(8)));
+						break;
+					case EnumMessageIds.MSG_ALLIANCE_LEADER_SET:
+						reply = body.Length < 12 ? Error(InvalidRequest) : SetLeader(player, BinaryPrimitives.ReadUInt16BigEndian(body.AsSpan(4)), body[6],
+							BinaryPrimitives.ReadUInt32BigEndian(body.AsSpan(8)));
+						break;
 					case EnumMessageIds.MSG_ALLIANCE_DATA_GET:
 					case EnumMessageIds.MSG_ALLIANCE_MEMBER_LIST_GET:
 					case EnumMessageIds.MSG_ALLIANCE_WAR_STATES_GET:
@@ -716,6 +729,15 @@ namespace StandIn
 					break;
 				case "psg":
 					PlayerRanks(root, reply);
+					break;
+				case "ans":
+					CoalitionName(player, root, reply);
+					break;
+				case "ais":
+					CoalitionDescription(player, root, reply);
+					break;
+				case "apj":
+					Join(player, root, reply);
 					break;
 				case "hig":
 					HeroInfos(root, reply);

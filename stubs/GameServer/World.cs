@@ -53,6 +53,9 @@ namespace StandIn
 		public byte spell = (byte)EnumSpellIds.g_SPELL_NONE;
 		public uint spellTarget;
 		public uint spellReadyAt;
+		/// <summary>What the player has carried off in raids (gold, iron, lumber and stone), and the enemy soldiers its troops have felled, as the rankings count them.</summary>
+		public uint loot;
+		public uint kills;
 		/// <summary>The player's inbox, oldest first.</summary>
 		public readonly List<Report> reports = new List<Report>();
 		/// <summary>Frames the game server sends unasked on the player's connection.</summary>
@@ -109,12 +112,19 @@ namespace StandIn
 		public readonly List<Player> members = new List<Player>();
 		/// <summary>The war state with other coalitions, by their ids.</summary>
 		public readonly Dictionary<ushort, WarState> wars = new Dictionary<ushort, WarState>();
+
+		/// <summary>The leader and the deputies may lead it (edit, invite, remove).</summary>
+		public bool Leads(Player player)
+		{
+			return player.id != 0 && (player.id == leader || player.id == deputy1 || player.id == deputy2);
+		}
 	}
 
 	public class WarState
 	{
 		/// <summary>EnumAllianceWarStates.</summary>
 		public byte state;
+		/// <summary>The tick the state changes next, as the client counts down to it.</summary>
 		public uint changedAt;
 	}
 
