@@ -80,6 +80,8 @@ namespace Host
 				new SceneObject("UnitSummaryOSD", "Untagged", "UnitSummaryOSD"),
 				new SceneObject("TroopsOSD", "Untagged", "TroopsOSD"),
 				new SceneObject("GoToMapOSD", "Untagged", "GoToMapOSD"),
+				new SceneObject("MissionListDialogOSD", "Untagged", "MissionListDialogOSD"),
+				new SceneObject("ClaimCampaignCityButton", "Untagged", "ClaimCampaignCityButton"),
 				// The scout bird that flies over another player's town, and its HUD.
 				new SceneObject("BattlefieldCameraPosition", "BattlefieldCameraPosition"),
 				new SceneObject("ScoutBird", "ScoutBird", "ScoutBirdMoveScript"),
@@ -159,13 +161,27 @@ namespace Host
 			{ "SettingsContentScript.filterItem", "prefab ButtonInitScript,UIButton,BoxCollider,SenderButtonScript" },
 			{ "MissionListTableOSDV2.itemContentGO", "MissionItemContentScript" },
 			{ "MissionListTableOSDV2.listItemPrefab", "prefab MissionListItemScriptV2" },
+			// The missions' introduction, which the mission list opens for a new player, and leads on to the GUI tour.
+			{ "MissionListDialogOSD.introDialog", "prefab IntroMessageOSD" },
+			{ "IntroMessageOSD.guiIntroDialog", "prefab GUIIntroOSD" },
+			// A mission's rewards, each in a holder that hides it where the mission gives none.
+			{ "MissionItemContentScript.rewIron", "Transform child=label:UILabel,UIFontStyle" },
+			{ "MissionItemContentScript.rewMoney", "Transform child=label:UILabel,UIFontStyle" },
+			{ "MissionItemContentScript.rewMoonstone", "Transform child=label:UILabel,UIFontStyle" },
+			{ "MissionItemContentScript.rewStone", "Transform child=label:UILabel,UIFontStyle" },
+			{ "MissionItemContentScript.rewWood", "Transform child=label:UILabel,UIFontStyle" },
+			{ "MissionItemContentScript.rewSpecial", "Transform child=label:UILabel,UIFontStyle" },
 			{ "MissionListItemScriptV2.thisButton", "ButtonInitScript,UIButton,BoxCollider,UISlicedSprite" },
 			{ "MissionElement.sharedMissionElement", "DailyMissions" },
+			// The tutorial missions' table is the first page's content.
+			{ "MissionElement.firstPageContent", "MissionListTableOSDV2" },
+			{ "MissionElement.tutorialMissions", "scene ./firstPageContent" },
 			{ "DailyMissions.contentGameObject", "SharedMissionContent" },
 			{ "DailyMissions.listItemPrefab", "prefab SharedMissionItem" },
 			{ "SharedMissionItem.thisButton", "ButtonInitScript,UIButton,BoxCollider,UISlicedSprite" },
 			{ "DailyMissions.heroListItem", "prefab HeroListItem,UIPanel" },
 			{ "SharedMissionContent.recentEventListItem", "prefab MissionMessageListItemScript" },
+			{ "SharedMissionContent.expirationLabel", "Transform child=label:UILabel,UIFontStyle" },
 			{ "InfoContentscript.filterItem", "prefab ButtonInitScript,UIButton,BoxCollider,SenderButtonScript" },
 			{ "InfoContentscript.creditsLabel", "UILabel,UIFontStyle,BoxCollider" },
 			{ "PasswordLostQueryDialog.originalEmail", "scene Login/userNameInput" },
@@ -303,11 +319,39 @@ namespace Host
 			{ "GlobalResourceOSD.hintsDialog", "" },
 			{ "GlobalResourceOSD.purchaseDialog", "" },
 			{ "PurchaseScrollDownOSD.countdownObject", "" },
+			{ "TopLeftHintsDialog.purchaseDialog", "scene UI Root/topLeftPanel/PurchaseScrollDownOSD" },
+			{ "UIManager.purchaseFailedDialog", "prefab PurchaseFailedDialogScript" },
+			{ "UIManager.purchaseSuccessDialog", "prefab PurchaseSuccessDialogScript" },
+			{ "UIManager.purchaseVerifyDialog", "prefab PurchaseVerifyDialogScript" },
 			{ "GlobalCountDownOSD.purchaseDialog", "scene UI Root/topLeftPanel/PurchaseScrollDownOSD" },
 			{ "GlobalCountDownOSD.heroPrefab", "prefab HeroMoveCountdown" },
 			{ "GlobalCountDownOSD.spellPrefab", "prefab SpellCastCountdown" },
 			{ "GlobalCountDownOSD.actionSummaryDialog", "prefab ActionsSummaryScript" },
 			{ "GlobalCountDownOSD.caravanActionsDialog", "prefab CaravanActivitiesDialog" },
+			// The market place's rows and dialogs; a row's time at destination sits in a holder, which the sell list hides.
+			{ "MarketPlaceDetails.marketListBuy", "prefab HeroDetailsElement child=ButtonInitScript,UIButton,BoxCollider" },
+			{ "MarketPlaceDetails.marketListSell", "prefab HeroDetailsElement child=ButtonInitScript,UIButton,BoxCollider" },
+			{ "MarketPlaceDetails.marketListActivity", "prefab HeroDetailsElement child=ButtonInitScript,UIButton,BoxCollider" },
+			{ "MarketPlaceDetails.globalMarketDialog", "prefab GlobalMarketDialogScript" },
+			{ "MarketPlaceDetails.sellItemDialog", "prefab SellItemDialogScript" },
+			{ "MarketPlaceDetails.caravanList", "prefab CaravanActivitiesDialog" },
+			{ "GlobalMarketDialogScript.listItemPrefab", "prefab TradeItemElementScript,UIButtonTween" },
+			{ "SellItemDialogScript.listItemPrefab", "prefab TradeItemElementScript,UIButtonTween" },
+			{ "TradeItemElementScript.timeAtDestination", "Transform child=label:UILabel,UIFontStyle" },
+			{ "CaravanActivitiesDialog.incomingFilter", "MessageFilterItemScript child=ButtonInitScript,UIButton,BoxCollider" },
+			{ "CaravanActivitiesDialog.outgoingFilter", "MessageFilterItemScript child=ButtonInitScript,UIButton,BoxCollider" },
+			{ "CaravanActivitiesDialog.caravanListItemPrefab", "prefab CaravanActionListItemScript" },
+			{ "CaravanActivitiesDialog.caravanUnitItemPrefab", "prefab CaravanUnitIconScript" },
+			// The campaign: the coalition house's summary, the forge's dialog with its claim button, and the campaign panel.
+			{ "CoalitionHouseDetails.campaignSummaryDialog", "prefab CampaignSummaryScript" },
+			{ "CampaignSummaryScript.townCardPrefab", "prefab CampaignTownScript" },
+			{ "CampaignSummaryScript.dividerPrefab", "prefab DividerElement" },
+			{ "ForgeDetails.forgeDialog", "prefab ForgeBaseDialogScript" },
+			{ "ForgeBaseDialogScript.dividerPrefab", "prefab DividerElement" },
+			{ "ForgeBaseDialogScript.forgeCountLabel", "UIButton child=label:UILabel,UIFontStyle" },
+			{ "CampaignInfoDialogScript.campaignListItemPrefab", "prefab CampaignListItemScript" },
+			{ "CampaignInfoRank.myTable", "UITable" },
+			{ "CampaignInfoRank.listRowPrefab", "prefab PlayerRankItem,ButtonInitScript,UIButton,BoxCollider" },
 			{ "UIManager.troopSelectorDialog", "prefab TroopSelectorScript" },
 			{ "TroopSelectorScript.heroListItem", "prefab HeroListItem" },
 			{ "HeroListItem.unitPlate", "" },
@@ -640,7 +684,7 @@ namespace Host
 		}
 
 		// An object carrying the components, with their fields filled, under owner, or a prefab where there is
-		// no owner; the component of the field's type, or the object.
+		// no owner; the component of the field's type (of its first child where it carries none), or the object.
 		Object Holder(Type type, string name, Transform owner, List<Type> components, int depth, string[] children = null)
 		{
 			GameObject go = new GameObject(name);
@@ -665,7 +709,7 @@ namespace Host
 			{
 				Engine.MakePrefab(go);
 			}
-			return type == typeof(GameObject) ? go : (Object)go.GetComponent(type);
+			return type == typeof(GameObject) ? go : (Object)go.GetComponent(type) ?? (go.transform.childCount > 0 ? go.transform.GetChild(0).GetComponent(type) : null);
 		}
 
 		Object Placeholder(Type type, string name, Transform owner, int depth)

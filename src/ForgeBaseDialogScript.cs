@@ -149,6 +149,7 @@ public class ForgeBaseDialogScript : Popup
 		}
 		else
 		{
+			forgeCountLabel.transform.parent.GetComponent<UIButton>().isEnabled = true;
 			forgeCountLabel.text 		= (string.Empty+((currentTown.claimableLevel)*(currentTown.claimableLevel)));
 		}
 

@@ -217,8 +217,7 @@ namespace StandIn
 
 		/// <summary>
 		/// TradeCaravanSendMessage: resources sent from the player's town to a town, in as many caravans as
-		/// their sum needs (g_TRADE_CARAVAN_CARRY_MAX each) of those the town's market place has free (one a
-		/// level, as the client counts them), at g_TRADE_CARAVAN_SPEED. The receiver hears of it at once (an
+		/// their sum needs of those the town's market place has free, at g_TRADE_CARAVAN_SPEED. The receiver hears of it at once (an
 		/// incoming trade caravan report, until its arrival).
 		/// </summary>
 		byte[] SendCaravan(Player player, byte[] body)
@@ -234,7 +233,7 @@ namespace StandIn
 			Town target = world.TownAt(toX, toY);
 			uint now = world.Ticks();
 			long total = (long)iron + lumber + stone;
-			long caravans = (total + (int)EnumGlobalIds.g_TRADE_CARAVAN_CARRY_MAX - 1) / (int)EnumGlobalIds.g_TRADE_CARAVAN_CARRY_MAX;
+			long caravans = Caravans(total);
 			ushort error = 0;
 			town?.SettleResources(now);
 			if (town == null || target == null)
@@ -253,7 +252,7 @@ namespace StandIn
 			{
 				error = (ushort)EnumErrorIds.g_ERROR_TOWN_NO_RESOURCES;
 			}
-			else if (caravans > town.Level(EnumBuildingIds.g_TOWN_BUILDING_MARKET_PLACE) - world.armies.Where(army => army.home == town).Sum(army => army.units))
+			else if (caravans > FreeCaravans(town))
 			{
 				error = (ushort)EnumErrorIds.g_ERROR_TOWN_TRADE_NOT_ENOUGH_CARAVANS;
 			}
@@ -364,7 +363,7 @@ namespace StandIn
 			}
 		}
 
-		/// <summary>A caravan's load into the town (up to its storage), and a trade report to both players.</summary>
+		/// <summary>A caravan's load into the town (up to its storage), and a trade report to both players: the offer bought, or the resources sent.</summary>
 		void Deliver(Army caravan, Town target)
 		{
 			target.SettleResources(caravan.arrivesAt);
@@ -377,7 +376,9 @@ namespace StandIn
 				trade.details["tname"] = target.name;
 				trade.details["x"] = target.x;
 				trade.details["y"] = target.y;
-				trade.details["ti"] = (int)EnumTradeItems.g_TRADE_ITEM_SEND_RESOURCES;
+				trade.details["ti"] = caravan.offer?.type ?? (int)EnumTradeItems.g_TRADE_ITEM_SEND_RESOURCES;
+				trade.details["tc"] = caravan.offer?.count ?? 0;
+				trade.details["tp"] = caravan.offer?.price ?? 0;
 				trade.details["ri"] = caravan.iron;
 				trade.details["rl"] = caravan.lumber;
 				trade.details["rs"] = caravan.stone;

@@ -78,7 +78,7 @@ namespace StandIn
 		static long Score(Player player, long sort)
 		{
 			return sort == (long)EnumRanksSort.g_RANKS_SORT_LOOT ? player.loot : sort == (long)EnumRanksSort.g_RANKS_SORT_KILLS ? player.kills
-				: sort == (long)EnumRanksSort.g_RANKS_SORT_CAMPAIGN ? 0 : World.Population(player);
+				: sort == (long)EnumRanksSort.g_RANKS_SORT_CAMPAIGN ? player.towns.Sum(town => town.campaignPoints) : World.Population(player);
 		}
 
 		static long Score(Coalition coalition, long sort)
@@ -137,7 +137,7 @@ namespace StandIn
 			reply["list"] = ranked(sort).Skip(start).Take((int)Math.Max(Number(root, "lim"), 0)).Select(coalition => (object)new Dictionary<string, object>
 			{
 				{ "cid", coalition.id }, { "name", coalition.name }, { "pop", Score(coalition, (long)EnumRanksSort.g_RANKS_SORT_POPULATION) },
-				{ "loo", Score(coalition, (long)EnumRanksSort.g_RANKS_SORT_LOOT) }, { "kil", Score(coalition, (long)EnumRanksSort.g_RANKS_SORT_KILLS) }, { "cam", 0 }
+				{ "loo", Score(coalition, (long)EnumRanksSort.g_RANKS_SORT_LOOT) }, { "kil", Score(coalition, (long)EnumRanksSort.g_RANKS_SORT_KILLS) }, { "cam", Score(coalition, (long)EnumRanksSort.g_RANKS_SORT_CAMPAIGN) }
 			}).ToList();
 		}
 

@@ -178,11 +178,17 @@ namespace StandIn
 						reply = MissionStatus(player);
 						break;
 					case EnumMessageIds.MSG_PLAYER_MISSION_CLAIM:
-						reply = body.Length < 8 ? Error(InvalidRequest) : ClaimMission(player, body[4], body[7] != 0);
+						reply = body.Length < 8 ? Error(InvalidRequest) : ClaimMission(player, body[4], body[5], body[7] != 0);
 						break;
 					case EnumMessageIds.MSG_CAMPAIGN_LIST_GET:
-						// No campaign runs on the stand-in.
-						reply = new ReplyWriter((ushort)EnumMessageIds.MSG_CAMPAIGN_LIST_GET_RESP, 0).Pad(1).U8(0).ToArray();
+						reply = CampaignList();
+						break;
+					case EnumMessageIds.MSG_CAMPAIGN_ALLIANCE_STATUS:
+						reply = body.Length < 6 ? Error(InvalidRequest) : CampaignStatus(BinaryPrimitives.ReadUInt16BigEndian(body.AsSpan(4)));
+						break;
+					case EnumMessageIds.MSG_CAMPAIGN_POINTS_CLAIM:
+						reply = body.Length < 8 ? Error(InvalidRequest) : ClaimCampaignPoints(player, BinaryPrimitives.ReadUInt16BigEndian(body.AsSpan(4)),
+							BinaryPrimitives.ReadUInt16BigEndian(body.AsSpan(6)));
 						break;
 					default:
 						reply = Error(UnknownRequest);
@@ -230,7 +236,7 @@ namespace StandIn
 				.U32(world.Mana(player))
 				.U16(World.ManaDelta).Pad(2)
 				.U32(world.ManaMax(player))
-				// The moonstones to spend; none came from the web or Android stores, where nothing was bought.
+				// The moonstones to spend, with those of the packs a purchase's verification added.
 				.U32(player.virtualMoney)
 				.U16(0)
 				.U16(0)
@@ -711,9 +717,10 @@ namespace StandIn
 					}
 					break;
 				case "tog":
-					// Trade offers come with the trade jobs: the market is empty until then.
-					reply["ind"] = Number(root, "ind");
-					reply["list"] = new List<object>();
+					TradeOffers(root, reply);
+					break;
+				case "ta":
+					Trade(player, root, reply);
 					break;
 				case "rhg":
 					ReportHeaders(player, root, reply);
@@ -746,9 +753,11 @@ namespace StandIn
 					HeroName(player, root, reply);
 					break;
 				case "vpg":
-					// The moonstone packs on sale: a short list, chosen, as nothing in the client names them.
 					reply["key"] = "stand-in";
-					reply["list"] = new List<object> { Pack("moonstones_50", 50, 499), Pack("moonstones_120", 120, 999), Pack("moonstones_300", 300, 1999) };
+					reply["list"] = Packs;
+					break;
+				case "vpt":
+					VerifyPurchase(player, root, reply);
 					break;
 				case "rig":
 					ReportInfos(player, root, reply);
@@ -773,6 +782,40 @@ namespace StandIn
 					break;
 			}
 			return JsonReply(req, reply, player);
+		}
+
+		/// <summary>The moonstone packs on sale: a short list, chosen, as nothing in the client names them.</summary>
+		static readonly List<Dictionary<string, object>> Packs = new List<Dictionary<string, object>>
+		{
+			Pack("moonstones_50", 50, 499), Pack("moonstones_120", 120, 999), Pack("moonstones_300", 300, 1999)
+		};
+
+		/// <summary>
+		/// PlayerPurchaseVerifyJSONMessage: a pack bought in the store adds its moonstones. The store is not
+		/// rebuilt and nothing is paid in it, so every purchase is refused (NotAuthorized, chosen) unless a
+		/// test's own call sets World.purchasesPaid.
+		/// </summary>
+		void VerifyPurchase(Player player, JsonElement root, Dictionary<string, object> reply)
+		{
+			string productId = Text(root, "pid") ?? string.Empty;
+			Dictionary<string, object> pack = Packs.Find(each => (string)each["pid"] == productId);
+			reply["pid"] = productId;
+			if (Number(root, "uid") != player.id)
+			{
+				reply["sta"] = (int)EnumErrorIds.g_ERROR_PLAYER_PURCHASE_INVALID_USER_ID;
+			}
+			else if (pack == null)
+			{
+				reply["sta"] = (int)EnumErrorIds.g_ERROR_PLAYER_PURCHASE_INVALID_TYPE;
+			}
+			else if (!world.purchasesPaid)
+			{
+				reply["sta"] = NotAuthorized;
+			}
+			else
+			{
+				player.virtualMoney += (uint)(int)pack["amo"];
+			}
 		}
 
 		static Dictionary<string, object> Pack(string productId, int amount, int priceInCents)

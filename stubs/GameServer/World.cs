@@ -173,6 +173,8 @@ namespace StandIn
 		public uint iron;
 		public uint lumber;
 		public uint stone;
+		/// <summary>The market offer a trade caravan carries to its buyer; null for resources sent.</summary>
+		public TradeOffer offer;
 
 		/// <summary>Where it is at tick now, on the straight line from start to destination, to the tile.</summary>
 		public ushort X(uint now)
@@ -256,6 +258,9 @@ namespace StandIn
 		public double lumber;
 		public double stone;
 		public uint resourcesAt;
+		/// <summary>The campaign levels claimed in the town, and their points.</summary>
+		public byte campaignLevels;
+		public uint campaignPoints;
 
 		public int Level(EnumBuildingIds type)
 		{
@@ -482,6 +487,8 @@ namespace StandIn
 		public const uint StartGold = 1000;
 		/// <summary>Moonstones a new player starts with, so that spending them can be tried (chosen: purchases answer unpaid here).</summary>
 		public const uint StartMoonstones = 50;
+		/// <summary>Whether a purchase's verification finds it paid: never, unless a test's own call sets it.</summary>
+		public bool purchasesPaid;
 		/// <summary>How many towns a new player gets (the first is the capital); the stand-in's --towns option.</summary>
 		public int newPlayerTowns = 1;
 		/// <summary>Building times are divided by it; the stand-in's --time-scale option.</summary>
@@ -501,6 +508,7 @@ namespace StandIn
 		public readonly Dictionary<uint, Player> npcs = new Dictionary<uint, Player>();
 		public readonly Dictionary<ushort, Coalition> coalitions = new Dictionary<ushort, Coalition>();
 		public readonly List<Army> armies = new List<Army>();
+		public readonly List<TradeOffer> offers = new List<TradeOffer>();
 		/// <summary>Game server connections that registered a player.</summary>
 		public int online;
 
@@ -588,7 +596,7 @@ namespace StandIn
 		/// Iron, lumber and stone start full at the base storage (no warehouse), and grow by the base
 		/// production; the player starts with StartGold gold, StartMoonstones moonstones, and full
 		/// mana (g_MANA_BASE_CAPACITY for a level 1 tower). Further towns (newPlayerTowns) are made the
-		/// same way, next on the grid, named after the player and their number.
+		/// same way, next on the grid, named after the player and their number, each a campaign town with its forge.
 		/// </summary>
 		public Player NewPlayer(Account account, string name)
 		{
@@ -602,6 +610,10 @@ namespace StandIn
 			for (int i = 0; i < newPlayerTowns; i++)
 			{
 				player.towns.Add(NewTown(player, i == 0 ? name : name + " " + (i + 1)));
+				if (i > 0)
+				{
+					player.towns[i].buildings.Add(new Building { slot = GameService.ForgeSlot, type = (byte)EnumBuildingIds.g_TOWN_BUILDING_CAMPAIGN_FORGE, level = GameService.ForgeLevel });
+				}
 			}
 			player.capital = player.towns[0];
 			PlaceCamps(player.capital);

@@ -121,7 +121,8 @@ public class AccountJobTests : JobTest
 		Registered("jack@example.org");
 		LogIn("jack@example.org");
 
-		Run("key Escape", "send logOutDialog(Clone) LogoutPressed");
+		// A new player's town opens with the missions' introduction, which the back key closes first.
+		Run("key Escape", "key Escape", "send logOutDialog(Clone) LogoutPressed");
 		RunUntil(() => Application.loadedLevel == 0);
 
 		LogIn("jack@example.org");

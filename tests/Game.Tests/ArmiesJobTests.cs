@@ -128,7 +128,7 @@ public class ArmiesJobTests : JobTest
 		ReadyToSend("eli@example.org");
 		SharedMission mission = mine.owner.sharedMissions[0];
 		Run("click GoToTownOSD");
-		RunUntil(() => Application.loadedLevel == 3);
+		RunUntil(() => Application.loadedLevel == 3 && GameObject.Find("introDialog(Clone)") != null);
 		Run("send UIManager LaunchMissionDialog");
 		RunUntil(() => GameObject.Find("missionPrefab(Clone)") != null);
 		Run("send missionPrefab(Clone) SecondPagePressed");

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using Host;
 using GameServer = StandIn.GameServer;
@@ -93,13 +94,20 @@ public abstract class JobTest : IDisposable
 		Run("click Login/loginButton");
 	}
 
-	/// <summary>Logs the account in from the login panel and waits for its town.</summary>
+	/// <summary>Logs the account in from the login panel and waits for its town and its missions, which open a new player's introduction.</summary>
 	protected void LogIn(string email, bool rememberMe = false)
 	{
 		Run("type Login/userNameInput " + email, "type Login/passwordInput secret123", "check Login/rememberMeCheck " + rememberMe);
 		player.Frame();
 		Run("click Login/loginButton");
-		RunUntil(InTown);
+		RunUntil(() => InTown() && MissionsShown());
+	}
+
+	static bool MissionsShown()
+	{
+		MissionEngine missions = Script<GameEngine>("GameEngine(Clone)").MissionEngine();
+		return missions.SharedMissions().Count > 0 && (GameObject.Find("introDialog(Clone)") != null
+			|| !missions.Missions().Cast<MissionBase>().Any(mission => mission.mission_fullid == "001"));
 	}
 
 	/// <summary>Registers the account and starts anew at the login screen.</summary>

@@ -1,5 +1,6 @@
 // Replacement for NGUI 2.x's UIPopupList: holds its items and the selected one. Picking an item
-// (setting selection) calls onSelectionChange and sends functionName to eventReceiver with the item.
+// (setting selection) calls onSelectionChange and sends functionName to eventReceiver with the item;
+// at Start the first item, or the one already selected, is picked so, as NGUI does.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -32,6 +33,23 @@ public class UIPopupList : MonoBehaviour
 			{
 				eventReceiver.SendMessage(functionName, value, SendMessageOptions.DontRequireReceiver);
 			}
+		}
+	}
+
+	void Start()
+	{
+		if (string.IsNullOrEmpty(mSelectedItem))
+		{
+			if (items.Count > 0)
+			{
+				selection = items[0];
+			}
+		}
+		else
+		{
+			string selected = mSelectedItem;
+			mSelectedItem = null;
+			selection = selected;
 		}
 	}
 }
