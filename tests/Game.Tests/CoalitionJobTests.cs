@@ -90,13 +90,17 @@ public class CoalitionJobTests : JobTest
 	{
 		InTown("bob@example.org", player => Founded("Lions", player));
 		Founded("Knights", other);
-		HouseItem("1", "myCoa");
 		Coalition lions = server.World.coalitions[mine.owner.coalitionId];
+		// The page fills its inputs when the coalition's infos come back.
+		HouseItem("1", "myCoa");
+		RunUntil(() => Script<UIInput>("myCoa/nameInput").text == "Lions");
+		player.Wait(1);
 
 		Run("type myCoa/nameInput Knights", "send coalitionPageDialogPrefab(Clone)/myCoa ModifyCoalition");
 		player.Wait(1);
 		Assert.Equal("Lions", lions.name);
 		HouseItem("1", "myCoa");
+		player.Wait(1);
 		Run("type myCoa/nameInput Tigers", "send coalitionPageDialogPrefab(Clone)/myCoa ModifyCoalition");
 		RunUntil(() => lions.name == "Tigers");
 		Assert.Empty(Engine.Exceptions);
