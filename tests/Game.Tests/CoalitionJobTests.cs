@@ -202,7 +202,9 @@ public class CoalitionJobTests : JobTest
 		InTown("gil@example.org", player => Founded("Lions", player, other));
 		Coalition lions = server.World.coalitions[mine.owner.coalitionId];
 		HouseItem("2", "memb");
-		RunUntil(() => Run("show memb/memberTable").Contains(other.name));
+		// A row is named by its member's population once that comes back.
+		RunUntil(() => Run("show memb/memberTable").Contains(other.name)
+			&& Host.Player.Find("memb/memberTable").GetComponentsInChildren<CoalitionMemberItem>(true).All(item => !item.name.StartsWith("0")));
 		string otherRow = Host.Player.Find("memb/memberTable").GetComponentsInChildren<CoalitionMemberItem>(true)
 			.First(item => item.userId == other.id).name;
 		string myRow = Host.Player.Find("memb/memberTable").GetComponentsInChildren<CoalitionMemberItem>(true)
