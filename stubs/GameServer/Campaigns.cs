@@ -45,9 +45,8 @@ namespace StandIn
 			foreach (Town town in towns)
 			{
 				town.SettleResources(now);
-				uint lowest = (uint)Math.Min(town.lumber, Math.Min(town.stone, town.iron));
 				reply.U32(town.owner.id).U16(town.x).U16(town.y).U8((int)ClaimableLevels(town)).U8(town.campaignLevels).U8((int)town.campaignPoints)
-					.U8((int)(100 * (lowest % CampaignPointCost) / CampaignPointCost)).U8(town.At(ForgeSlot).level).Pad(3);
+					.U8((int)(100 * (LowestStore(town) % CampaignPointCost) / CampaignPointCost)).U8(town.At(ForgeSlot).level).Pad(3);
 			}
 			return reply.ToArray();
 		}
@@ -102,8 +101,12 @@ namespace StandIn
 		/// <summary>The levels a campaign town's lowest store pays for, up to those it has left to give.</summary>
 		static uint ClaimableLevels(Town town)
 		{
-			uint lowest = (uint)Math.Min(town.lumber, Math.Min(town.stone, town.iron));
-			return Math.Min(lowest / CampaignPointCost, CampaignValuePerTown / CampaignPointCost - town.campaignLevels);
+			return Math.Min(LowestStore(town) / CampaignPointCost, CampaignValuePerTown / CampaignPointCost - town.campaignLevels);
+		}
+
+		static uint LowestStore(Town town)
+		{
+			return (uint)Math.Min(town.lumber, Math.Min(town.stone, town.iron));
 		}
 	}
 }

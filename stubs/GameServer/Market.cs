@@ -33,10 +33,11 @@ namespace StandIn
 		{
 			long type = Number(root, "ti");
 			long sellerId = Number(root, "fuid");
+			bool sales = Number(root, "act") == (int)EnumTradeAction.g_TRADE_ACTION_OFFER_SELL;
 			int start = (int)Math.Max(0, Number(root, "ind"));
 			reply["ind"] = start;
 			reply["list"] = world.offers
-				.Where(offer => Number(root, "act") == (int)EnumTradeAction.g_TRADE_ACTION_OFFER_SELL && (type <= 0 || offer.type == type)
+				.Where(offer => sales && (type <= 0 || offer.type == type)
 					&& (sellerId <= 0 || offer.seller.id == sellerId))
 				.Skip(start).Take(OffersPage)
 				.Select(offer => (object)new Dictionary<string, object>
