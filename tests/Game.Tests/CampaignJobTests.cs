@@ -20,10 +20,7 @@ public class CampaignJobTests : JobTest
 		mine = Capital(email);
 		mine.buildings.Add(new Building { slot = 2, type = (byte)EnumBuildingIds.g_TOWN_BUILDING_BUILDERS_HOUSE, level = 1 });
 		mine.buildings.Add(new Building { slot = House, type = (byte)EnumBuildingIds.g_TOWN_BUILDING_COALITION_HOUSE, level = 1 });
-		Coalition coalition = new Coalition { id = 1, name = "Lions", leader = mine.owner.id };
-		coalition.members.Add(mine.owner);
-		mine.owner.coalitionId = coalition.id;
-		server.World.coalitions[coalition.id] = coalition;
+		Founded("Lions", mine.owner);
 		LogIn(email);
 		return mine.owner.towns[1];
 	}

@@ -29,18 +29,6 @@ public class CoalitionJobTests : JobTest
 		LogIn(email);
 	}
 
-	Coalition Founded(string name, params Player[] members)
-	{
-		Coalition coalition = new Coalition { id = (ushort)(server.World.coalitions.Count + 1), name = name, leader = members[0].id };
-		foreach (Player member in members)
-		{
-			coalition.members.Add(member);
-			member.coalitionId = coalition.id;
-		}
-		server.World.coalitions[coalition.id] = coalition;
-		return coalition;
-	}
-
 	bool Shown(string path)
 	{
 		return !Run("tree " + path).StartsWith("error", StringComparison.Ordinal) && Host.Player.Find(path).activeInHierarchy;

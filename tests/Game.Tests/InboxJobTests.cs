@@ -119,11 +119,7 @@ public class InboxJobTests : JobTest
 	public void ACoalitionMessageReachesTheOtherMembers()
 	{
 		LoggedIn("dan@example.org");
-		Coalition knights = new Coalition { id = 1, name = "Knights", leader = other.id };
-		knights.members.Add(other);
-		knights.members.Add(mine.owner);
-		other.coalitionId = mine.owner.coalitionId = knights.id;
-		server.World.coalitions[knights.id] = knights;
+		Coalition knights = Founded("Knights", other, mine.owner);
 		LogIn("dan@example.org");
 		OpenInbox();
 

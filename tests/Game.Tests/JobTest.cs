@@ -133,6 +133,19 @@ public abstract class JobTest : IDisposable
 		return town;
 	}
 
+	/// <summary>A coalition in the stand-in's state, led by the first of its members.</summary>
+	protected StandIn.Coalition Founded(string name, params StandIn.Player[] members)
+	{
+		StandIn.Coalition coalition = new StandIn.Coalition { id = (ushort)(server.World.coalitions.Count + 1), name = name, leader = members[0].id };
+		foreach (StandIn.Player member in members)
+		{
+			coalition.members.Add(member);
+			member.coalitionId = coalition.id;
+		}
+		server.World.coalitions[coalition.id] = coalition;
+		return coalition;
+	}
+
 	protected StandIn.Town Capital(string email)
 	{
 		return server.World.players[server.World.accounts[email].playerId].capital;

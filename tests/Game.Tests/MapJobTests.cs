@@ -149,10 +149,7 @@ public class MapJobTests : JobTest
 	public void TheOwnersCardsShowThePlayerAndItsCoalitionWhoseTownsCanBeHighlighted()
 	{
 		Player other = server.World.NewPlayer(new Account { name = "other-fay" }, "Zed");
-		Coalition knights = new Coalition { id = 1, name = "Knights", leader = other.id };
-		knights.members.Add(other);
-		other.coalitionId = knights.id;
-		server.World.coalitions[knights.id] = knights;
+		Founded("Knights", other);
 		mine = InTownWith("fay@example.org");
 		Run("click GoToMapOSD");
 		RunUntil(() => Application.loadedLevel == 4 && GameObject.Find(TileName(other.capital)) != null);
