@@ -169,6 +169,7 @@ public class CoalitionJobTests : JobTest
 		other.coalitionId = own.id;
 		lions.members.Clear();
 		Script<GameEngine>("GameEngine(Clone)").GetPlayerData();
+		RunUntil(() => Script<PlayerData>("GameEngine(Clone)").coalitionId == own.id);
 		OthersCard();
 		Run("click playerCardPrefab(Clone)/coalitionButton");
 		RunUntil(() => !own.members.Contains(other));
