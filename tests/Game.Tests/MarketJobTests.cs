@@ -80,7 +80,7 @@ public class MarketJobTests : JobTest
 		AtMarket("cal@example.org", "marketListActivity");
 		Army caravan = new Army { owner = mine.owner, home = mine, startX = mine.x, startY = mine.y, destinationX = other.x, destinationY = other.y,
 			speed = (ushort)EnumGlobalIds.g_TRADE_CARAVAN_SPEED, state = (byte)EnumArmyStateIds.g_ARMY_STATE_TRADE_DELIVERY, units = 1, iron = 700,
-			departedAt = server.World.Ticks(), arrivesAt = uint.MaxValue };
+			departedAt = server.World.Ticks(), arrivesAt = server.World.Ticks() + 3600 };
 		server.World.armies.Add(caravan);
 		Script<HeroEngine>("GameEngine(Clone)").RefreshTownArmies();
 
