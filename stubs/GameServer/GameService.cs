@@ -334,7 +334,7 @@ namespace StandIn
 				.ToArray();
 		}
 
-		/// <summary>TownBuildingsGetMessage's layout: the slots that hold a building, 8 bytes each.</summary>
+		/// <summary>TownBuildingsGetMessage's layout: the slots as the town lists them (Town.BuildingRecords), 8 bytes each.</summary>
 		static byte[] TownBuildings(ushort x, ushort y, Town town)
 		{
 			List<BuildingRecord> records = town == null ? new List<BuildingRecord>() : town.BuildingRecords();
@@ -480,7 +480,8 @@ namespace StandIn
 			return 0;
 		}
 
-		/// <summary>The moonstones for a place in the queue behind the orders already there.</summary>
+		/// <summary>The moonstones for a place in the queue behind the orders already there, by the client's table
+		/// (TownGameServer.MoonStoneCostToQueue): none for an empty queue.</summary>
 		static uint QueueCost(int orders)
 		{
 			switch (orders)
@@ -491,8 +492,10 @@ namespace StandIn
 					return (uint)EnumGlobalIds.g_BUILDING_QUEUE_2_COST;
 				case 3:
 					return (uint)EnumGlobalIds.g_BUILDING_QUEUE_3_COST;
-				default:
+				case 4:
 					return (uint)EnumGlobalIds.g_BUILDING_QUEUE_4_COST;
+				default:
+					return 0;
 			}
 		}
 
