@@ -253,6 +253,8 @@ namespace StandIn
 		public readonly List<Recruitment> recruitments = new List<Recruitment>();
 		/// <summary>The building orders in turn: the first is under way, the others wait for it.</summary>
 		public readonly List<Construction> constructions = new List<Construction>();
+		/// <summary>The slots whose building was taken down to nothing, listed as free to the client.</summary>
+		readonly HashSet<byte> emptied = new HashSet<byte>();
 		/// <summary>Iron, lumber and stone as they stood at tick resourcesAt.</summary>
 		public double iron;
 		public double lumber;
@@ -435,6 +437,7 @@ namespace StandIn
 				if (building.level == 0)
 				{
 					buildings.Remove(building);
+					emptied.Add(done.slot);
 				}
 			}
 		}
@@ -443,7 +446,8 @@ namespace StandIn
 		/// The buildings as the client reads them: each slot at its level, with the order under way on it
 		/// (status 1 up, 2 down, and its ready tick; a new building at level 0), or, where orders wait
 		/// for it, the ready tick of its last one, as the client expects a waiting slot to count down;
-		/// then each waiting order at its target level (status 3 up, 4 down).
+		/// then each waiting order at its target level (status 3 up, 4 down), and each slot emptied since, free
+		/// (the client updates only the slots listed).
 		/// </summary>
 		public List<BuildingRecord> BuildingRecords()
 		{
@@ -465,6 +469,13 @@ namespace StandIn
 				Construction order = constructions[i];
 				records.Add(new BuildingRecord { slot = order.slot, type = order.type, level = order.targetLevel,
 					status = (byte)(order.up ? 3 : 4), timeToReady = order.readyAt });
+			}
+			foreach (byte slot in emptied)
+			{
+				if (!slots.Contains(slot))
+				{
+					records.Add(new BuildingRecord { slot = slot, type = (byte)EnumBuildingIds.g_TOWN_BUILDING_FREE });
+				}
 			}
 			return records;
 		}
