@@ -239,7 +239,7 @@ namespace StandIn
 			{
 				foreach (KeyValuePair<Player, (NetworkStream stream, SemaphoreSlim writing)> connection in connections)
 				{
-					connection.Key.pushes.ForEach(frame => frames.Add((connection.Value.stream, connection.Value.writing, frame)));
+					connection.Key.pushes.ForEach(push => frames.Add((connection.Value.stream, connection.Value.writing, push.frame)));
 					connection.Key.pushes.Clear();
 				}
 			}

@@ -185,6 +185,7 @@ namespace StandIn
 				return;
 			}
 			invitation.to.reports.Remove(invitation);
+			invitation.to.pushes.RemoveAll(push => push.report == invitation);
 		}
 
 		/// <summary>Sends a new report's header to its owner unasked, as a pushed reply to the headers request.</summary>
@@ -197,7 +198,7 @@ namespace StandIn
 			push["ind"] = 0;
 			push["tim"] = report.time;
 			push["list"] = new List<object> { Header(report) };
-			owner.pushes.Add(JsonSerializer.SerializeToUtf8Bytes(push));
+			owner.pushes.Add((report, JsonSerializer.SerializeToUtf8Bytes(push)));
 		}
 	}
 }

@@ -58,8 +58,8 @@ namespace StandIn
 		public uint kills;
 		/// <summary>The player's inbox, oldest first.</summary>
 		public readonly List<Report> reports = new List<Report>();
-		/// <summary>Frames the game server sends unasked on the player's connection.</summary>
-		public readonly List<byte[]> pushes = new List<byte[]>();
+		/// <summary>Frames the game server sends unasked on the player's connection, each with the report it tells of.</summary>
+		public readonly List<(Report report, byte[] frame)> pushes = new List<(Report, byte[])>();
 	}
 
 	/// <summary>One report of an inbox: the client's report header, and the keys of its details beyond the header's.</summary>
