@@ -85,11 +85,14 @@ namespace StandIn
 			return (uint)(power + heroes.Sum(hero => CommonUtils.GetHeroPower(hero.hitPoints, Units[hero.classId, column])));
 		}
 
-		/// <summary>A new army of the player's, from its town to a tile, with the lowest id it has free.</summary>
+		/// <summary>A new army of the player's, from its town to a tile, with the first id it has free after its last army's
+		/// (the client tells armies apart by id, so a new one does not take the id of one just gone).</summary>
 		Army NewArmy(Player player, Town town, ushort toX, ushort toY, uint now)
 		{
 			Army army = new Army { owner = player, home = town, startX = town.x, startY = town.y, destinationX = toX, destinationY = toY, departedAt = now };
-			army.id = (ushort)Enumerable.Range(0, ArmyIdMax).First(id => !world.armies.Exists(each => each.owner == player && each.id == id));
+			army.id = (ushort)Enumerable.Range(player.lastArmyId + 1, ArmyIdMax).Select(id => id % ArmyIdMax)
+				.First(id => !world.armies.Exists(each => each.owner == player && each.id == id));
+			player.lastArmyId = army.id;
 			return army;
 		}
 

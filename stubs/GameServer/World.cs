@@ -49,6 +49,8 @@ namespace StandIn
 		/// <summary>The shared missions, one a shared path from g_MISSION_PATH_SHARED_1, in order, as the client takes them by place.</summary>
 		public readonly List<SharedMission> sharedMissions = new List<SharedMission>();
 		public readonly List<Hero> heroes = new List<Hero>();
+		/// <summary>The id of the player's last army sent out.</summary>
+		public int lastArmyId = -1;
 		/// <summary>The spell the player casts (EnumSpellIds), on what, and until when.</summary>
 		public byte spell = (byte)EnumSpellIds.g_SPELL_NONE;
 		public uint spellTarget;
