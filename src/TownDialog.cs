@@ -295,6 +295,7 @@ public class TownDialog : WorldDialogBase
 			
 			scoutButton.buttonLabel.text = Language.Get("%%MENUITEM_SCOUT_VILLAGE");
 			
+			sendResourcesButton.gameObject.SetActive(true);
 			sendResourcesButton.buttonId = sendResButtonId;
 			sendResourcesButton.buttonLabel.text = Language.Get("%%MENUITEM_SEND_RESOURCES");
 			
@@ -311,6 +312,7 @@ public class TownDialog : WorldDialogBase
 			}
 			else
 			{
+				messageButton.buttonId = messageButtonId;
 				messageButton.gameObject.SetActive(true);
 			}
 		}

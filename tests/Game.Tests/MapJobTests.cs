@@ -95,6 +95,19 @@ public class MapJobTests : JobTest
 		Assert.Empty(Engine.Exceptions);
 	}
 
+	[Fact]
+	public void AnotherPlayersTownAfterMineOffersAMessageAndResources()
+	{
+		Town other = OnTheMap("dot@example.org").capital;
+		RunUntil(() => GameObject.Find(TileName(other)) != null);
+
+		Run("send " + TileName(mine) + " OnObjectClicked", "send " + TileName(other) + " OnObjectClicked");
+		Assert.True(Host.Player.Find("mapTownDialog(Clone)/sendResourcesButton").activeSelf);
+		Run("click mapTownDialog(Clone)/messageButton");
+		RunUntil(() => GameObject.Find("messagingPrefab(Clone)") != null);
+		Assert.Empty(Engine.Exceptions);
+	}
+
 	/// <summary>The other player's town with a warehouse and a garrison, which the scout bird marks, and soldiers.</summary>
 	Town Defended(Player other)
 	{
