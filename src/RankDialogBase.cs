@@ -238,6 +238,31 @@ public class RankDialogBase : Popup
 	/// Moves the scrollbar to the row holding the given rank. With 11 items, position 5 gives 0.5.
 	/// Nothing happens if the rank is missing or there are fewer than 2 items.
 	/// </summary>
+	public void scrollToIndex(int index)
+	{
+        LogError("RankDialogBase::scrollToIndex - index: "+ index);
+		//find index in our list
+		int indexInItems = -1;
+		for (int i=0; i<rankItems.Count; i++)
+		{
+			if (rankItems[i].currentRank == index)
+			{
+				indexInItems = i;
+				break;
+			}
+		}	
+		
+		LogError ("RankDialogBase::scrollToIndex - indexInItems: " + indexInItems);
+		if (indexInItems > -1 && indexInItems <= rankItems.Count && rankItems.Count > 1)
+		{
+			
+			if (!float.IsNaN((float)indexInItems/((float) (rankItems.Count-1))))
+			{
+				dragPanel.verticalScrollBar.scrollValue = (float)indexInItems/((float) (rankItems.Count-1));
+			}
+		}
+	}	
+
 	/// <summary>
 	/// Adds the row of one rank under table, its score shown, unless the list holds that rank
 	/// already; then it gives null. Ranks count from 0, the shown number from 1.
@@ -281,29 +306,4 @@ public class RankDialogBase : Popup
 		table.GetComponent<UITable>().Reposition();
 		dragPanel.ResetPosition();
 	}
-
-	public void scrollToIndex(int index)
-	{
-        LogError("RankDialogBase::scrollToIndex - index: "+ index);
-		//find index in our list
-		int indexInItems = -1;
-		for (int i=0; i<rankItems.Count; i++)
-		{
-			if (rankItems[i].currentRank == index)
-			{
-				indexInItems = i;
-				break;
-			}
-		}	
-		
-		LogError ("RankDialogBase::scrollToIndex - indexInItems: " + indexInItems);
-		if (indexInItems > -1 && indexInItems <= rankItems.Count && rankItems.Count > 1)
-		{
-			
-			if (!float.IsNaN((float)indexInItems/((float) (rankItems.Count-1))))
-			{
-				dragPanel.verticalScrollBar.scrollValue = (float)indexInItems/((float) (rankItems.Count-1));
-			}
-		}
-	}	
 }
