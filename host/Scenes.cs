@@ -668,12 +668,12 @@ namespace Host
 			return made;
 		}
 
-		// An object of the loaded levels by its path from a root, or from the owner ("./PATH"); the component of the
-		// field's type, or the object.
+		// An object of the loaded levels by its path from the latest root of that name (the level's own, not one kept
+		// from an earlier load), or from the owner ("./PATH"); the component of the field's type, or the object.
 		static Object InScene(Type type, string path, Transform owner)
 		{
 			string[] parts = path.Split(new[] { '/' }, 2);
-			GameObject go = parts[0] == "." ? owner.gameObject : Engine.RootObjects().Find(root => root.name == parts[0]);
+			GameObject go = parts[0] == "." ? owner.gameObject : Engine.RootObjects().FindLast(root => root.name == parts[0]);
 			go = parts.Length > 1 ? go.transform.Find(parts[1]).gameObject : go;
 			return type == typeof(GameObject) ? go : (Object)go.GetComponent(type);
 		}

@@ -54,6 +54,20 @@ public class MapJobTests : JobTest
 	}
 
 	[Fact]
+	public void TheMapOpenedAgainShowsItsTowns()
+	{
+		Town other = OnTheMap("hal@example.org").capital;
+		Run("click GoToTownOSD");
+		RunUntil(InTown);
+		Run("click GoToMapOSD");
+		RunUntil(() => Application.loadedLevel == 4 && GameObject.Find(TileName(other)) != null);
+
+		Run("wait 1", "send " + TileName(other) + " OnObjectClicked");
+		RunUntil(() => Run("show mapTownDialog(Clone)/townNameLabel") == "townNameLabel: Zed");
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void TypedCoordinatesAndAFavouriteMoveTheMapButNotOffIt()
 	{
 		Town far = OnTheMap("bob@example.org").capital;
