@@ -283,6 +283,7 @@ namespace Host
 			{ "CoalitionCardScript.expandDescriptionLabel", "UILabel,UIFontStyle,Linkyfier" },
 			{ "FavoritesDialog.listRowPrefab", "prefab ButtonInitScript,UIButton,BoxCollider" },
 			{ "FavoritesDialog.myTable", "UITable" },
+			{ "FavoritesDialog.dialogBase", "UIPanel" },
 			{ "FavoritesDialog.x_input", "scene Coordinate_input_x" },
 			{ "FavoritesDialog.y_input", "scene Coordinate_input_y" },
 			{ "CenterCameraToCoordinate.coordinateX", "scene Coordinate_input_x" },
