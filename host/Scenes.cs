@@ -193,6 +193,9 @@ namespace Host
 			{ "TownUIManager.heroDetailsDialog", "prefab HeroRecruitDialogScript" },
 			{ "TownUIManager.classBarrackDialog", "prefab ClassBarrackDialogScript,UnitRecruitSlider,SoldierRecruitDialogDetails,HeroRecruitDialogScript" },
 			{ "HeroRecruitDialogScript.actionGrid", "UIPanel,UIDraggablePanel child=UIGrid" },
+			// The recruit and wake buttons that the client's checks disable are the buttons clicked.
+			{ "HeroDetailsScriptV2.recruitButton", "scene ./recruitBtn" },
+			{ "HeroDetailsScriptV2.wakeButton", "scene ./wakeButtonScript" },
 			{ "ClassBarrackDialogScript.actionGrid", "UIPanel,UIDraggablePanel child=UIGrid" },
 			{ "ClassBarracksDetails.heroCardPrefab", "prefab HeroCardScript" },
 			{ "ClassBarracksDetails.unitCardPrefab", "prefab UnitCardScript" },

@@ -110,6 +110,18 @@ public class ArmyJobTests : JobTest
 	}
 
 	[Fact]
+	public void AHeroThePlayerCannotPayForIsRefused()
+	{
+		Town town = Seeded("dru@example.org", seeded => seeded.owner.gold = 95);
+
+		OpenBuilding(Tavern);
+		Assert.Equal("error: recruitBtn is disabled", Run("click actionGrid/UIGrid/1/button", "click heroDetails/recruitBtn"));
+		player.Wait(1);
+		Assert.Empty(town.owner.heroes);
+		Assert.Equal(95u, town.owner.gold);
+	}
+
+	[Fact]
 	public void AHerosDetailsShowItsStrengthAndHealth()
 	{
 		Town town = WithHero("eli@example.org", (byte)EnumHeroStateIds.g_HERO_STATE_NORMAL, 10);
