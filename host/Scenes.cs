@@ -86,6 +86,8 @@ namespace Host
 				new SceneObject("BattlefieldCameraPosition", "BattlefieldCameraPosition"),
 				new SceneObject("ScoutBird", "ScoutBird", "ScoutBirdMoveScript"),
 				new SceneObject("UI Root/topPanel/ScoutUI", "Untagged", "ScoutUiScript"),
+				// The soft notices: the connection's status, a full coalition.
+				new SceneObject("UI Root/topPanel/SoftNotif", "Untagged", "UIPanel", "SoftNotifScript"),
 			},
 			new[]
 			{
@@ -105,6 +107,7 @@ namespace Host
 				new SceneObject("FavoritesDialog", "Untagged", "FavoritesDialog"),
 				new SceneObject("UI Root/topLeftPanel/PurchaseScrollDownOSD", "Untagged", "PurchaseScrollDownOSD"),
 				new SceneObject("UI Root/topLeftPanel/GlobalCountDownOSD", "Untagged", "GlobalCountDownOSD"),
+				new SceneObject("UI Root/topPanel/SoftNotif", "Untagged", "UIPanel", "SoftNotifScript"),
 			},
 		};
 

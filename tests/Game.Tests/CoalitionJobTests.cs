@@ -147,6 +147,7 @@ public class CoalitionJobTests : JobTest
 
 		Run("click inv/table/" + row(full) + "/acceptBtn");
 		player.Wait(1);
+		Assert.Equal("messageLabel: %%ERROR_COALITION_FULL", Run("show SoftNotif/messageLabel"));
 		Assert.Equal((ushort)EnumGlobalIds.g_ALLIANCE_NONE, mine.owner.coalitionId);
 		Assert.Equal((int)EnumGlobalIds.g_ALLIANCE_PLAYER_MAX, full.members.Count);
 		Run("click inv/table/" + row(lions) + "/acceptBtn");
