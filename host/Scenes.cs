@@ -423,6 +423,15 @@ namespace Host
 			{ "UIRootPanels.centerPanel", "UIPanel" },
 		};
 
+		// The marks and plates that a map tile's prefab holds hidden until the code shows them.
+		static readonly HashSet<string> hidden = new HashSet<string>
+		{
+			"CityBehaviour.ownCityIndicator", "CityBehaviour.coalitionCityIndicator", "CityBehaviour.coalitionHighlightCityIndicator",
+			"ArmyBehaviour.selectedIndicator", "ArmyBehaviour.friendlyPlate", "ArmyBehaviour.enemyPlate", "ArmyBehaviour.reinforcePlate",
+			"ArmyBehaviour.heroMissionBanner", "ArmyBehaviour.friendlyReturn", "ArmyBehaviour.friendlyAttack", "ArmyBehaviour.friendlyRob",
+			"ArmyBehaviour.friendlyReinforce", "ArmyBehaviour.enemyAttack", "ArmyBehaviour.enemyRob", "ArmyBehaviour.merchantBanner"
+		};
+
 		const int PlaceholderDepth = 4;
 
 		static readonly Assembly game = Assembly.Load("Game");
@@ -594,6 +603,10 @@ namespace Host
 				if (value != null)
 				{
 					field.SetValue(component, value);
+					if (hidden.Contains(key))
+					{
+						((GameObject)value).SetActive(false);
+					}
 				}
 			}
 		}
