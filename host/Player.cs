@@ -323,7 +323,8 @@ namespace Host
 				}
 				return list[index];
 			}
-			const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy;
+			// The type's own member first, as a component's property before a base class's field of its name.
+			const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 			for (Type t = target.GetType(); t != null; t = t.BaseType)
 			{
 				FieldInfo field = t.GetField(name, flags);
