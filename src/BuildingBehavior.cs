@@ -410,8 +410,9 @@ public class BuildingBehavior : TownClickObject {
         currentBuilding = null;
         buildingLevel = 0;
         townServer.ResetBuildingSlotAt((ushort)blockIdNumber);
-        // Block 1 goes back to -1 so the next InitBuildingArea always rebuilds the walls.
-        if (blockIdNumber==1) {
+        // Blocks 1 and 2 go back to -1 so the next InitBuildingArea always rebuilds the walls and
+        // the builders house site.
+        if (blockIdNumber==1 || blockIdNumber==2) {
             buildingLevel = -1;
         }
     }

@@ -48,13 +48,15 @@ public class TownJobTests : JobTest
 	public void TheNextTownButtonSwitchesToMyOtherTown()
 	{
 		server.World.newPlayerTowns = 2;
-		InTown("ben@example.org");
+		InTown("ben@example.org", WithBuildersHouse);
 		Town other = server.World.players[server.World.accounts["ben@example.org"].playerId].towns[1];
 		RunUntil(() => Run("show TownTitleOSD/labelTownName") == "labelTownName: " + town.name);
 
 		Run("send TownTitleOSD NextTown");
 		RunUntil(() => Script<TownGameServer>("Landscape").townData.townX == other.x);
 		Assert.Equal("labelTownName: " + other.name, Run("show TownTitleOSD/labelTownName"));
+		Run("send Block2 OnObjectClicked");
+		RunUntil(() => Run("show buildingDetailsElement/upgradeHeaderLabel") == "upgradeHeaderLabel: %%NAME_BUILDERS_HOUSE");
 
 		Run("send TownTitleOSD PrevTown");
 		RunUntil(() => Script<TownGameServer>("Landscape").townData.townX == town.x);
