@@ -554,12 +554,12 @@ public class ArmyBehaviour : TileBehaviour
 			
 			float actualScale = pathLength / pathToTargetScale;
 
-			pathToTarget.transform.localScale = new Vector3(0.025f, pathToTarget.transform.localScale.y * actualScale, pathToTarget.transform.localScale.z * actualScale);
+			pathToTarget.transform.localScale = new Vector3(0.025f, pathPrefab.transform.localScale.y * actualScale, pathPrefab.transform.localScale.z * actualScale);
 			
 
-			startDirectionArrow.transform.Rotate(0, 0, pathAngle);
-			endDirectionArrow.transform.Rotate(0, 0, pathAngle);
-			pathToTarget.transform.Rotate(0, 0, pathAngle);
+			startDirectionArrow.transform.rotation = directionArrowPrefab.transform.rotation * Quaternion.Euler(0, 0, pathAngle);
+			endDirectionArrow.transform.rotation = directionArrowPrefab.transform.rotation * Quaternion.Euler(0, 0, pathAngle);
+			pathToTarget.transform.rotation = pathPrefab.transform.rotation * Quaternion.Euler(0, 0, pathAngle);
 			
 			// The 0.5 offset lines markers up with the tile; z of -0.1 puts the arrows in front of
 			// the path.
