@@ -25,7 +25,7 @@ public class ArrayCache : MonoBehaviour
     ArrayList cityPanels;
 
 	/// <summary>
-	/// Precomputes the four corners once so Intersects only has to do four point tests per refresh.
+	/// Precomputes the four corners once for Intersects.
 	/// </summary>
 	public ArrayCache(Vector2 min, Vector2 max)
 	{
@@ -278,12 +278,12 @@ public class ArrayCache : MonoBehaviour
     }
 
     /// <summary>
-    /// Only checks whether a corner of this region lies inside area. A visible area that sits
-    /// wholly inside the region, or crosses it without covering a corner, yields false.
+    /// Checks whether a corner of this region lies inside area, or whether the two rectangles
+    /// overlap at all, so a visible area wholly inside the region also yields true.
     /// </summary>
     public bool Intersects(Rect area)
     {
-        return area.Contains(topLeft) || area.Contains(topRight) || area.Contains(bottomLeft) || area.Contains(bottomRight);
+        return area.Contains(topLeft) || area.Contains(topRight) || area.Contains(bottomLeft) || area.Contains(bottomRight) || (area.xMin < myArea.xMax && area.xMax > myArea.xMin && area.yMin < myArea.yMax && area.yMax > myArea.yMin);
     }
     #endregion
     /// <summary>
