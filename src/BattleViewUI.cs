@@ -490,6 +490,10 @@ public class BattleViewUI : Popup
 		{
 			this.PlayClicked();
 		}
+		if (this.battleDetails.details.battleInfo.battleDetails.Length == 0)
+		{
+			return;
+		}
 		if (this.currentIndex < 0)
 		{
 			this.currentIndex = 0;
@@ -594,6 +598,10 @@ public class BattleViewUI : Popup
 		{
 			this.currentIndex--;
 			this.ResolveTurn(true);
+			// Strength is recomputed without the strike just undone.
+			this.currentIndex--;
+			this.CalculateCurrentTurnBattleStrenght();
+			this.currentIndex++;
 			this.formationInstance.GetComponent<BattleFormation>().CheckDeaths(false);
 		}
 	}
