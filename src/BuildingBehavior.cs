@@ -167,8 +167,9 @@ public class BuildingBehavior : TownClickObject {
             }
             scoutTarget.transform.position = scoutPosition;
         }
+        createNew = buildingType==2 || buildingType==3 || buildingType==9 || IsClassBarracks();
         if (scoutTarget!=null && buildingLevel>0) {
-            // createNew is true only in the call that instantiated the marker, so later calls hide
+            // createNew is true only for the types given their own offset, so other types hide
             // it.
             if (createNew) {
                 scoutTarget.blockId = blockIdNumber;
