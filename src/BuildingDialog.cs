@@ -13,6 +13,7 @@ public class BuildingDialog : Dialog
     public UILabel labelServerAccRate;
     public UIButton buttonAddAcc;
     public UIButton buttonDecAcc;
+    private bool subscribedToTownData;
 
     /// <summary>
     /// Called by mono / unity before the first frame update
@@ -44,8 +45,8 @@ public class BuildingDialog : Dialog
         }
 
         GuiCoreInit();
-        // The town-data subscription only exists outside world view; OnDestroy checks the view
-        // state again to decide whether to unsubscribe.
+        // The town-data subscription only exists outside world view; OnDestroy uses the recorded
+        // flag to decide whether to unsubscribe.
         if (this.gUIStateManager.state == ViewStates.viewStates.worldView)
         {
             GuiWorldViewInit();
@@ -54,6 +55,7 @@ public class BuildingDialog : Dialog
         {
             GuiTownViewInit();
             this.townGameServer.TownDataChanged += this.Refresh;
+            this.subscribedToTownData = true;
         }
 
         this.gameEngine.gameTime.OneSecChanged += this.Refresh;
@@ -75,9 +77,11 @@ public class BuildingDialog : Dialog
     {
         this.gameEngine.gameTime.OneSecChanged -= this.Refresh;
         this.gUIStateManager.GUIViewChanged -= this.Refresh;
-        if (this.gUIStateManager.state != ViewStates.viewStates.worldView)
+        UIEventListener.Get(UICamera.genericEventHandler).onClick -= OnClick;
+        if (this.subscribedToTownData)
         {
             this.townGameServer.TownDataChanged -= this.Refresh;
+            this.subscribedToTownData = false;
         }  
     }
 
@@ -154,7 +158,8 @@ public class BuildingDialog : Dialog
 
     private void Refresh()
     {
-        // Refresh only updates visibility; the speed label is set once in Start.
+        // Refresh updates visibility and the speed label.
         this.thisObject.SetActive(this.visibility);
+        this.SetAccRateText();
     }
 }
