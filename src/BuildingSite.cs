@@ -37,9 +37,8 @@ public class BuildingSite
 		{
 			Vector3 newVect = new Vector3(BuildingSlotArray[i,0], BuildingSlotArray[i,1], BuildingSlotArray[i,2]);
 			
-			// The rY column is not read. The rX and rZ values are put straight into quaternion
-			// components, not converted from Euler angles.
-			Quaternion sitecrot = new Quaternion(BuildingSlotArray[i,3], 0, BuildingSlotArray[i,5], 0);
+			// The rX, rY and rZ columns are Euler angles in degrees.
+			Quaternion sitecrot = Quaternion.Euler(BuildingSlotArray[i,3], BuildingSlotArray[i,4], BuildingSlotArray[i,5]);
 			
 			buildingsites[i] = Object.Instantiate(buildingSlotPrefab, newVect, sitecrot) as GameObject;
 			// Block ids follow the row order, so reordering rows renumbers the slots.
