@@ -141,7 +141,7 @@ public class CampaignInfoRank : RankDialogBase {
 		}
 		scrollToIndexWhenAvailable = true;
 		// Moves forward only while a full page still lies before the last rank.
-		if (currentToppesIndex >= 0 && currentToppesIndex < rankItems.Count && currentToppesIndex+maxItemsVisible < lastRank) {
+		if (currentToppesIndex >= 0 && currentToppesIndex < rankItems.Count && rankItems[currentToppesIndex].currentRank+maxItemsVisible < lastRank) {
 			gameEngine.GetCoalitionRank((ushort)(rankItems[currentToppesIndex].currentRank+maxItemsVisible), gameEngine.PlayerDetails().coalitionId, currentSubFilter, (byte)maxItemsVisible, false);
 			currentToppesIndex = rankItems[currentToppesIndex].currentRank+maxItemsVisible;
 		}
