@@ -103,11 +103,10 @@ public class CaravanActivitiesDialog : SubDialog {
 				actionItem.playerCardButton.buttonId = (int)army.targetPlayerId;
 				actionItem.playerCardButton.buttonClickedEvent += LaunchPlayerCard;
 				actionItem.timeToggle.buttonClickedEvent += ToggleTimers;
-				// Called before myArmy is set, so the new row starts with an empty time label
-				// until its first timer tick.
-				actionItem.ToggleTimer(timerToggleRemaining);
 				actionItem.myArmy = army;
 				actionItem.gameEngine = gameEngine;
+				// Called after myArmy is set, so the new row shows its time in the current mode.
+				actionItem.ToggleTimer(timerToggleRemaining);
 				
 				// The caravan unit icon is always first ("00"); cargo icons follow in lumber,
 				// stone, iron, gold order, numbered only for those present.
@@ -116,9 +115,8 @@ public class CaravanActivitiesDialog : SubDialog {
 				unitIcon.amount.text = ""+army.armyData.battleUnitCount;
 				unitIcon.gameObject.name = "00";
 				
-				// Gold is not part of this sum, so a caravan carrying only gold shows no gold
-				// icon.
-				uint totalCargo = army.armyData.carryIron + army.armyData.carryLumber + army.armyData.carryStone;
+				// Gold is part of this sum, so a caravan carrying only gold shows its gold icon.
+				uint totalCargo = army.armyData.carryIron + army.armyData.carryLumber + army.armyData.carryStone + army.armyData.carryGold;
 				if(totalCargo > 0) {
 					int carryIndex = 0;
 					if(army.armyData.carryLumber > 0) {
