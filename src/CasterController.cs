@@ -54,7 +54,7 @@ public class CasterController : MonoBehaviour {
 		gameEngine = GameEngine.Instance();
 	}
 		
-	void FixedUpdate ()
+	void Update ()
 	{	
 		//Mouse down
 		
@@ -80,6 +80,10 @@ public class CasterController : MonoBehaviour {
 			} 
 		}
 		
+	}
+
+	void FixedUpdate ()
+	{
 		if (charController.isGrounded) {
 				
 				float horizontal = Input.GetAxis("Horizontal");
