@@ -996,9 +996,9 @@ public class CharacterModDialogScript : SubDialog
 			
 		case ModdableFeatures.SkinColorIndex:
 			
-			// Rounds count * val and pulls the top value back by one. For example, with 10 tones,
-			// val 1.0 gives 10, which becomes 9. val 0.46 gives 5.
-			int skinColorIndex = Mathf.RoundToInt( colorMaps.SkinToneColors.GetLength(0) * val );
+			// Rounds (count - 1) * val, the inverse of how SkinPressed sets the slider. For
+			// example, with 10 tones, val 1.0 gives 9. val 0.46 gives 4.
+			int skinColorIndex = Mathf.RoundToInt( ( colorMaps.SkinToneColors.GetLength(0) - 1 ) * val );
 			
 			if( skinColorIndex == colorMaps.SkinToneColors.GetLength(0) )
 			{
