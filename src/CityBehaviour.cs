@@ -127,6 +127,8 @@ public class CityBehaviour : TileBehaviour
 				GameEngine.Instance().WorldTowns().RefreshTownInfo(info);
 			}
 			myInfo = info;
+			ownCityIndicator.SetActive(false);
+			coalitionCityIndicator.SetActive(false);
 			if(myInfo.ownerPlayerId == GameEngine.Instance().PlayerId())
 			{
 				ownCityIndicator.SetActive(true);
