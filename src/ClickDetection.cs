@@ -100,15 +100,18 @@ public class ClickDetection : GameBaseObject
                 Ray ray = c.ScreenPointToRay(Input.mousePosition);
                 RaycastHit info;
 
-                // Input over the GUI layer never reaches the map. If a drag was already under way,
-                // isDragging is forced on so the release ends it instead of clicking.
+                // Input over the GUI layer never reaches the map, except the release of a drag
+                // already under way: isDragging is forced on so that release ends it instead of clicking.
                 if (Physics.Raycast(ray.origin, ray.direction, out info, Mathf.Infinity, 1 << LayerMask.NameToLayer("GUILayer")))
                 {
                     if (dragStartedSent)
                     {
                         isDragging = true;
                     }
-                    return;
+                    if (!dragStartedSent || !Input.GetMouseButtonUp(0))
+                    {
+                        return;
+                    }
                 }
             }
         }
