@@ -77,6 +77,7 @@ public class CoalitionCardScript : GameBaseObject
 			memberItems.Sort((x,y) => y.popValue.CompareTo(x.popValue));
 			for (int i = 0; i < memberItems.Count; i++) {
 				memberItems[i].gameObject.transform.parent = memberListTable.gameObject.transform;
+				memberItems[i].gameObject.transform.SetSiblingIndex(i);
 				if(i % 2 == 0)
 				{
 					memberItems[i].backgroundSprite.color = (Color)UIFontStyle.SpriteListItemEvenColor;

@@ -76,6 +76,12 @@ namespace UnityEngine
 			return children[index];
 		}
 
+		public void SetSiblingIndex(int index)
+		{
+			parentTransform.children.Remove(this);
+			parentTransform.children.Insert(index, this);
+		}
+
 		public Transform Find(string name)
 		{
 			Transform current = this;
