@@ -76,6 +76,8 @@ public class CoalitionMembersDialogScript : CoalitionPageBase
 	// Use this for initialization
 	private void Awake () 
 	{
+		if (isInitialized)
+			return;
 		// Must run first so gameEngine is set before the handlers below are attached to it.
 		base.Awake();
 		changeLeaderConfirmationDialog.gameObject.SetActive(false);
