@@ -79,8 +79,8 @@ public class CommonUtils : MonoBehaviour {
 		
 		shortestDistance /= 16;
 		
-		// A zero step would never shrink a gap, so the step falls back to 1.
-		if (shortestDistance == 0) {
+		// A zero or negative step would never shrink a gap, so the step falls back to 1.
+		if (shortestDistance <= 0) {
 			shortestDistance = 1;
 		}
 		
@@ -93,7 +93,6 @@ public class CommonUtils : MonoBehaviour {
 			if (i+1 < newPoints.Count && Vector3.Distance(newPoints[i].position, newPoints[i+1].position) > shortestDistance) {
 				GameObject testObject = new GameObject();
 				Transform newSpot = testObject.transform;
-				Destroy(testObject);
 				
 				newSpot.rotation = newPoints[i].rotation;
 				newSpot.position = Vector3.MoveTowards(newPoints[i].position, newPoints[i+1].position, shortestDistance);
@@ -318,8 +317,17 @@ public class CommonUtils : MonoBehaviour {
         public void GetHostEntryCallback(System.IAsyncResult ar)
         {
             currentState = (ResolveState)ar.AsyncState;
-            // EndGetHostEntry throws here, inside the callback, if the lookup failed.
-            currentState.IPs = System.Net.Dns.EndGetHostEntry(ar);
+            // If the lookup failed, EndGetHostEntry throws and IPs gets an entry with no addresses.
+            try
+            {
+                currentState.IPs = System.Net.Dns.EndGetHostEntry(ar);
+            }
+            catch (System.Exception e)
+            {
+                Debug.LogWarning("Could not resolve '" + currentState.host + "'.  " + e.Message);
+                currentState.IPs = new IPHostEntry();
+                currentState.IPs.AddressList = new IPAddress[0];
+            }
             if (dnsResolvedEvent != null)
             {
                 dnsResolvedEvent(currentState);

@@ -201,6 +201,18 @@ public class VillagerMoveGeneral : GameBaseObject {
             tPath[0] = villager.transform;
         }
 
+        // The points spliced in for the previous leg belong to no path, so they are freed here.
+        if (currentTransformPath != null)
+        {
+            foreach (Transform point in currentTransformPath)
+            {
+                if (point != null && point.parent == null && point != villager.transform)
+                {
+                    Destroy(point.gameObject);
+                }
+            }
+        }
+
         // The points are evened out before tweening; the tween uses this list, not tPath.
         Transform[] evenPath = CommonUtils.EvenOutCheckpointsToShortest(villager.transform, tPath);
         currentTransformPath = evenPath;
