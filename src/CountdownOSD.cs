@@ -76,8 +76,7 @@ public class CountdownOSD : OSD
         // SetText.
         Refresh();
 
-        // The hidden state is read from rightCountdownHidden, while ToggleHide writes
-        // leftCountdownHidden.
+        // The hidden state is read from rightCountdownHidden, the same flag ToggleHide writes.
         if (gameEngine.rightCountdownHidden)
         {
             ToggleHide();
@@ -688,7 +687,7 @@ public class CountdownOSD : OSD
             hideIconOpen.gameObject.SetActive(!isHidden);
             hideIconClosed.gameObject.SetActive(isHidden);
 
-            gameEngine.leftCountdownHidden = isHidden;
+            gameEngine.rightCountdownHidden = isHidden;
         }
 
     }
