@@ -130,8 +130,8 @@ public class CreateGroupDialogScript : Popup
 	
 	private void ClearAndClose()
 	{
-		// groupHeroes becomes null, so HeroSelected cannot run again until the array is recreated.
-		groupHeroes = null;
+		// groupHeroes is replaced with an empty array, so the dialog can be reused.
+		groupHeroes = new HeroDetails[groupSlotButtons.Length];
 		playerHeroes.Clear();
 		visibility = false;
 		this.thisObject.SetActive(visibility);
