@@ -67,7 +67,7 @@ public class CreatureMouseLook : MonoBehaviour
 		// jump back to an old clamped value.
 		if (Input.GetMouseButtonDown(0))
 		{
-			this.rotationY = base.transform.localEulerAngles.x;
+			this.rotationY = -Mathf.DeltaAngle(0f, base.transform.localEulerAngles.x);
 		}
 		if (this.axes == CreatureMouseLook.RotationAxes.MouseXAndY)
 		{

@@ -687,6 +687,13 @@ namespace UnityEngine
 			return t - Floor(t / length) * length;
 		}
 
+		// The shortest signed angle from current to target, in -180..180 degrees.
+		public static float DeltaAngle(float current, float target)
+		{
+			float delta = Repeat(target - current, 360f);
+			return delta > 180f ? delta - 360f : delta;
+		}
+
 		public static float PingPong(float t, float length)
 		{
 			t = Repeat(t, length * 2f);
