@@ -255,7 +255,7 @@ public class DailyMissions : Popup
 		{
 			if (item.selected && (item.heroDetails.heroSpeed < minimumSpeed))
 			{
-				minimumSpeed = 40;
+				minimumSpeed = item.heroDetails.heroSpeed;
 			}
 		}
 		
