@@ -54,7 +54,7 @@ public class Definitions: GameBaseObject{
         armyTypes[2, 1] = "%%CLASS_DESC_SWORDMAN";
 
         armyTypes[3, 0] = "%%CLASS_AXEMAN";
-        armyTypes[3, 1] = "%%DESCR_SHORT_BOWMAN";
+        armyTypes[3, 1] = "%%CLASS_DESC_AXEMAN";
 
         armyTypes[4, 0] = "%%NAME_HORSEMAN";
         armyTypes[4, 1] = "%%DESCR_SHORT_HORSEMAN";
