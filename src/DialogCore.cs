@@ -28,10 +28,10 @@ public class DialogCore : GameBaseObject
         }
         if (contentAnchor != null)
         {
-            // templateScript is null when no background prefab was given, so this would throw if
-            // contentAnchor has a UIStretch.
+            // templateScript is null when no background prefab was given, so the UIStretch is
+            // only set up when a template exists.
             UIStretch uiStretch = contentAnchor.GetComponent<UIStretch>();
-            if (uiStretch != null)
+            if (uiStretch != null && templateScript != null)
             {
                 uiStretch.widgetContainer = templateScript.dialogBackground;
                 uiStretch.style = UIStretch.Style.Both;
