@@ -371,7 +371,15 @@ public class FormationHeroStack : FormationStackBase
                 SetUnitIndicators();
                 wholeStackDied = false;
                 // wholeStackDied only arms the death animation. CheckForDeaths plays it later.
-                if (aliveHeroCount == 0)
+                bool anyHeroAlive = false;
+                foreach (HeroStack hs in heroStacks)
+                {
+                    if (hs.health > 0)
+                    {
+                        anyHeroAlive = true;
+                    }
+                }
+                if (anyHeroAlive == false)
                 {
                     diedInThisTurn = true;
                     wholeStackDied = true;
