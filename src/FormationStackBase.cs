@@ -259,7 +259,7 @@ public class FormationStackBase : GameBaseObject
 
     /// <summary>
     /// Called by iTween when the copy arrives. If its attack animation has already ended, the copy
-    /// is destroyed at once without firing the completion event. Otherwise Update destroys it
+    /// is destroyed at once after firing the completion event. Otherwise Update destroys it
     /// later.
     /// </summary>
     void OnComplete()
@@ -269,6 +269,10 @@ public class FormationStackBase : GameBaseObject
         if (!meshAnimator.isPlaying)
         {
             Log("FormationUnitStack::Oncomplete - destroy attacking instance immediately");
+            if (attackCompletedEvent != null)
+            {
+                attackCompletedEvent();
+            }
             DestroyImmediate(gameObject);
         }
     }
