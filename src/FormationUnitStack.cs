@@ -451,6 +451,14 @@ public class FormationUnitStack : FormationStackBase
 	/// </summary>
 	public void SetUnitIndicators()
 	{
+		this.currentStackAmount = 0;
+		for (int j = 0; j < this.unitStacks.Length; j++)
+		{
+			if (this.unitStacks[j].soldierCount > 0)
+			{
+				this.currentStackAmount += this.unitStacks[j].soldierCount;
+			}
+		}
 		if (this.highlighttablePlayer == 0u)
 		{
 			this.currentStackAmount = 0;
