@@ -9,6 +9,8 @@ public class GameMoneyOSD : OSD
 	
 	public UILabel labelGameMoney;
 
+	private bool townDataSubscribed;
+
 	
 	void Start()
 	{
@@ -19,9 +21,10 @@ public class GameMoneyOSD : OSD
         else
         {
             GuiTownViewInit();
-            // Town data is only subscribed outside world view, so OnDestroy must test the same
-            // condition to unsubscribe symmetrically.
+            // Town data is only subscribed outside world view, so OnDestroy unsubscribes only if
+            // this subscription was made.
             townGameServer.TownDataChanged += Refresh;
+            townDataSubscribed = true;
         }
 		
 		gameEngine.gameTime.OneSecChanged += Refresh; 
@@ -34,9 +37,8 @@ public class GameMoneyOSD : OSD
 	{
 		gameEngine.gameTime.OneSecChanged -= Refresh;
 		gUIStateManager.GUIViewChanged -= Refresh;
-        // If the view state changed since Start, this test no longer matches the one used to
-        // subscribe.
-        if(gUIStateManager.state != ViewStates.viewStates.worldView)
+        // Unsubscribe exactly when Start subscribed, regardless of the current view state.
+        if(townDataSubscribed)
             townGameServer.TownDataChanged -= Refresh;
 	}
 	
