@@ -27,8 +27,11 @@ public class GarrisonDialogScript : Popup
 		if(actionGrid != null)
 		{
 			// The grid's own background is saved so OnDestroy can give it back.
-			actiongridOriginalBackground = actionGrid.GetComponent<GridPanelDynamicExtender>().background;
-			actionGrid.GetComponent<GridPanelDynamicExtender>().background = background.transform;
+			if(actionGrid.GetComponent<GridPanelDynamicExtender>().background != background.transform)
+			{
+				actiongridOriginalBackground = actionGrid.GetComponent<GridPanelDynamicExtender>().background;
+				actionGrid.GetComponent<GridPanelDynamicExtender>().background = background.transform;
+			}
 		}
 	}
 
@@ -59,11 +62,16 @@ public class GarrisonDialogScript : Popup
 	{
 		if(movedGrid != null)
 		{
+			if(actionGrid != null && actionGrid != movedGrid && actionGrid.GetComponent<GridPanelDynamicExtender>().background == background.transform)
+			{
+				actionGrid.GetComponent<GridPanelDynamicExtender>().background = actiongridOriginalBackground;
+			}
+
 			actionGrid = movedGrid;
 			actionGrid.transform.parent = this.transform;
 			actionGrid.SetActive(true);
 
-			if(actionGrid != null)
+			if(actionGrid != null && actionGrid.GetComponent<GridPanelDynamicExtender>().background != background.transform)
 			{
 				actiongridOriginalBackground = actionGrid.GetComponent<GridPanelDynamicExtender>().background;
 				actionGrid.GetComponent<GridPanelDynamicExtender>().background = background.transform;
