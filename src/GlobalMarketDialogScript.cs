@@ -156,6 +156,7 @@ public class GlobalMarketDialogScript : SubDialog {
 		}
 		CommonUtils.ClearUITable(itemsTable);
 		currentStartIndex = 0;
+		nextItemButton.isEnabled = true;
 		LogError("GlobalMarketDialogScrip::FilterChanged - new filter: "+newFilter+", current filter: "+currentFilter+", startIndex: "+currentStartIndex);
 		// A filter change always restarts at index 0.
 		gameEngine.GetTradeItems(currentFilter, currentAction, currentStartIndex, 0);
