@@ -21,6 +21,7 @@ public class HeroRecruitDialogScript : Popup
     public bool isAwailableHerohouses = true;
 
     private HeroDetails selectedHero;
+    private bool releaseConfirmationPending = false;
 
     private int currentHighlighted = -1;
 
@@ -201,9 +202,8 @@ public class HeroRecruitDialogScript : Popup
 	
 	public void RemoveHeroItem(int heroId)
 	{
-		// Cards are named "Hero_" plus the id here, while HeroSelected names them by the bare id,
-		// so this lookup finds only cards named the other way.
-		Transform child = actionGrid.transform.FindChild("Hero_"+heroId);
+		// Cards sit under the inner grid and are named by the bare id, as in HeroSelected.
+		Transform child = actionGrid.transform.GetChild(0).FindChild(heroId.ToString());
 		if(child != null)
 		{
 			DestroyImmediate(child.gameObject);
@@ -211,7 +211,7 @@ public class HeroRecruitDialogScript : Popup
         }
 
         // Closes the dialog once the grid has no children left.
-        if (actionGrid.transform.GetChildCount() == 0)
+        if (actionGrid.transform.GetChild(0).GetChildCount() == 0)
         {
             uiManager.RemoveCurrentDialog(true);
         }
@@ -254,9 +254,8 @@ public class HeroRecruitDialogScript : Popup
         {
             foreach (HeroDetails hero in fullList)
             {
-                // selectedHero is read without a null check, so this needs a hero to have been
-                // filled before any update comes in.
-                if (hero.isPlayerHero && hero.heroData.heroId == selectedHero.heroData.heroId)
+                // Only the selected hero, if one has been filled, gets its details refilled.
+                if (hero.isPlayerHero && selectedHero != null && hero.heroData.heroId == selectedHero.heroData.heroId)
                 {
                     FillHeroDetails(hero);
                 }
@@ -852,6 +851,7 @@ public class HeroRecruitDialogScript : Popup
         }
         else if (target == SelectionTarget.Details)
         {
+			releaseConfirmationPending = true;
 			uiManager.LaunchConfirmationDialog(Language.Get("%%HERO_RELEASE_DIALOG_TITLE"), string.Format(Language.Get("%%HERO_RELEASE_CONFIRMATION_DESCRIPTION"), selectedHero.heroName));
         }
     }
@@ -874,10 +874,15 @@ public class HeroRecruitDialogScript : Popup
     
     /// <summary>
     /// Runs for every accepted confirmation dialog while this dialog is subscribed, and releases
-    /// the currently selected hero.
+    /// the currently selected hero only when HeroRecruited asked for that confirmation.
     /// </summary>
     private void ConfirmationFinished()
     {
+        if (!releaseConfirmationPending)
+        {
+            return;
+        }
+        releaseConfirmationPending = false;
         int amount = actionGrid.transform.GetChild(0).transform.GetChildCount();
         for (int i = 0; i < amount; i++)
         {
