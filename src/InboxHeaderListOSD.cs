@@ -3276,7 +3276,7 @@ public class InboxHeaderListOSD : Popup
                         }
                         else if (message.details.battleInfo.winningSide == 1)
                         {
-                            if (message.defenderUserIds[0] != gameEngine.PlayerId())
+                            if (message.defenderUserIds.Length > 0 && message.defenderUserIds[0] != gameEngine.PlayerId())
                             {
                                 msgRow.senderlabel.text += string.Format(Language.Get("%%TITLE_BATTLEREPORT_DEFEAT_RAID_DEFEND_OTHER"), selectedSenderName);
                             }
