@@ -54,9 +54,9 @@ public class InstantDialogScript : BaseDialogElement
 		if (buildTiemSpan.TotalSeconds<0)
 			buildTiemSpan = TimeSpan.FromSeconds(0);
 		
-		// Only hours, minutes and seconds are shown, so whole days are dropped; 90000 s (1 day 1
-		// h) shows as 1 h 0 m 0 s.
-		string remainingTimeStr = string.Format(LanguageWrapper.GetShortTimeFormat(), (buildTiemSpan.Hours), (buildTiemSpan.Minutes), (buildTiemSpan.Seconds));		
+		// Only hours, minutes and seconds are shown, so whole days are counted into the hours; 90000 s (1 day 1
+		// h) shows as 25 h 0 m 0 s.
+		string remainingTimeStr = string.Format(LanguageWrapper.GetShortTimeFormat(), ((int)buildTiemSpan.TotalHours), (buildTiemSpan.Minutes), (buildTiemSpan.Seconds));		
 		timeToReadyLabel.text = remainingTimeStr + " / " + localTime.ToString("HH:mm");
 	}
 	
