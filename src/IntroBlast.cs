@@ -95,9 +95,9 @@ public class IntroBlast : MonoBehaviour {
             }
             if(cameraFovCheck)CameraFov2();
             if(cameraFovCheck2)CameraFov();
-            // From 19.96 seconds on this runs every step; counter 0.6 delays the shutdown by about
-            // 0.6 seconds.
-            if(19.96f <= timeC)
+            // From 19.96 seconds on this runs every step until the fog is restored; counter 0.6
+            // delays the shutdown by about 0.6 seconds.
+            if(19.96f <= timeC && (counter > 0 || startEnd))
             {
                 beginSound.SetActive(false);
                 hellFire.SetActive(false);
@@ -108,11 +108,10 @@ public class IntroBlast : MonoBehaviour {
                     ShutDownEffects();
                     afterBoomPanel.enabled = true;
                     Attack3();
+                    // introEnd is raised only in the step the shutdown starts.
+                    if(!startEnd && introEnd != null)introEnd();
                     startEnd = true;
                     startLerp = false;
-                    // This block repeats every step once counter reaches zero, so introEnd is
-                    // raised many times, not once.
-                    if(introEnd != null)introEnd();
                 }
             }
             
