@@ -109,8 +109,8 @@ public class LanguageWrapper  {
         }
     }
     /// <summary>
-    /// A stored format containing "yy" is mapped to one of the two formats that include seconds and
-    /// written back. With nothing stored, the US form with seconds is used.
+    /// A stored format containing "yy" is mapped to one of the two formats from GetAllTimeFormats and
+    /// written back. With nothing stored, the US form is used.
     /// </summary>
     public static void LoadDefaultTimeFormat()
     {
@@ -118,15 +118,15 @@ public class LanguageWrapper  {
         if (currentTimeFormat.Contains("yy"))
         {
             if (currentTimeFormat.Contains("M/dd h:mm:ss"))
-                currentTimeFormat = "M/dd h:mm:ss tt";
+                currentTimeFormat = @"M/dd h:mm tt";
             else
-                currentTimeFormat = "d.M HH:mm:ss";
+                currentTimeFormat = @"d.M HH:mm";
 
             PlayerPrefs.SetString("selectedTimeFormat", currentTimeFormat);
         }
         if (currentTimeFormat == string.Empty)
         {
-            currentTimeFormat = @"M/dd h:mm:ss tt";
+            currentTimeFormat = @"M/dd h:mm tt";
         }
     }
 
@@ -137,8 +137,8 @@ public class LanguageWrapper  {
 
     public static string GetShortTimeFormatLocalsensitive()
     {
-        // The US-style check compares against the form without seconds, so the defaults loaded
-        // with seconds fall to the 24-hour branch.
+        // The US-style check compares against the form without seconds, which is the form the
+        // defaults load.
         if (LanguageWrapper.currentTimeFormat == @"M/dd h:mm tt")
         {
             return @"h:mm:ss tt";
