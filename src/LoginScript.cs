@@ -312,7 +312,7 @@ public class LoginScript : GameBaseObject
 		
 		if( GameEngine.serverIp != string.Empty )
 		{
-			loggedIn = gameEngine.RequestLostPassword( GameEngine.serverIp );
+			gameEngine.RequestLostPassword( GameEngine.serverIp );
 			allowStatusTextChange = true;
 		}
 		
@@ -477,7 +477,7 @@ public class LoginScript : GameBaseObject
 	void Update(){
 		if(gameEngine == null) return;
 		if(gameEngine.needaNewVersion)
-			refreshButton.gameObject.SetActive(false);
+			refreshButton.gameObject.SetActive(true);
 		
 		if(GameEngine.serverIp != string.Empty && changeToOriginalColor)
 		{
