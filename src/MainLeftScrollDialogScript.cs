@@ -156,13 +156,15 @@ public class MainLeftScrollDialogScript : Popup
 		campaignElement.gameObject.SetActive(activeDialog == ActiveDialog.Campaign);
 		
 		LogError ("MainDialog position is " + transform.localPosition.ToString());
-		// When already open only the child panel changes; the position is not reset and no slide
-		// runs.
+		// When already open only the child panel changes and the position is not reset; a closing
+		// slide in progress is turned back into an opening slide from where it is.
 		if (opened == false)
 		{
 			transform.localPosition = new Vector3(closedX, transform.localPosition.y, transform.localPosition.z);
 			moveStatus = MoveStatus.Showing;
 		}
+		else if (moveStatus == MoveStatus.Hiding)
+			moveStatus = MoveStatus.Showing;
 	}
 	
 	// Closes dialog
