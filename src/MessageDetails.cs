@@ -177,6 +177,7 @@ public class MessageDetails : GameBaseObject {
 		totalGoldEnemy = 0;
 		
 		heroList.Clear();
+		itemsCreated = false;
 		dividerList.Clear();
 		nameList.Clear();
 		bsList.Clear();
@@ -418,7 +419,7 @@ public class MessageDetails : GameBaseObject {
 					{
 						// Add divider (player name)
 						GameObject gO = NGUITools.AddChild(detailsTable.gameObject , divider);
-						gO.name = dndx.ToString();
+						gO.name = "1" + dndx.ToString("D10");
 						// The first name divider hides its top line because nothing sits above it.
 						if(dndx == 1 && gO.GetComponent<Detail_dividerScript>().topDivider != null)
 						{
@@ -439,7 +440,7 @@ public class MessageDetails : GameBaseObject {
 					{
 						// Add divider battle strength
 						GameObject s = NGUITools.AddChild(detailsTable.gameObject , dividerSummary);
-						s.name = dndx.ToString();
+						s.name = "1" + dndx.ToString("D10");
 						dndx++;
 						s.GetComponent<Detail_dividerScript>().title.text = name + ": " +  Language.Get("%%TITLE_BATTLE_STRENGHT") + ": " + bs;
 						// Add divider total loot capacity
@@ -450,10 +451,10 @@ public class MessageDetails : GameBaseObject {
 					}
 					
 					GameObject g=  NGUITools.AddChild(detailsTable.gameObject , dividerCellSoldiersTitle);
-					g.name = dndx.ToString();
+					g.name = "1" + dndx.ToString("D10");
 					dndx++;
 					g = NGUITools.AddChild(detailsTable.gameObject , dividerCellDescr);
-					g.name = dndx.ToString();
+					g.name = "1" + dndx.ToString("D10");
 					dndx++;
 				}
 				
@@ -477,7 +478,7 @@ public class MessageDetails : GameBaseObject {
 				heroLineCountActive++;
 				// The hero row is renamed to the running row number so it stays in creation order
 				// among the dividers.
-				heroGui.name = dndx.ToString();
+				heroGui.name = "1" + dndx.ToString("D10");
 				dndx ++;
 			}
 			detailsTable.Reposition();
