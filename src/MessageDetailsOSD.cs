@@ -110,7 +110,7 @@ public class MessageDetailsOSD : Popup
 			}
                 		
 			// Setup player loot
-			attackerLootScript = playerLootPrefab.GetComponent<PlayerLootElementScript>();
+			attackerLootScript = NGUITools.AddChild(gameObject, playerLootPrefab).GetComponent<PlayerLootElementScript>();
 			
 			// Setup player heroes information
             int heroesInBattle = myMessageData.details.battleInfo.heroReports.Length;
