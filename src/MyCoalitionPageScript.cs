@@ -54,10 +54,15 @@ public class MyCoalitionPageScript : CoalitionPageBase
 	
 	private void Awake()
 	{
-		// Awake can also be called from SetCoalitionId before Unity runs it, so these
-		// subscriptions may be added twice unless isInitialized guards that path.
+		// Awake can also be called from SetCoalitionId before Unity runs it, so each handler is
+		// removed before being added to keep a single subscription.
 		base.Awake();
 
+		gameEngine.coalitionInfoReceivedEvent -= HandleGameEnginecoalitionInfoReceivedEvent;
+		gameEngine.coalitionDataReceivedEvent -= HandleGameEnginecoalitionDataReceivedEvent;
+		gameEngine.coalitionMembersReceivedEvent -= HandleGameEnginecoalitionMembersReceivedEvent;
+		gameEngine.coalitionRankResponseReceived -= HandleGameEnginecoalitionRankResponseReceived;
+		gameEngine.coalitionWarStatesReceivedEvent -= HandleGameEnginecoalitionWarStatesReceivedEvent;
 		gameEngine.coalitionInfoReceivedEvent += HandleGameEnginecoalitionInfoReceivedEvent;
 		gameEngine.coalitionDataReceivedEvent += HandleGameEnginecoalitionDataReceivedEvent;
 		gameEngine.coalitionMembersReceivedEvent += HandleGameEnginecoalitionMembersReceivedEvent;
@@ -65,6 +70,7 @@ public class MyCoalitionPageScript : CoalitionPageBase
 		gameEngine.coalitionWarStatesReceivedEvent += HandleGameEnginecoalitionWarStatesReceivedEvent;
 
 		memberlistForDestruction = false;	
+		releaseConfirmation.heroDisbandAccepted -= HandleReleaseConfirmationheroDisbandAccepted;
 		releaseConfirmation.heroDisbandAccepted += HandleReleaseConfirmationheroDisbandAccepted;
 	}
 
@@ -192,11 +198,11 @@ public class MyCoalitionPageScript : CoalitionPageBase
 		{
 			currentId = infos.coalitionId;
 		}
-		// Stored even when the id does not match; DestroyCoalition reads the leader from the last
-		// data received.
-		currentCoaData = infos;
+		// Stored only when the id matches; DestroyCoalition reads the leader from the last
+		// data received for this coalition.
 		if(infos.coalitionId == currentId)
 		{
+			currentCoaData = infos;
 			// Viewing someone else's coalition is always read-only. In the player's own coalition,
 			// only the leader or either deputy may edit.
 			if(gameEngine.PlayerDetails().coalitionId != infos.coalitionId)
