@@ -101,11 +101,11 @@ public class MyCoalitionScript : GameBaseObject
 				&& currentCoalitionData.coalitionId != gameEngine.PlayerDetails().coalitionId)
 			{
 				//	can declear war
+				declearWarBtn.GetComponent<UIButton>().isEnabled = true;
 			}
 			else
 			{
-				// Nothing here sets the button back to enabled, so once it is disabled it stays
-				// disabled for the life of this object.
+				// This check runs again from AddCoalitionData each time a coalition is shown.
 				declearWarBtn.GetComponent<UIButton>().isEnabled =false;
 			}
 		}
@@ -388,9 +388,10 @@ public class MyCoalitionScript : GameBaseObject
 	{
 		Log("MyCoalitionScript::LeaveCoaPressed");
 		bool allowedToLeave = true;
-		// A leader with no deputies can't leave while other members remain. With a single member,
-		// or with any deputy set, leaving goes ahead.
-		if ((id == gameEngine.PlayerId()) && (currentCoalitionData.leaderId == id) && (currentCoalitionData.deputy1Id == 0) && (currentCoalitionData.deputy2Id == 0) && (currentMemberItems.Count>1))
+		// Leaving is refused while another coalition is shown. A leader with no deputies can't
+		// leave while other members remain. With a single member, or with any deputy set, leaving
+		// goes ahead.
+		if ((id == gameEngine.PlayerId()) && ((currentCoalitionData.coalitionId != gameEngine.PlayerDetails().coalitionId) || ((currentCoalitionData.leaderId == id) && (currentCoalitionData.deputy1Id == 0) && (currentCoalitionData.deputy2Id == 0) && (currentMemberItems.Count>1))))
 		{
 			//	only leaves when no other member in alliance is present
 			allowedToLeave = false;
@@ -634,6 +635,10 @@ public class MyCoalitionScript : GameBaseObject
 		if (myCoalitionData == null)
 		{
 			gameEngine.GetCoalitionData(gameEngine.PlayerDetails().coalitionId);
+		}
+		else
+		{
+			HandleGameEnginecoalitionDataReceivedEvent(myCoalitionData);
 		}
 	}
 	
