@@ -36,6 +36,7 @@ public class NewBuildingInstant : BaseDialogElement
 		townGameServer = GameObject.FindGameObjectWithTag("Landscape").GetComponent<TownGameServer>();
 		
 		Log("NewBuildingInstant::InitInstantBlock");
+		instantButton.buttonClickedEvent -= FinishBuilding;
 		instantButton.buttonClickedEvent += FinishBuilding;
 		instantButton.buttonLabel.text = Language.Get ("%%BTN_INSTANT");
 		ArrayList queue = townGameServer.Queue().BuildingQueue();
@@ -84,9 +85,9 @@ public class NewBuildingInstant : BaseDialogElement
 		{
 			timeRemaining = TimeSpan.FromSeconds(0);
 		}
-		// Only hours, minutes and seconds are shown. A wait of 26 hours shows as 02:00:00 plus the
-		// clock time.
-		string timeStr = string.Format(LanguageWrapper.GetShortTimeFormat(),timeRemaining.Hours, timeRemaining.Minutes, timeRemaining.Seconds);
+		// Only hours, minutes and seconds are shown, so whole days are counted into the hours. A
+		// wait of 26 hours shows as 26:00:00 plus the clock time.
+		string timeStr = string.Format(LanguageWrapper.GetShortTimeFormat(),(int)timeRemaining.TotalHours, timeRemaining.Minutes, timeRemaining.Seconds);
 		targetTimeRemainingLabel.text = timeStr + " / "+dt.ToString("HH:mm");
 	}
 }
