@@ -118,6 +118,8 @@ public class NewLoginScript : GameBaseObject
 				loginButton.buttonLabel.text = Language.Get("%%TITLE_LOGIN");
 				newUserButton.buttonLabel.text = Language.Get("%%TITLE_NEW_PLAYER");
 				playButton.gameObject.SetActive(false);
+				loginButton.gameObject.SetActive(true);
+				newUserButton.gameObject.SetActive(true);
 				break;
 				
 			case LoginState.NewAccount:
