@@ -101,9 +101,8 @@ public class PasswordLostQueryDialog : Popup
         }
         else
         {
-            // Without an enabled extender the address comes from originalEmail, not from the email
-            // field.
-            emailString = originalEmail.text;
+            // Without an enabled extender the address comes straight from the email field.
+            emailString = email.text;
         }
 
         LogError("PasswordLostQueryDialog::OkPressed - emailToInsert: " + emailString);
