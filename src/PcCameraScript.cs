@@ -106,6 +106,7 @@ public class PcCameraScript : ClickObject
 			this.zoomInCamera.transform.position = base.transform.position;
 			this.followCamera.SetActive(true);
 			iTween.Resume(base.transform.parent.gameObject);
+			this.mouseLook.enabled = true;
 			if (this.zoomedInEvent != null)
 			{
 				this.zoomedInEvent();
@@ -172,7 +173,7 @@ public class PcCameraScript : ClickObject
 	}
 
 	/// <summary>
-	/// The checks run in sequence and pcRoot is never reassigned, so exactly one step runs: pc1 to
+	/// The checks are chained and pcRoot moves to the one shown, so exactly one step runs: pc1 to
 	/// pc2, pc2 to pc3 or pc3 to pc1, with the next one placed where the active one stood.
 	/// </summary>
 	public void ShuffleCaster()
@@ -182,18 +183,21 @@ public class PcCameraScript : ClickObject
 			this.pc2.transform.localPosition = this.pcRoot.transform.localPosition;
 			this.pcRoot.SetActive(false);
 			this.pc2.SetActive(true);
+			this.pcRoot = this.pc2;
 		}
-		if (this.pcRoot == this.pc2)
+		else if (this.pcRoot == this.pc2)
 		{
 			this.pc3.transform.localPosition = this.pcRoot.transform.localPosition;
 			this.pcRoot.SetActive(false);
 			this.pc3.SetActive(true);
+			this.pcRoot = this.pc3;
 		}
-		if (this.pcRoot == this.pc3)
+		else if (this.pcRoot == this.pc3)
 		{
 			this.pc1.transform.localPosition = this.pcRoot.transform.localPosition;
 			this.pcRoot.SetActive(false);
 			this.pc1.SetActive(true);
+			this.pcRoot = this.pc1;
 		}
 	}
 
