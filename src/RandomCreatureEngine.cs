@@ -43,8 +43,11 @@ public class RandomCreatureEngine : MonoBehaviour {
 			RandomCreatureBehaviour randomBehaviour = randomCreaturesPrefabs[i].GetComponent<RandomCreatureBehaviour>();
 			
 			if( randomBehaviour.isTiedToRealWorldTime ){
-				// Time of day only, so the result is negative once today's launch time has passed.
+				// Time of day only; once today's launch time has passed, the next day's is used.
 				System.TimeSpan completeTime = randomBehaviour.randomCreatureRespawnTime.TimeOfDay - System.DateTime.Now.TimeOfDay;
+				if( completeTime < System.TimeSpan.Zero ){
+					completeTime += System.TimeSpan.FromDays(1);
+				}
 				
 				realTimeCreatures.Add( new RealTimeCreature( i, completeTime, randomCreaturesPrefabs[i], randomBehaviour.randomCreatureRespawnTime ) );
 			}else{
@@ -106,9 +109,14 @@ public class RandomCreatureEngine : MonoBehaviour {
 		int launchTime = 0;
 		
 		// Temporary
-		launchTime += realTimeCreatures[currentRealtimeCreatureIndex].launchTime.Hours*60*60;
-		launchTime += realTimeCreatures[currentRealtimeCreatureIndex].launchTime.Minutes*60;
-		launchTime += realTimeCreatures[currentRealtimeCreatureIndex].launchTime.Seconds;
+		System.TimeSpan delay = realTimeCreatures[currentRealtimeCreatureIndex].launchTime - respawned.launchTime;
+		if( currentRealtimeCreatureIndex == 0 ){
+			delay += System.TimeSpan.FromDays(1);
+		}
+		launchTime += delay.Days*24*60*60;
+		launchTime += delay.Hours*60*60;
+		launchTime += delay.Minutes*60;
+		launchTime += delay.Seconds;
 		
 		GameObject creature = Instantiate( (GameObject) respawned.prefab ) as GameObject;
 		
