@@ -114,7 +114,7 @@ public class ResourcesOSDScript : OSD {
         gameEngine.gameTime.OneSecChanged += new GameTime.OneSecTimerEventHandler(Refresh);
         gUIStateManager.GUIViewChanged += new GUIStateManager.GUIViewChangedEventHandler(Refresh);
         townGameServer.TownResourceChanged += new TownGameServer.TownResourceChangedEventHandler(Refresh);
-        // TownDataChanged is not removed in OnDestroy, unlike the three subscriptions above it.
+        // TownDataChanged is removed in OnDestroy, like the three subscriptions above it.
         townGameServer.TownDataChanged += new TownGameServer.TownDataUpdatedEventHandler(TownDataChanged);
         zoomIn = GameObject.FindWithTag("ZoomInCamera").GetComponent<ZoomInBehaviour>();
 
@@ -194,6 +194,7 @@ public class ResourcesOSDScript : OSD {
         if (townGameServer != null)
         {
             townGameServer.TownResourceChanged -= new TownGameServer.TownResourceChangedEventHandler(Refresh);
+            townGameServer.TownDataChanged -= new TownGameServer.TownDataUpdatedEventHandler(TownDataChanged);
         }
     }
 
@@ -554,7 +555,7 @@ public class ResourcesOSDScript : OSD {
                 {
                     // Fractional hours are added to the game clock, so the shown time keeps minute
                     // precision.
-                    details.maxInValue.text = gameEngine.GameTime().GetCurrentGameTime().AddHours(ironFillIn).ToString(LanguageWrapper.GetShortDateTimeFormat());
+                    details.maxInValue.text = FillInDateText(ironFillIn);
                 }
 
                 details.currentSlider.sliderValue = (float)townGameServer.townData.iron / (float)townGameServer.townData.iron_max;
@@ -571,7 +572,7 @@ public class ResourcesOSDScript : OSD {
                 }
                 else
                 {
-                    details.maxInValue.text = gameEngine.GameTime().GetCurrentGameTime().AddHours(lumberFillIn).ToString(LanguageWrapper.GetShortDateTimeFormat());
+                    details.maxInValue.text = FillInDateText(lumberFillIn);
                 }
                 details.currentSlider.sliderValue = (float)townGameServer.townData.lumber / (float)townGameServer.townData.lumber_max;
                 details.currentValue.text = townGameServer.townData.lumber + " / " + townGameServer.townData.lumber_max;
@@ -587,7 +588,7 @@ public class ResourcesOSDScript : OSD {
                 }
                 else
                 {
-                    details.maxInValue.text = gameEngine.GameTime().GetCurrentGameTime().AddHours(stoneFillIn).ToString(LanguageWrapper.GetShortDateTimeFormat());
+                    details.maxInValue.text = FillInDateText(stoneFillIn);
                 }
 
                 details.currentSlider.sliderValue = (float)townGameServer.townData.stone / (float)townGameServer.townData.stone_max;
@@ -602,6 +603,18 @@ public class ResourcesOSDScript : OSD {
         // Called on every pass, including with None, so extraDetails always follows the current
         // selection.
         extraDetails.SetDetailsTarget(currentDetails, false);
+    }
+
+    private string FillInDateText(float hours)
+    {
+        try
+        {
+            return gameEngine.GameTime().GetCurrentGameTime().AddHours(hours).ToString(LanguageWrapper.GetShortDateTimeFormat());
+        }
+        catch (System.ArgumentException)
+        {
+            return "-";
+        }
     }
 
     /// <summary>
