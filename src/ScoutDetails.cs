@@ -133,6 +133,7 @@ public class ScoutDetails : Popup
 			}
 		}
 		this.unitsGrid.Reposition();
+		this.totalUnitsLabel.text = num + string.Empty;
 		// A value of 255 marks the wall level as unknown.
 		if (scoutInfo.walls != 255)
 		{
