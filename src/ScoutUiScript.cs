@@ -274,11 +274,15 @@ public class ScoutUiScript : GameBaseObject {
 
     public void ScoutFinished()
     {
+        ScoutBirdMoveScript script = scoutMoveScript;
+        // Only a flight still running is broken off; once BreakAway has run, isRunning is false
+        // and a second call would send the scout request again.
+        bool wasRunning = isRunning;
         SetActive (false, null);
 
-        if (scoutMoveScript != null)
+        if (script != null && wasRunning)
         {
-            scoutMoveScript.BreakAway();
+            script.BreakAway();
         }
     }
 }
