@@ -380,7 +380,7 @@ public class SellItemDialogScript : SubDialog
 	
 	/// <summary>
 	/// Enables the sell button only when the town is not under attack, the amount is above 0, the
-	/// town holds that much of the chosen resource and enough caravans are free.
+	/// town holds that much of the chosen resource, enough caravans are free and a price is entered.
 	/// </summary>
 	private void CheckNewSellItem()
 	{
@@ -408,7 +408,7 @@ public class SellItemDialogScript : SubDialog
 		selectedAmount = amount;
 		
 		uint price = 0;
-		UInt32.TryParse(priceInput.text, out price);
+		bool priceValid = UInt32.TryParse(priceInput.text, out price);
 		// Runs only after the zero check, so amount is never 0 here; an empty price gives 0 per
 		// unit.
 		float pricePer = (float)price/(float)amount;
@@ -449,7 +449,7 @@ public class SellItemDialogScript : SubDialog
 			{
 				SetReservedCaravansText(caravansNeeded + "/" + tradeEngine.AvailableCaravans(), false);
 				reservedCaravansIcon.gameObject.SetActive(true);
-				placeNewSellButton.isEnabled = true;
+				placeNewSellButton.isEnabled = priceValid;
 			}
 		}
 		else
@@ -461,15 +461,19 @@ public class SellItemDialogScript : SubDialog
 	}
 	
 	/// <summary>
-	/// Parse throws on empty or non-numeric text; the button is enabled only after CheckNewSellItem
+	/// Empty or non-numeric text places no order; the button is enabled only after CheckNewSellItem
 	/// saw a nonzero amount.
 	/// </summary>
 	private void PlaceOrder()
 	{
 		LogError("SellItemDialogScript::PlaceOrder - "+selectedItem+", amount: "+amountInput.text+", price: "+priceInput.text);
 		
-		uint amount = UInt32.Parse(amountInput.text);
-		uint price = UInt32.Parse(priceInput.text);
+		uint amount;
+		uint price;
+		if(!UInt32.TryParse(amountInput.text, out amount) || !UInt32.TryParse(priceInput.text, out price))
+		{
+			return;
+		}
 		
 		gameEngine.SendSellTransaction((ushort)selectedItem, amount, price);
 		

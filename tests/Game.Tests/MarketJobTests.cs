@@ -59,6 +59,8 @@ public class MarketJobTests : JobTest
 		Run("type sellItemDialog(Clone)/amountInput 100000", "type sellItemDialog(Clone)/priceInput 10");
 		RunUntil(() => Run("show sellItemDialog(Clone)/errorCaravansLabel").Contains("%%ERR_NO_RESOURCES"));
 		Assert.False(Script<UIButton>("sellItemDialog(Clone)/placeNewSellButton").isEnabled);
+		Run("type sellItemDialog(Clone)/amountInput 300", "type sellItemDialog(Clone)/priceInput", "wait 2");
+		Assert.False(Script<UIButton>("sellItemDialog(Clone)/placeNewSellButton").isEnabled);
 
 		Run("type sellItemDialog(Clone)/amountInput 300", "type sellItemDialog(Clone)/priceInput 40");
 		RunUntil(() => Script<UIButton>("sellItemDialog(Clone)/placeNewSellButton").isEnabled);
