@@ -36,6 +36,8 @@ public class ServerAccelerationOSD : OSD
     /// </summary>
     public UIButton buttonDecAcc;
 
+    private bool townDataSubscribed;
+
     /// <summary>
     /// Missing inspector references are logged but not fatal. Later lines dereference the labels
     /// and buttons, so a missing one throws there.
@@ -68,8 +70,8 @@ public class ServerAccelerationOSD : OSD
 
         GuiCoreInit();
 
-        // TownDataChanged is subscribed only outside the world view. OnDestroy unsubscribes under
-        // the same test, so the view state should match at creation and at destruction.
+        // TownDataChanged is subscribed only outside the world view. OnDestroy unsubscribes when
+        // the subscription was made here.
         if (gUIStateManager.state == ViewStates.viewStates.worldView) {
 			GuiWorldViewInit();
 		}
@@ -77,6 +79,7 @@ public class ServerAccelerationOSD : OSD
 			GuiTownViewInit();
 			
 			townGameServer.TownDataChanged				+= Refresh;
+			townDataSubscribed = true;
 		}
 
         gameEngine.gameTime.OneSecChanged 	                += Refresh;
@@ -110,7 +113,7 @@ public class ServerAccelerationOSD : OSD
 		gameEngine.gameTime.OneSecChanged 	                -= Refresh;
 		gUIStateManager.GUIViewChanged 						-= Refresh;
 		
-		if (gUIStateManager.state != ViewStates.viewStates.worldView) {
+		if (townDataSubscribed) {
 			townGameServer.TownDataChanged 					-= Refresh;
 		}
 	}
