@@ -37,6 +37,7 @@ public class ServerConnector : GameBaseObject {
 	private ArrayList worldMessageQueue;
 	private ArrayList heroMessageQueue;
 	private ArrayList worldTownMessageQueue;
+	private readonly object messageQueueLock = new object();
      
     public String res = String.Empty;
 
@@ -240,12 +241,15 @@ public class ServerConnector : GameBaseObject {
 
         if (msgQueue != null)
         {
-            for (int i = 0; i < msgQueue.Count; i++)
+            lock (messageQueueLock)
             {
-                retVal.Add((GameEngineMsgBase)msgQueue[i]);
-            }
+                for (int i = 0; i < msgQueue.Count; i++)
+                {
+                    retVal.Add((GameEngineMsgBase)msgQueue[i]);
+                }
 
-            msgQueue.Clear();
+                msgQueue.Clear();
+            }
         }
 
         return retVal;
@@ -253,12 +257,18 @@ public class ServerConnector : GameBaseObject {
 
     public void AddMessageTownQueue(GameEngineMsgBase msg)
     {
-        townMessageQueue.Add(msg);
+        lock (messageQueueLock)
+        {
+            townMessageQueue.Add(msg);
+        }
     }
 
     public void AddMessageToWorldTownQueue(GameEngineMsgBase msg)
     {
-        worldTownMessageQueue.Add(msg);
+        lock (messageQueueLock)
+        {
+            worldTownMessageQueue.Add(msg);
+        }
     }
 
 	void OnApplicationQuit()
@@ -1254,6 +1264,7 @@ public class ServerConnector : GameBaseObject {
                 OpenErrorDialog("gameServer did not respond");
 
                 serverTimeoutRunning = true;
+                serverRegisterTimeoutRemaining = serverRegisterTimeout;
 
                 reconnectDelayRemaining = reconnectDelay;
 
@@ -1274,10 +1285,16 @@ public class ServerConnector : GameBaseObject {
 
                 if(this.serverRetryCount <= 5) {
                     LogError("ServerConnector::Update - server not responding, retry connection");
+                    int retryCountBefore = this.serverRetryCount;
                     ConnectionRestore();
+                    if (this.serverRetryCount == retryCountBefore)
+                    {
+                        this.serverRetryCount++;
+                    }
                 } 
                 else {
                     LogError("ServerConnector::Update - server not responding, tried long enough, just go back to login screen");
+                    serverTimeoutRunning = false;
                     reconnectCounter = 6;
                     Disconnected();
                 }
@@ -2090,6 +2107,8 @@ public class ServerConnector : GameBaseObject {
                 }
             }
 
+            lock (messageQueueLock)
+            {
             if (outMessageQueue.Count > 0)
             {
                 Log("Out message queue is " + outMessageQueue.Count + ", sending data");
@@ -2099,13 +2118,14 @@ public class ServerConnector : GameBaseObject {
                 currentMessageBase = msg;
                 forceSendDelayRemaining = forceSendDelay;
                 forceSend = true;
-                sendingMessage = false;
+                sendingMessage = true;
                 SendData(currentOutgoingData, msg.isBinaryMessage);
             }
             else
             {
                 forceSend = false;
                 sendingMessage = false;
+            }
             }
         }
         else
@@ -2705,6 +2725,8 @@ public class ServerConnector : GameBaseObject {
             errorId = msg.errorId;
         }
 
+        lock (messageQueueLock)
+        {
         switch(targetQueue)
         {
             case MessageQueueId.GameEngine:
@@ -2738,6 +2760,7 @@ public class ServerConnector : GameBaseObject {
                 break;
             }
         }
+        }
 
         if (errorId > 0)
         {
@@ -2750,6 +2773,8 @@ public class ServerConnector : GameBaseObject {
 
     private void ClearMessageQueues()
     {
+        lock (messageQueueLock)
+        {
         if (gameMessageQueue != null)
         {
             gameMessageQueue.Clear();
@@ -2773,6 +2798,7 @@ public class ServerConnector : GameBaseObject {
         if (worldTownMessageQueue != null)
         {
             worldTownMessageQueue.Clear();
+        }
         }
     }
 
@@ -2809,6 +2835,8 @@ public class ServerConnector : GameBaseObject {
     private void SendData(GameEngineMsgBase msg, bool goToFrontOfLine = false)
     {
 		Log("ServerConnector::SendData");
+        lock (messageQueueLock)
+        {
         if(sendingMessage)
         {
             Log("Send data, add to queue");
@@ -2842,9 +2870,11 @@ public class ServerConnector : GameBaseObject {
         }
         else
         {
+            sendingMessage = true;
             currentOutgoingData = msg.Code(gameServerCookie);
             currentMessageBase = msg;
             SendData(currentOutgoingData, msg.isBinaryMessage);
+        }
         }
     }
 
