@@ -49,7 +49,7 @@ public class ServerSelectionCustomBox : GUICore
         // inspector check above only guards the serialized default.
         IPAddress = customIP;
 
-        if (ipAddress == customIP) {
+        if (!string.IsNullOrEmpty(customIP) && ipAddress == customIP) {
             uiCheckBox.isChecked = true;
         }
 
