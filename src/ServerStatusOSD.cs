@@ -46,7 +46,7 @@ public class ServerStatusOSD : OSD {
 		gameEngine.gameTime.OneSecChanged 	                -= Refresh;
 		gUIStateManager.GUIViewChanged 						-= Refresh;
 		
-		if (gUIStateManager.state != ViewStates.viewStates.worldView) {
+		if (townGameServer != null) {
 			townGameServer.TownDataChanged 					-= Refresh;
 		}
 	}
@@ -72,7 +72,7 @@ public class ServerStatusOSD : OSD {
 		                                time.Minutes);
 		
 		// Set the labeltext.
-		labelSystemStatus.text += "\n" + serverStatus;
+		labelSystemStatus.text = "\n" + serverStatus;
 		// The world-age caption comes from the language table, so it follows the current language.
 		labelSystemStatus.text += "\n" + Language.Get("%%NAME_WORLDAGE");
 		labelSystemStatus.text += "\n" + worldAge;
