@@ -93,7 +93,7 @@ public class SettingsContentScript : Popup {
 			UIInput input = go.GetComponent<UIInput>();
 			if (input != null) {
 				// Resets the text colour an earlier "name taken" error may have left on the label.
-				input.label.color = new Color(25f, 23f, 21f);
+				input.label.color = new Color(25f / 255f, 23f / 255f, 21f / 255f);
 				playerNameChangeInfo.text = Language.Get("%%NAME_CHANGE_INFO");
 				playerNameChangeInfo.GetComponent<UIFontStyle>().DisableSetColor();
 				
