@@ -21,6 +21,8 @@ public class SimplePanelAlphaFader : GameBaseObject
 
 	private bool doubleTime;
 
+	private bool fadeInCompleted;
+
 	public bool isReverse;
 
 	public UIRootPanels uiRoot;
@@ -127,15 +129,17 @@ public class SimplePanelAlphaFader : GameBaseObject
 				HandleAplhaChange();
 			}
 
-			// Once at full alpha this fires the event on every frame, not once, until the panel is
-			// disabled or restarted.
+			// Once at full alpha this fires the event a single time, until the alpha drops again
+			// through a restart or re-enable.
 			if(panel.alpha >= 1) {
-				if(fadeOutCompletedEvent != null)       // Could be that no one assigned a delegate
+				if(!fadeInCompleted && fadeOutCompletedEvent != null)       // Could be that no one assigned a delegate
 					fadeOutCompletedEvent();
+				fadeInCompleted = true;
 				doubleTime = false;
 			}
 			else
 			{
+				fadeInCompleted = false;
 				// With the default 0.15 per frame a fade takes 7 frames, or 4 with doubleTime, and
 				// is tied to frame rate, not time.
 				panel.alpha += doubleTime ? fadeInSpeed * 2f : fadeInSpeed;
