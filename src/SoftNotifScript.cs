@@ -22,8 +22,8 @@ public class SoftNotifScript : MonoBehaviour
 
 		panel.alpha = 0f;
 
-		// The handler is never removed, so the engine keeps this object referenced after it is
-		// destroyed.
+		// The handler is removed in OnDestroy, so the engine does not keep this object referenced
+		// after it is destroyed.
 		GameEngine.Instance().softNotificationRequestedEvent += new GameEngine.SoftNotificationRequested(HandlesoftNotificationRequestedEvent);
 	}
 	
@@ -34,6 +34,11 @@ public class SoftNotifScript : MonoBehaviour
 		messageLabel.text = message;
 
 		panel.alpha = 1f;
+	}
+
+	void OnDestroy()
+	{
+		GameEngine.Instance().softNotificationRequestedEvent -= new GameEngine.SoftNotificationRequested(HandlesoftNotificationRequestedEvent);
 	}
 
 	void Update()
