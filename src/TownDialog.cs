@@ -97,10 +97,12 @@ public class TownDialog : WorldDialogBase
 
 
 		// Added for getting the coalition name
+		gameEngine.coalitionNamesReceivedEvent	-=	HandleGameEnginecoalitionNamesReceivedEvent;
 		gameEngine.coalitionNamesReceivedEvent	+=	HandleGameEnginecoalitionNamesReceivedEvent;
 
 
 
+		gameEngine.PlayerDetails().manaChangedEvent -= CheckCurrentStates;
 		gameEngine.PlayerDetails().manaChangedEvent += CheckCurrentStates;
 
 		GameEngineLib.SharedConstantsSpellAttributes spellAttributes = new SharedConstantsSpellAttributes();
