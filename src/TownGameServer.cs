@@ -205,11 +205,10 @@ public void ClearTownBuildings(){
 
 private void UpdateTownBuildings(){
 	// Towns the player does not own are treated as having a builders house. For owned towns the
-	// flag is latched and only ever goes from false to true.
+	// flag follows the town data.
 	if(!playerOwnedTown){
 		hasBuildersHouse = true;
-	}
-	if(!hasBuildersHouse){
+	}else{
 		hasBuildersHouse = townData.HasBuildersHouse();
 	}
 	townArea.UpdateBuildings(townData.BuildingSlots());
@@ -499,7 +498,9 @@ public void DowngradeBuildingAt(ushort blockId,bool addToQueue){
 		//if this is the only one in queue,then send the target level to server as it is
 		if(Queue().BuildingQueue().Count == 1){
 			LogError("TowngameServer::DowngradeBuildingAt - only one in queue");
+			if(buildingLevel >= 0){
 			serverConnector.BuildTownQueueAdd(townData.townX,townData.townY,blockId,(ushort)bb.BuildingType(),(ushort)buildingLevel);
+			}
 		}else{
 			bool found = false;
 			foreach(ConstructQueue.BuildingQueueItem item in Queue().BuildingQueue()){

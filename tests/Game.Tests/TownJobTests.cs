@@ -55,6 +55,7 @@ public class TownJobTests : JobTest
 		Run("send TownTitleOSD NextTown");
 		RunUntil(() => Script<TownGameServer>("Landscape").townData.townX == other.x);
 		Assert.Equal("labelTownName: " + other.name, Run("show TownTitleOSD/labelTownName"));
+		Assert.False(Script<TownGameServer>("Landscape").HasBuildersHouse());
 		Run("send Block2 OnObjectClicked");
 		RunUntil(() => Run("show buildingDetailsElement/upgradeHeaderLabel") == "upgradeHeaderLabel: %%NAME_BUILDERS_HOUSE");
 
