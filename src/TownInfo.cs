@@ -56,9 +56,26 @@ public class TownInfo
         }
     }
 
+    private LanguageChanged languageRelay;
+
     public TownInfo()
     {
-        LanguageWrapper.languageChangedEvent += new LanguageChanged(this.ChangeNpcTownName);
+        System.WeakReference weak = new System.WeakReference(this);
+        LanguageChanged relay = null;
+        relay = delegate
+        {
+            TownInfo town = weak.Target as TownInfo;
+            if (town != null)
+            {
+                town.ChangeNpcTownName();
+            }
+            else
+            {
+                LanguageWrapper.languageChangedEvent -= relay;
+            }
+        };
+        this.languageRelay = relay;
+        LanguageWrapper.languageChangedEvent += relay;
     }
 
     /// <summary>
@@ -85,11 +102,11 @@ public class TownInfo
 
     /// <summary>
     /// Unsubscribing in a finalizer only runs once the object is collected. The static event holds
-    /// a reference to the object until then.
+    /// only a weak reference to the object.
     /// </summary>
     ~TownInfo()
     {
-        LanguageWrapper.languageChangedEvent -= new LanguageChanged(this.ChangeNpcTownName);
+        LanguageWrapper.languageChangedEvent -= this.languageRelay;
     }
 
     /// <summary>
