@@ -302,6 +302,7 @@ public class TownTitleOSD : OSD {
                 }
             }
         }
+        target = null;
     }
 
     void PrevTownInvoke() {
@@ -322,5 +323,6 @@ public class TownTitleOSD : OSD {
                 }
             }
         }
+        target = null;
     }
 }
