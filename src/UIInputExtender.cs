@@ -188,6 +188,10 @@ public class UIInputExtender : GameBaseObject
             v.enabled = true;
         }
         input = this.GetComponent<UIInput>();
+        if (minCollider.size == Vector3.zero && collider is BoxCollider)
+        {
+            minCollider = new Bounds(((BoxCollider)collider).center, ((BoxCollider)collider).size);
+        }
         // A maxLineCount of 0 means unlimited lines. A label needs a positive lineWidth to wrap.
         isMultiLine = (input.label.maxLineCount == 0 || input.label.maxLineCount > 1) && input.label.lineWidth > 0;
         if(isMultiLine && expandableLabelDecorations != null)
@@ -480,9 +484,9 @@ public class UIInputExtender : GameBaseObject
                 nextChar = ' ';
             }
             DeleteSelectedText();
-            // The limit is checked against the displayed text, which can include the caret
-            // character.
-            if (input.text.Length < input.maxChars)
+            // The limit is checked against the full text without the caret character. A maxChars
+            // of zero means no limit.
+            if (input.maxChars <= 0 || BuildString(false).Length < input.maxChars)
             {
                 beforeCarat.Append(nextChar);
             }
@@ -512,8 +516,7 @@ public class UIInputExtender : GameBaseObject
 
     /// <summary>
     /// A selection that starts at the caret is removed from the text after the caret. Otherwise it
-    /// is removed from the text before the caret, but only when it ends before that text's end. A
-    /// selection that reaches the caret exactly is left in place.
+    /// is removed from the text before the caret, when it ends at or before that text's end.
     /// </summary>
     void DeleteSelectedText()
     {
@@ -532,7 +535,7 @@ public class UIInputExtender : GameBaseObject
                 {
                     if (beforeCarat.Length > 0)
                     {
-                        if((int)Selection.x + amountToRemove < beforeCarat.Length)
+                        if((int)Selection.x + amountToRemove <= beforeCarat.Length)
                         {
                             beforeCarat.Remove((int)Selection.x, amountToRemove);
                         } 
@@ -644,7 +647,10 @@ public class UIInputExtender : GameBaseObject
                     string fullsegment = GetFormattedText(lastLine + SelectedText);
                     int lines = GetNumberOfLines(fullsegment);
 
-                    fullsegment = fullsegment.Replace(lastLine, string.Empty);
+                    if (lastLine.Length > 0)
+                    {
+                        fullsegment = fullsegment.Replace(lastLine, string.Empty);
+                    }
 
                     // When the selection was dragged upward, the caret's line is the top line.
                     if (selectionStartLine > LineOfCarat)
@@ -870,7 +876,7 @@ public class UIInputExtender : GameBaseObject
 
                 Vector2 size = input.label.font.CalculatePrintedSize(txt, input.label.supportEncoding, input.label.symbolStyle);
                 size.x = size.x * input.label.transform.localScale.x;
-                if (size.x >= input.label.lineWidth)
+                if (input.label.lineWidth > 0 && size.x >= input.label.lineWidth)
                 {
                     while (size.x >= input.label.lineWidth)
                     {
@@ -1280,11 +1286,11 @@ public class UIInputExtender : GameBaseObject
         TextEditor textEditor = new TextEditor();
         textEditor.Paste();
         string text = textEditor.content.text;
-        // The pasted text is cut so the field stays near maxChars. The +1 keeps one more character
-        // than the remaining room.
-        if (text.Length + beforeCarat.ToString().Length > input.maxChars)
+        // The pasted text is cut to the room left under maxChars. A maxChars of zero means no
+        // limit.
+        if (input.maxChars > 0 && text.Length + BuildString(false).Length > input.maxChars)
         {
-            text = text.Substring(0, input.maxChars - beforeCarat.ToString().Length + 1);
+            text = text.Substring(0, Math.Max(0, input.maxChars - BuildString(false).Length));
         }
         if (useValidation)
         {
