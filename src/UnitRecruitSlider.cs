@@ -130,11 +130,15 @@ public class UnitRecruitSlider : Popup
         Log("SoldierRecruit - Current max count is " + currentMaxCount);
 
         // Only the first setup sets the count to 1. Later calls, such as resource events, keep the
-        // player's current choice.
+        // player's current choice, lowered to the new limit when it no longer fits.
         if (!isInitialized) // first time
         {
             currentUnitCount = (uint)((currentMaxCount > 0) ? 1 : 0);
             recruitSlider.sliderValue = ((currentUnitCount > 0) ? stepValue : 0f);
+        }
+        else if (currentUnitCount > currentMaxCount)
+        {
+            currentUnitCount = currentMaxCount;
         }
         
         Log("SoldierRecruit - Slider value is " + recruitSlider.sliderValue);

@@ -76,6 +76,10 @@ public class ArmyJobTests : JobTest
 	{
 		Town town = InTownWith("bea@example.org", Buildings);
 		OpenSpearmen();
+		Run("send classBarrackDialog(Clone) IncreaseBtn", "send classBarrackDialog(Clone) IncreaseBtn");
+		town.lumber = new SharedConstantsUnitAttributes().UnitAttributes[Spearman, 13];
+		Script<TownGameServer>("Landscape").UpdateTownResources();
+		RunUntil(() => Run("show classBarrackDialog(Clone)/unitCountLabel") == "unitCountLabel: 1");
 		town.iron = town.lumber = town.stone = 0;
 
 		Run("send classBarrackDialog(Clone) HireBtn");
