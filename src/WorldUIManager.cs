@@ -122,8 +122,8 @@ public class WorldUIManager : GameBaseObject
 	{
 		if (cityDialogInstance != null)
 		{
-			if(dialogList.Count > 0) 
-				uiManager.RemoveGuiObject(dialogList[0] as GameObject);
+			if(dialogList.Contains(cityDialogInstance)) 
+				uiManager.RemoveGuiObject(cityDialogInstance);
 			
 			// Destroy takes effect at the end of the frame.
 			if(cityDialogInstance != null) Destroy(cityDialogInstance);
