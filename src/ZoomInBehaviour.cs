@@ -86,6 +86,7 @@ public class ZoomInBehaviour : GameBaseObject {
 	private Quaternion originalMainCameraRotation;
 
 	private float originalMainCameraFoV;
+	private float zoomedCameraFoV;
 
 	/// <summary>
 	/// All FoV tweens share this name, the same name on the zoom-in, zoom-out and extra-zoom
@@ -260,6 +261,19 @@ public class ZoomInBehaviour : GameBaseObject {
 		
 		// Cancels every pending Invoke on this component, including a StartRotate not yet fired.
 		CancelInvoke();
+
+		if(currentState == CameraState.EXTRA_ZOOM) {
+			iTween.Stop(gameObject);
+			zoomInCamera.camera.fieldOfView = zoomedCameraFoV;
+			if(currentHero != null) {
+				Destroy(currentHero);
+				currentHero = null;
+			}
+			if(currentUnit != null) {
+				Destroy(currentUnit);
+				currentUnit = null;
+			}
+		}
 		
 		if (!GameEngine.warcasterUnderControl)
 			mainCameraObject.camera.enabled = true;
@@ -306,6 +320,7 @@ public class ZoomInBehaviour : GameBaseObject {
 			this.transform.position = zoomedOriginalPosition;
 
 			currentState = CameraState.EXTRA_ZOOM;
+			zoomedCameraFoV = zoomInCamera.camera.fieldOfView;
 			// Narrows the zoom camera's FoV by 20 degrees; ContinueRotation adds the same 20 back.
 			iTween.ValueTo(gameObject, iTween.Hash("name", fovTweenName, "from", zoomInCamera.camera.fieldOfView, "to", zoomInCamera.camera.fieldOfView - 20.0f, "onupdate", "MoveZoomFoV", "time", zoomOutTime));
 			
