@@ -137,6 +137,11 @@ public class NewBuildingDialogScript : Popup
                 buildingDetailsElement.GetComponent<UpgradeDialogScript>().queueBtn.buttonClickedEvent -= BuildingSelected;
             }
 
+            if (gameEngine != null)
+            {
+                gameEngine.gameTime.OneSecChanged -= SetRemainingTime;
+            }
+
             if (townGameServer != null)
             {
                 townGameServer.TownDataChanged -= TownDataChanged;
@@ -184,8 +189,11 @@ public class NewBuildingDialogScript : Popup
             for (int i = 0; i < buildingCardGrid.gameObject.transform.childCount; i++)
             {
                 BuildingCardScript script = buildingCardGrid.gameObject.transform.GetChild(i).gameObject.GetComponent<BuildingCardScript>();
-                // CheckIfEnoughResources appends to requirementLabel, so each resource change can
-                // add the time text again.
+                // The label starts again from the requirement text, so CheckIfEnoughResources
+                // appends the time text once.
+                script.requirementLabel.text = (script.neededBuildingLevel == 0 || townGameServer.HasBuildingAtLevel(script.neededBuildingType, script.neededBuildingLevel))
+                    ? string.Empty
+                    : definitions.BuildingName(script.neededBuildingType) + " " + Language.Get("%%MIN_LEVEL") + " " + script.neededBuildingLevel;
                 CheckIfEnoughResources(script.buildingCost, script);
                 script.CheckLabelColors();
             }
@@ -609,7 +617,8 @@ public class NewBuildingDialogScript : Popup
                 }
 
                 townUIManager.RemoveGuiObject();    //  This will disable all collider boxes in villageview
-                // Later calls that loop over buildingList.productList would throw after this.
+                // BuildingCardPressed returns early from here on; the card loop in InitWithDetails
+                // would still throw.
                 buildingList = null;
             }
             else
@@ -634,6 +643,11 @@ public class NewBuildingDialogScript : Popup
         public void BuildingCardPressed(int buildingType)
         {
             LogError("NewBuildingDialogScripi::BuildingCardPressed - buildingType: " + buildingType);
+
+            if (buildingList == null)
+            {
+                return;
+            }
 
             // Keeps the preview when the same card is pressed again, e.g. on data refreshes.
             if (buildingInstance != null && selectedBuilding != buildingType)
