@@ -18,10 +18,10 @@ public class NewBuildingInitButton : ButtonInitScript {
 
     public UISlicedSprite buildingIcon;
     /// <summary>
-    /// Color takes 0 to 1 floats, so components above 1 are used as given, not read as 0 to 255.
+    /// Color takes 0 to 1 floats, so the 0 to 255 values are divided by 255.
     /// </summary>
-    private Color disabledColor = new Color(141, 21, 21, 255);
-    private Color enabledColor = new Color(255, 255, 255, 255);
+    private Color disabledColor = new Color(141f / 255f, 21f / 255f, 21f / 255f, 1f);
+    private Color enabledColor = new Color(1f, 1f, 1f, 1f);
     /*********************************************************************
      * <Function>   Enabled
      * <Purpose>    Set color of the button if button is enabled or disabled. 
