@@ -53,7 +53,7 @@ public class SystemTimeOSD : OSD {
 		gameEngine.gameTime.OneSecChanged 	                -= Refresh;
 		gUIStateManager.GUIViewChanged 						-= Refresh;
 		
-		if (gUIStateManager.state != ViewStates.viewStates.worldView) {
+		if (townGameServer != null) {
 			townGameServer.TownDataChanged 					-= Refresh;
 		}
 	}
