@@ -59,9 +59,9 @@ public class MapInfoPopupOSD : Popup {
 	{
 		UIEventListener.Get(UICamera.genericEventHandler).onClick -= OnClick;
 
-		// Mirrors Start: the town data handler was only added outside the world view, and this
-		// relies on the state being unchanged.
-		if(gUIStateManager.state != ViewStates.viewStates.worldView) {
+		// Mirrors Start: the town data handler was only added outside the world view, where
+		// townGameServer was set.
+		if(townGameServer != null) {
 			townGameServer.TownDataChanged -= Refresh;
 		}
 	}
