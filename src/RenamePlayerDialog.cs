@@ -76,7 +76,7 @@ public class RenamePlayerDialog: Popup
 				if(input != null)
 				{
 					
-					input.label.color =  new Color(25.0f,23.0f,21.0f);
+					input.label.color =  new Color(25.0f / 255f, 23.0f / 255f, 21.0f / 255f);
 					
 					input.selected = true;	
 					string displayName = origName;
