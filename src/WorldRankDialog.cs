@@ -427,7 +427,7 @@ public partial class WorldRankDialog : RankDialogBase {
 
         // Only advances while another full page remains before lastRank; the index grows by what
         // GetPlayerRank returns.
-        if (currentToppesIndex >= 0 && currentToppesIndex < rankItems.Count && ((currentToppesIndex + maxItemsVisible) < lastRank)) {
+        if (currentToppesIndex >= 0 && currentToppesIndex < rankItems.Count && ((rankItems[currentToppesIndex].currentRank + maxItemsVisible) < lastRank)) {
             currentToppesIndex += gameEngine.GetPlayerRank(currentSubFilter, (rankItems[currentToppesIndex].currentRank + maxItemsVisible), (byte)maxItemsVisible, true);
         } else {
             currentToppesIndex = tmp;
