@@ -15,7 +15,7 @@ namespace StandIn
 	{
 		const int ArmyIdMax = (int)EnumGlobalIds.g_PLAYER_ARMY_NONE;
 		const ushort NoArmy = (ushort)EnumGlobalIds.g_PLAYER_ARMY_NONE;
-		const int HeroSlots = 5;
+		const int HeroSlots = GameEngine.HERO_CARRIER_MAX;
 
 		/// <summary>
 		/// The shortest leg, chosen: the client acts on an arrival two seconds after it and drops an army

@@ -105,7 +105,7 @@ namespace StandIn
 			{
 				error = (ushort)EnumErrorIds.g_ERROR_TOWN_RECRUIT_NO_SOLDIERS;
 			}
-			else if (town.Level((EnumBuildingIds)(classId + 16)) == 0)
+			else if (town.Level((EnumBuildingIds)(classId + (int)EnumBuildingIds.g_TOWN_BUILDING_BARRACKS_FREE)) == 0)
 			{
 				error = (ushort)EnumErrorIds.g_ERROR_TOWN_RECRUIT_NO_BARRACK;
 			}
@@ -126,7 +126,7 @@ namespace StandIn
 					town.iron -= Units[classId, 12] * count;
 					town.lumber -= Units[classId, 13] * count;
 					town.stone -= Units[classId, 14] * count;
-					uint perSoldier = (uint)Math.Round(Units[classId, 15] * (100 - 3 * town.Level((EnumBuildingIds)(classId + 16))) / 100.0);
+					uint perSoldier = (uint)Math.Round(Units[classId, 15] * (100 - 3 * town.Level((EnumBuildingIds)(classId + (int)EnumBuildingIds.g_TOWN_BUILDING_BARRACKS_FREE))) / 100.0);
 					training = town.recruitments.Find(recruitment => recruitment.classId == classId);
 					if (training == null)
 					{
@@ -191,7 +191,7 @@ namespace StandIn
 			{
 				error = (ushort)EnumErrorIds.g_ERROR_HERO_INVALID_HERO_CLASS;
 			}
-			else if (town.Level((EnumBuildingIds)(classId + 16)) == 0)
+			else if (town.Level((EnumBuildingIds)(classId + (int)EnumBuildingIds.g_TOWN_BUILDING_BARRACKS_FREE)) == 0)
 			{
 				error = (ushort)EnumErrorIds.g_ERROR_HERO_NO_BARRACK;
 			}

@@ -148,7 +148,7 @@ namespace StandIn
 			long carry = army.heroes.Sum(hero => (long)Units[hero.classId, 6]);
 			for (int classId = 0; classId < army.soldiers.Length; classId++)
 			{
-				carry += army.soldiers[classId] * Units[classId, 9];
+				carry += army.soldiers[classId] * Units[classId, (int)GameDefinesUnitAttributes.g_UNIT_ATTRIBUTES_CARRY_CAPACITY];
 			}
 			target.SettleResources(at);
 			double stash = target.StashCapacity();

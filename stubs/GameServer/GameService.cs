@@ -3,9 +3,9 @@
 // {"req":"<id>",...,"c":"<cookie>"}. A binary request gets a raw binary reply (ids 0x48xx) laid out
 // as the client's message class of that id decodes it; a JSON request gets {"res":"<id>r","sta":...}.
 // The cookie is checked on every request: the register carries the login server's, every other the
-// game cookie the register or a refresh gave. The requests of the start and the login flow are
-// answered from the state; every other one gets an error the client handles (MSG_ERROR_RESP for a
-// binary request, sta Unknownrequest for a JSON one) until a job gives it its real answer.
+// game cookie the register or a refresh gave. The requests it knows are answered from the state; any
+// other gets an error the client handles (MSG_ERROR_RESP for a binary request, sta Unknownrequest for
+// a JSON one).
 using System;
 using System.Buffers.Binary;
 using System.Collections.Generic;
@@ -528,7 +528,7 @@ namespace StandIn
 					return table[i, 2];
 				}
 			}
-			return 50;
+			return (int)EnumGlobalIds.g_TOWN_BUILDING_LEVEL_MAX;
 		}
 
 		/// <summary>TownSettingSetMessage: the evade limit (setting 0) or the reinforcement policy (1) of the player's own town.</summary>

@@ -463,14 +463,14 @@ namespace StandIn
 				Construction last = constructions.FindLast(order => order.slot == slot);
 				bool busy = current != null && current.slot == slot;
 				records.Add(new BuildingRecord { slot = slot, type = building != null ? building.type : last.type,
-					level = building != null ? building.level : (byte)0, status = (byte)(busy ? (current.up ? 1 : 2) : 0),
+					level = building != null ? building.level : (byte)0, status = (byte)(busy ? (current.up ? EnumBuildingStateIds.g_TOWN_BUILDING_STATE_UPGRADING : EnumBuildingStateIds.g_TOWN_BUILDING_STATE_DOWNGRADING) : EnumBuildingStateIds.g_TOWN_BUILDING_STATE_IDLE),
 					timeToReady = busy ? current.readyAt : last != null ? last.readyAt : 0 });
 			}
 			for (int i = 1; i < constructions.Count; i++)
 			{
 				Construction order = constructions[i];
 				records.Add(new BuildingRecord { slot = order.slot, type = order.type, level = order.targetLevel,
-					status = (byte)(order.up ? 3 : 4), timeToReady = order.readyAt });
+					status = (byte)(order.up ? EnumBuildingStateIds.g_TOWN_BUILDING_STATE_QUEUE_UPGRADE : EnumBuildingStateIds.g_TOWN_BUILDING_STATE_QUEUE_DOWNGRADE), timeToReady = order.readyAt });
 			}
 			foreach (byte slot in emptied)
 			{
