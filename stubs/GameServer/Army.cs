@@ -57,17 +57,17 @@ namespace StandIn
 			town.Settle(world.Ticks());
 			for (int i = 0; i < classes; i++)
 			{
-				reply.U32((int)town.soldiers[i]);
+				reply.U32(town.soldiers[i]);
 			}
 			for (int i = 0; i < classes; i++)
 			{
-				reply.U32((int)town.injured[i]);
+				reply.U32(town.injured[i]);
 			}
 			for (int i = 0; i < classes; i++)
 			{
 				Recruitment training = town.recruitments.Find(recruitment => recruitment.classId == i);
-				reply.U32(training == null ? 0 : (int)training.count).U32(training == null ? 0 : (int)training.ReadyAt(1))
-					.U32(training == null ? 0 : (int)training.ReadyAt(training.count));
+				reply.U32(training == null ? 0 : training.count).U32(training == null ? 0 : training.ReadyAt(1))
+					.U32(training == null ? 0 : training.ReadyAt(training.count));
 			}
 			return reply.ToArray();
 		}
@@ -136,8 +136,8 @@ namespace StandIn
 					training.count += count;
 				}
 			}
-			return new ReplyWriter((ushort)EnumMessageIds.MSG_TOWN_BARRACK_RECRUIT_RESP, error).U8(classId).Pad(1).U32(error == 0 ? (int)count : 0)
-				.U32(training == null ? 0 : (int)training.ReadyAt(1)).U32(training == null ? 0 : (int)training.ReadyAt(training.count)).ToArray();
+			return new ReplyWriter((ushort)EnumMessageIds.MSG_TOWN_BARRACK_RECRUIT_RESP, error).U8(classId).Pad(1).U32(error == 0 ? count : 0)
+				.U32(training == null ? 0 : training.ReadyAt(1)).U32(training == null ? 0 : training.ReadyAt(training.count)).ToArray();
 		}
 
 		/// <summary>HeroListGetMessage: each hero's home, id, state and army.</summary>
@@ -294,7 +294,7 @@ namespace StandIn
 				}
 			}
 			return new ReplyWriter((ushort)EnumMessageIds.MSG_HERO_AWAKE_RESP, error).U8(heroId).U8(instant)
-				.U32(error == 0 && instant == 0 ? (int)player.spellReadyAt : 0).ToArray();
+				.U32(error == 0 && instant == 0 ? player.spellReadyAt : 0).ToArray();
 		}
 
 		/// <summary>Ends the player's awake spell when its time has come: the hero is well again.</summary>
