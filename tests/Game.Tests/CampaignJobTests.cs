@@ -18,8 +18,8 @@ public class CampaignJobTests : JobTest
 		server.World.newPlayerTowns = 2;
 		Registered(email);
 		mine = Capital(email);
-		mine.buildings.Add(new Building { slot = 2, type = (byte)EnumBuildingIds.g_TOWN_BUILDING_BUILDERS_HOUSE, level = 1 });
-		mine.owner.towns[1].buildings.Add(new Building { slot = 2, type = (byte)EnumBuildingIds.g_TOWN_BUILDING_BUILDERS_HOUSE, level = 1 });
+		mine.buildings.Add(new Building { slot = (byte)EnumFixedBuildingSlots.g_SLOT_BUILDERS_HOUSE, type = (byte)EnumBuildingIds.g_TOWN_BUILDING_BUILDERS_HOUSE, level = 1 });
+		mine.owner.towns[1].buildings.Add(new Building { slot = (byte)EnumFixedBuildingSlots.g_SLOT_BUILDERS_HOUSE, type = (byte)EnumBuildingIds.g_TOWN_BUILDING_BUILDERS_HOUSE, level = 1 });
 		mine.buildings.Add(new Building { slot = House, type = (byte)EnumBuildingIds.g_TOWN_BUILDING_COALITION_HOUSE, level = 1 });
 		Founded("Lions", mine.owner);
 		LogIn(email);

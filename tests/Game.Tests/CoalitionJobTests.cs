@@ -23,7 +23,7 @@ public class CoalitionJobTests : JobTest
 		other = server.World.NewPlayer(new Account { name = "other-" + email }, "Zed");
 		Registered(email);
 		mine = Capital(email);
-		mine.buildings.Add(new Building { slot = 2, type = (byte)EnumBuildingIds.g_TOWN_BUILDING_BUILDERS_HOUSE, level = 1 });
+		mine.buildings.Add(new Building { slot = (byte)EnumFixedBuildingSlots.g_SLOT_BUILDERS_HOUSE, type = (byte)EnumBuildingIds.g_TOWN_BUILDING_BUILDERS_HOUSE, level = 1 });
 		mine.buildings.Add(new Building { slot = House, type = (byte)EnumBuildingIds.g_TOWN_BUILDING_COALITION_HOUSE, level = 1 });
 		seed?.Invoke(mine.owner);
 		LogIn(email);

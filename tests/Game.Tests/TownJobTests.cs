@@ -15,7 +15,7 @@ public class TownJobTests : JobTest
 		town = InTownWith(email, buildings);
 	}
 
-	const int BuildersHouse = 2, Farm = 3, Garrison = 4;
+	const int BuildersHouse = (int)EnumFixedBuildingSlots.g_SLOT_BUILDERS_HOUSE, Farm = 3, Garrison = 4;
 	static readonly int[] WithBuildersHouse = { BuildersHouse, (int)EnumBuildingIds.g_TOWN_BUILDING_BUILDERS_HOUSE, 1 };
 	static readonly int[] WithFarm = { BuildersHouse, (int)EnumBuildingIds.g_TOWN_BUILDING_BUILDERS_HOUSE, 1, Farm, (int)EnumBuildingIds.g_TOWN_BUILDING_FOOD, 1 };
 
