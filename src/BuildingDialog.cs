@@ -13,7 +13,6 @@ public class BuildingDialog : Dialog
     public UILabel labelServerAccRate;
     public UIButton buttonAddAcc;
     public UIButton buttonDecAcc;
-    private bool subscribedToTownData;
 
     /// <summary>
     /// Called by mono / unity before the first frame update
@@ -45,8 +44,8 @@ public class BuildingDialog : Dialog
         }
 
         GuiCoreInit();
-        // The town-data subscription only exists outside world view; OnDestroy uses the recorded
-        // flag to decide whether to unsubscribe.
+        // The town-data subscription only exists outside world view, where townGameServer is set;
+        // OnDestroy unsubscribes when it is set.
         if (this.gUIStateManager.state == ViewStates.viewStates.worldView)
         {
             GuiWorldViewInit();
@@ -55,7 +54,6 @@ public class BuildingDialog : Dialog
         {
             GuiTownViewInit();
             this.townGameServer.TownDataChanged += this.Refresh;
-            this.subscribedToTownData = true;
         }
 
         this.gameEngine.gameTime.OneSecChanged += this.Refresh;
@@ -78,10 +76,9 @@ public class BuildingDialog : Dialog
         this.gameEngine.gameTime.OneSecChanged -= this.Refresh;
         this.gUIStateManager.GUIViewChanged -= this.Refresh;
         UIEventListener.Get(UICamera.genericEventHandler).onClick -= OnClick;
-        if (this.subscribedToTownData)
+        if (this.townGameServer != null)
         {
             this.townGameServer.TownDataChanged -= this.Refresh;
-            this.subscribedToTownData = false;
         }  
     }
 

@@ -9,8 +9,6 @@ public class GameMoneyOSD : OSD
 	
 	public UILabel labelGameMoney;
 
-	private bool townDataSubscribed;
-
 	
 	void Start()
 	{
@@ -21,10 +19,9 @@ public class GameMoneyOSD : OSD
         else
         {
             GuiTownViewInit();
-            // Town data is only subscribed outside world view, so OnDestroy unsubscribes only if
-            // this subscription was made.
+            // Town data is only subscribed outside world view, where townGameServer is set, so
+            // OnDestroy unsubscribes only when it is set.
             townGameServer.TownDataChanged += Refresh;
-            townDataSubscribed = true;
         }
 		
 		gameEngine.gameTime.OneSecChanged += Refresh; 
@@ -38,7 +35,7 @@ public class GameMoneyOSD : OSD
 		gameEngine.gameTime.OneSecChanged -= Refresh;
 		gUIStateManager.GUIViewChanged -= Refresh;
         // Unsubscribe exactly when Start subscribed, regardless of the current view state.
-        if(townDataSubscribed)
+        if(townGameServer != null)
             townGameServer.TownDataChanged -= Refresh;
 	}
 	

@@ -36,8 +36,6 @@ public class ServerAccelerationOSD : OSD
     /// </summary>
     public UIButton buttonDecAcc;
 
-    private bool townDataSubscribed;
-
     /// <summary>
     /// Missing inspector references are logged but not fatal. Later lines dereference the labels
     /// and buttons, so a missing one throws there.
@@ -70,8 +68,8 @@ public class ServerAccelerationOSD : OSD
 
         GuiCoreInit();
 
-        // TownDataChanged is subscribed only outside the world view. OnDestroy unsubscribes when
-        // the subscription was made here.
+        // TownDataChanged is subscribed only outside the world view, where townGameServer is set.
+        // OnDestroy unsubscribes when it is set.
         if (gUIStateManager.state == ViewStates.viewStates.worldView) {
 			GuiWorldViewInit();
 		}
@@ -79,7 +77,6 @@ public class ServerAccelerationOSD : OSD
 			GuiTownViewInit();
 			
 			townGameServer.TownDataChanged				+= Refresh;
-			townDataSubscribed = true;
 		}
 
         gameEngine.gameTime.OneSecChanged 	                += Refresh;
@@ -113,7 +110,7 @@ public class ServerAccelerationOSD : OSD
 		gameEngine.gameTime.OneSecChanged 	                -= Refresh;
 		gUIStateManager.GUIViewChanged 						-= Refresh;
 		
-		if (townDataSubscribed) {
+		if (townGameServer != null) {
 			townGameServer.TownDataChanged 					-= Refresh;
 		}
 	}
