@@ -265,14 +265,7 @@ public class ZoomInBehaviour : GameBaseObject {
 		if(currentState == CameraState.EXTRA_ZOOM) {
 			iTween.Stop(gameObject);
 			zoomInCamera.camera.fieldOfView = zoomedCameraFoV;
-			if(currentHero != null) {
-				Destroy(currentHero);
-				currentHero = null;
-			}
-			if(currentUnit != null) {
-				Destroy(currentUnit);
-				currentUnit = null;
-			}
+			DestroyModels();
 		}
 		
 		if (!GameEngine.warcasterUnderControl)
@@ -353,14 +346,7 @@ public class ZoomInBehaviour : GameBaseObject {
 
 	public void SetHero(int classId, byte status, bool isHome) {
 		LogError("ZoomInBehaviour::SetHero, heroPosition: "+heroPosition);
-		if(currentHero != null) {
-			Destroy(currentHero);
-			currentHero = null;
-		}
-		if(currentUnit != null) {
-			Destroy(currentUnit);
-			currentUnit = null;
-		}
+		DestroyModels();
 		
 		// Old models are always removed first; a new hero is shown only when at home with status
 		// 0.
@@ -406,14 +392,7 @@ public class ZoomInBehaviour : GameBaseObject {
 	}
 
 	public void SetUnit(int classId) {
-		if(currentHero != null) {
-			Destroy(currentHero);
-			currentHero = null;
-		}
-		if(currentUnit != null) {
-			Destroy(currentUnit);
-			currentUnit = null;
-		}
+		DestroyModels();
 		
 		// unitPrefabs uses the same seven-slot layout as heroPrefabs, indexed by hero class id.
 		Quaternion rotation = new Quaternion(zoomenOriginalRotation.x, zoomenOriginalRotation.y, zoomenOriginalRotation.z, zoomenOriginalRotation.w);
@@ -449,17 +428,24 @@ public class ZoomInBehaviour : GameBaseObject {
 		}
 	}
 
+	/// <summary>
+	/// Removes the hero or unit model shown in the extra zoom, if any.
+	/// </summary>
+	private void DestroyModels() {
+		if(currentHero != null) {
+			Destroy(currentHero);
+			currentHero = null;
+		}
+		if(currentUnit != null) {
+			Destroy(currentUnit);
+			currentUnit = null;
+		}
+	}
+
 	public void ContinueRotation() {
 		// Only undoes an extra zoom; in any other state nothing happens.
 		if(currentState == CameraState.EXTRA_ZOOM) {
-			if(currentHero != null) {
-				Destroy(currentHero);
-				currentHero = null;
-			}
-			if(currentUnit != null) {
-				Destroy(currentUnit);
-				currentUnit = null;
-			}
+			DestroyModels();
 			Invoke("StartRotate", rotationTimer);
 			// Restores the 20 degrees removed by StopRotateAndZoomMore.
 			iTween.ValueTo(gameObject, iTween.Hash("name", fovTweenName, "from", zoomInCamera.camera.fieldOfView, "to", zoomInCamera.camera.fieldOfView + 20.0f, "onupdate", "MoveZoomFoV", "time", zoomOutTime));
