@@ -193,7 +193,7 @@ public class NewBuildingDialogScript : Popup
                 // appends the time text once.
                 script.requirementLabel.text = (script.neededBuildingLevel == 0 || townGameServer.HasBuildingAtLevel(script.neededBuildingType, script.neededBuildingLevel))
                     ? string.Empty
-                    : definitions.BuildingName(script.neededBuildingType) + " " + Language.Get("%%MIN_LEVEL") + " " + script.neededBuildingLevel;
+                    : MissingBuildingText(script.neededBuildingType, script.neededBuildingLevel);
                 CheckIfEnoughResources(script.buildingCost, script);
                 script.CheckLabelColors();
             }
@@ -487,7 +487,7 @@ public class NewBuildingDialogScript : Popup
                 if (!townGameServer.HasBuildingAtLevel((ushort)building.neededBuildings[0].buildingType, (ushort)building.neededBuildings[0].minLevel))
                 {
                     script.isRequirementsMet = false;
-                    script.requirementLabel.text = definitions.BuildingName(building.neededBuildings[0].buildingType) + " " + Language.Get("%%MIN_LEVEL") + " " +  building.neededBuildings[0].minLevel;
+                    script.requirementLabel.text = MissingBuildingText(script.neededBuildingType, script.neededBuildingLevel);
                 }
                 else
                 {
@@ -509,6 +509,14 @@ public class NewBuildingDialogScript : Popup
                 script.name = "02_" + building.type;
             }
             script.CheckLabelColors();
+        }
+
+        /// <summary>
+        /// The building a card still needs, and at which level.
+        /// </summary>
+        private string MissingBuildingText(ushort buildingType, ushort minLevel)
+        {
+            return definitions.BuildingName(buildingType) + " " + Language.Get("%%MIN_LEVEL") + " " + minLevel;
         }
 
         /**
