@@ -461,16 +461,6 @@ public class FormationUnitStack : FormationStackBase
 		}
 		if (this.highlighttablePlayer == 0u)
 		{
-			this.currentStackAmount = 0;
-			FormationUnitStack.UnitStack[] array = this.unitStacks;
-			for (int i = 0; i < array.Length; i++)
-			{
-				FormationUnitStack.UnitStack unitStack = array[i];
-				if (unitStack.soldierCount > 0)
-				{
-					this.currentStackAmount += unitStack.soldierCount;
-				}
-			}
 			this.visInfo.amountLabel.text = (this.currentStackAmount - this.stackDecreaserDuringAttack + this.lostStackAmount).ToString();
 			if (this.visInfo.heroSlider.gameObject.activeSelf && this.totalSoldiersAtBeginning - this.stackDecreaserDuringAttack + this.lostStackAmount > 0)
 			{
