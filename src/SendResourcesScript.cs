@@ -255,6 +255,7 @@ public class SendResourcesScript : Popup
 		{
 			errorLabel.text = Language.Get("%%DESRC_MARKET_TOWN_UNDER_ATTACK");
 			sendResourcesButton.isEnabled = false;
+			selectedAmount = 0;
 			return;
 		}
 		
@@ -263,10 +264,11 @@ public class SendResourcesScript : Popup
 			reservedCaravansLabel.text = "0/" + tradeEngine.AvailableCaravans();
 			errorLabel.text = "";
 			sendResourcesButton.isEnabled = false;
+			selectedAmount = 0;
 			return;
 		}
-		// Skips work while the total is unchanged; selectedAmount starts at 0, and the zero branch
-		// above returns before it is stored.
+		// Skips work while the total is unchanged; the two branches above disable the button and
+		// clear selectedAmount, so the next total is checked again.
 		if(selectedAmount == totalAmount)
 		{
 			return;

@@ -218,6 +218,10 @@ public class MapJobTests : JobTest
 
 		Run("type sendResourcesDialog(Clone)/lumberInput 300");
 		RunUntil(() => Script<UIButton>("sendResourcesDialog(Clone)/sendResourcesButton").isEnabled);
+		Run("type sendResourcesDialog(Clone)/lumberInput");
+		RunUntil(() => !Script<UIButton>("sendResourcesDialog(Clone)/sendResourcesButton").isEnabled);
+		Run("type sendResourcesDialog(Clone)/lumberInput 300");
+		RunUntil(() => Script<UIButton>("sendResourcesDialog(Clone)/sendResourcesButton").isEnabled);
 		Run("send sendResourcesDialog(Clone) SendResources");
 		RunUntil(() => other.owner.reports.Exists(report => report.type == (byte)EnumReportTypes.g_REPORT_TRADE));
 		Assert.True(other.lumber >= 300);
