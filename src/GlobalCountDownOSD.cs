@@ -518,13 +518,13 @@ public class GlobalCountDownOSD : OSD
 				// the sprite is rotated.
 				backgroung.transform.localScale += new Vector3(listCount * (itemLossyScaleY - itemLossyScaleYMargin), 0f, 0f);
 				backgroundHandle.transform.localPosition += new Vector3(0f, listCount * -(itemLossyScaleY - itemLossyScaleYMargin), 0f);
-				
-				if (isHidden)
-				{
-					// While hidden, the container is shifted by the change in row height so it
-					// stays fully off-screen, e.g. 3 to 5 rows at 32 moves it up by 64.
-					container.transform.localPosition = new Vector3(container.transform.localPosition.x, container.transform.localPosition.y + ((listCount-previousListCount) * itemLossyScaleY), container.transform.localPosition.z);
-				}
+		}
+		
+		if (isHidden)
+		{
+			// While hidden, the container is shifted by the change in row height so it stays fully
+			// off-screen, e.g. 3 to 5 rows at 32 moves it up by 64, and 3 to 1 moves it down by 64.
+			container.transform.localPosition = new Vector3(container.transform.localPosition.x, container.transform.localPosition.y + ((listCount-previousListCount) * itemLossyScaleY), container.transform.localPosition.z);
 		}
 
 		// An open purchase dialog hides the panel and leaves skipUpdate set, so the timer doesn't

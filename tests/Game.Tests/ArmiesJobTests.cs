@@ -108,6 +108,31 @@ public class ArmiesJobTests : JobTest
 	}
 
 	[Fact]
+	public void TheHiddenCountdownListComesBackInPlaceWhenAnArmyArrivesMeanwhile()
+	{
+		ReadyToSend("dan@example.org");
+		server.World.timeScale = 1;
+		Send("reinforceButton");
+		RunUntil(() => server.World.armies.Count == 1);
+		server.World.timeScale = 1000;
+		mine.soldiers[Spearman] = 20;
+		Script<HeroEngine>("GameEngine(Clone)").RefreshHeroesAndSoldiers();
+		RunUntil(() => Script<HeroEngine>("GameEngine(Clone)").GetCurrentIdleSoldiersByClass(Spearman) == 20);
+		Send("reinforceButton", hero: false);
+		GlobalCountDownOSD countdown = Script<GlobalCountDownOSD>("GlobalCountDownOSD");
+		RunUntil(() => countdown.CurrentItemCount() == 2);
+
+		countdown.scrollSpeed = 1000;
+		float shown = countdown.container.transform.localPosition.y;
+		Run("send GlobalCountDownOSD ToggleHide");
+		RunUntil(() => countdown.container.transform.localPosition.y > shown);
+		RunUntil(() => countdown.CurrentItemCount() == 1);
+		Run("wait 1", "send GlobalCountDownOSD ToggleHide");
+		RunUntil(() => System.Math.Abs(countdown.container.transform.localPosition.y - shown) < 0.01f);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void TheAttackedPlayerSeesTheAttackComing()
 	{
 		Registered("gus@example.org");
