@@ -168,6 +168,7 @@ public class CountdownOSD : OSD
             return;
         }
 
+        float previousHeight = totalHeight;
         totalHeight = 0;
 
         //
@@ -512,6 +513,13 @@ public class CountdownOSD : OSD
             }
         }
 
+        // While hidden, the container moves by the change in height, so that showing it brings it
+        // back to where it was.
+        if (isHidden)
+        {
+            container.transform.localPosition += new Vector3(0f, totalHeight - previousHeight, 0f);
+        }
+
         // Hide everything
         if (currentItems.Count <= 0)
         {
@@ -666,8 +674,8 @@ public class CountdownOSD : OSD
             if (isHidden)
             {
                 moveStatus = MoveStatus.Hiding;
-                // Hiding moves up by totalHeight and showing moves back down; if the rows change
-                // in between, the two moves differ.
+                // Hiding moves up by totalHeight and showing moves back down; SetText moves a
+                // hidden container by any change in between.
                 targetPosition = new Vector3(
                     container.transform.localPosition.x,
                     container.transform.localPosition.y + totalHeight,

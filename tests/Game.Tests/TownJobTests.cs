@@ -33,14 +33,26 @@ public class TownJobTests : JobTest
 		town = server.World.players[server.World.accounts["ann@example.org"].playerId].capital;
 		town.constructions.Add(new Construction { slot = BuildersHouse, type = (byte)EnumBuildingIds.g_TOWN_BUILDING_BUILDERS_HOUSE,
 			targetLevel = 1, up = true, duration = 600, readyAt = server.World.Ticks() + 600 });
+		town.constructions.Add(new Construction { slot = Farm, type = (byte)EnumBuildingIds.g_TOWN_BUILDING_FOOD,
+			targetLevel = 1, up = true, duration = 10, readyAt = server.World.Ticks() + 10 });
 		LogIn("ann@example.org");
-		RunUntil(() => Run("show CountdownOSD").Contains("%%NAME_BUILDERS_HOUSE 1"));
+		RunUntil(() => Run("show CountdownOSD").Contains("%%NAME_BUILDERS_HOUSE 1") && Run("show CountdownOSD").Contains("%%NAME_FARMERHOUSE 1"));
 
 		Assert.Equal("ironCollection/label: " + town.Amount(town.iron, EnumBuildingIds.g_TOWN_BUILDING_IRON, server.World.Ticks()),
 			Run("show ResourcesOSD/ironCollection"));
 		Assert.Equal("labelTownName: " + town.name, Run("show TownTitleOSD/labelTownName"));
 		Assert.Equal("True", Run("field Block0 BuildingBehavior.hasBuilding"));
 		Assert.Contains("WizardTowerDetails(Clone)", Run("tree Village"));
+
+		// Hidden while the farm is done, the queue comes back where it was.
+		CountdownOSD countdown = Script<CountdownOSD>("CountdownOSD");
+		countdown.scrollSpeed = 1000;
+		float shown = countdown.container.transform.localPosition.y;
+		Run("send CountdownOSD ToggleHide");
+		RunUntil(() => countdown.container.transform.localPosition.y > shown);
+		RunUntil(() => !Run("show CountdownOSD").Contains("%%NAME_FARMERHOUSE 1"));
+		Run("send CountdownOSD ToggleHide");
+		RunUntil(() => System.Math.Abs(countdown.container.transform.localPosition.y - shown) < 0.01f);
 		Assert.Empty(Engine.Exceptions);
 	}
 
