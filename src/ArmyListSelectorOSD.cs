@@ -22,12 +22,23 @@ public class ArmyListSelectorOSD : Popup {
 		
 		var h = heroEngine.HeroList();
 		
-		// cntAvailSelect is never increased, so a non-empty hero list always shows the
-		// no-idle-armies label.
+		// Each idle hero gets a button carrying its hero id; the no-idle-armies label shows when
+		// none is idle.
 		int cntAvailSelect =0;
 		
         if (h.Count > 0)
         {
+			foreach (HeroDetails hd in h)
+			{
+				if (hd.IsHeroIdle())
+				{
+					ButtonInitScript button = NGUITools.AddChild(myButtonGrid, armyButtonPrefab).GetComponent<ButtonInitScript>();
+					button.buttonId = hd.heroData.heroId;
+					button.buttonLabel.text = hd.heroName;
+					button.buttonClickedEvent += ButtonClicked;
+					cntAvailSelect++;
+				}
+			}
 			myGrid.Reposition();
 			if (cntAvailSelect < 1)
 			{
