@@ -92,7 +92,7 @@ public class MissionUIManager : GameBaseObject {
 			listCount--;
 		}
 		// When dialogs remain, the new top is re-shown. When the stack is empty, the OSD returns
-		// only if someone listens to dialogClosedEvent.
+		// and any listener hears dialogClosedEvent.
 		if(listCount > 0) {
 			Log("TownUIManager::RemoveCurrentDialog - Still have " + listCount + " dialogs");
 			GameObject dialog = (GameObject)dialogList[listCount - 1];
@@ -101,8 +101,8 @@ public class MissionUIManager : GameBaseObject {
 			if(dialogClosedEvent != null) {
 				Log("TownUIManager::RemoveCurrentDialog - Close dialog");
 				dialogClosedEvent();
-				ShowMainOSD();
 			}
+			ShowMainOSD();
 		}
 	}
 
