@@ -1322,7 +1322,7 @@ public class GameEngine: MonoBehaviour
 	 */
 	public void ChangeGameTime(int multiplier)
 	{
-		
+		gameTime.SetMultiplier(multiplier);
 	}
 	
 	/// <summary>

@@ -143,6 +143,7 @@ public class ServerAccelerationOSD : OSD
             accRate = 1;
         }
 
+        gameEngine.ChangeGameTime(accRate);
         Refresh();
     }
 
