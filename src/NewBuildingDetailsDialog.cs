@@ -20,6 +20,7 @@ public class NewBuildingDetailsDialog : Popup
     BuildingProductionBase.BuildingProduct      buildingProduct;
 
     TownGameServer.TownDataUpdatedEventHandler townDataChangedEvent = null;
+    Transform buildingInstance = null;
 
     public ButtonInitScript         upgrButton = null;
 
@@ -46,8 +47,7 @@ public class NewBuildingDetailsDialog : Popup
         GetComponent<DialogCore>().SetDialogTitle(defs.BuildingName(buildingProduct.type));
         descriptionLabel.text = defs.BuildingLongDescription(buildingProduct.type);
         
-		// Every call creates a new building instance under the placeholder; earlier instances are
-		// not removed here.
+		// Every call replaces the building instance under the placeholder with a new one.
 		InstantiateBuilding(buildingProduct.type);
 
         UpgradeDialogScript uds = buildingCostElement.GetComponent<UpgradeDialogScript>();        
@@ -224,7 +224,11 @@ public class NewBuildingDetailsDialog : Popup
     void InstantiateBuilding(int type)
     {
         LandscapeController landscape = townGameServer.GetComponent<LandscapeController>();
-        Transform buildingInstance = Instantiate(landscape.GetBuildingPrefab(type)) as Transform;
+        if (buildingInstance != null)
+        {
+            Destroy(buildingInstance.gameObject);
+        }
+        buildingInstance = Instantiate(landscape.GetBuildingPrefab(type)) as Transform;
         
 		buildingInstance.parent = buildingObjectPlaceholder.transform;
 		buildingInstance.localScale = new Vector3(1, 1, 1);
