@@ -127,7 +127,7 @@ public class ArmiesJobTests : JobTest
 		Run("send GlobalCountDownOSD ToggleHide");
 		RunUntil(() => countdown.container.transform.localPosition.y > shown);
 		RunUntil(() => countdown.CurrentItemCount() == 1);
-		Run("wait 1", "send GlobalCountDownOSD ToggleHide");
+		Run("send GlobalCountDownOSD ToggleHide");
 		RunUntil(() => System.Math.Abs(countdown.container.transform.localPosition.y - shown) < 0.01f);
 		Assert.Empty(Engine.Exceptions);
 	}

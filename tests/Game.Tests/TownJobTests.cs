@@ -36,7 +36,11 @@ public class TownJobTests : JobTest
 		town.constructions.Add(new Construction { slot = Farm, type = (byte)EnumBuildingIds.g_TOWN_BUILDING_FOOD,
 			targetLevel = 1, up = true, duration = 10, readyAt = server.World.Ticks() + 10 });
 		LogIn("ann@example.org");
-		RunUntil(() => Run("show CountdownOSD").Contains("%%NAME_BUILDERS_HOUSE 1") && Run("show CountdownOSD").Contains("%%NAME_FARMERHOUSE 1"));
+		RunUntil(() =>
+		{
+			string queue = Run("show CountdownOSD");
+			return queue.Contains("%%NAME_BUILDERS_HOUSE 1") && queue.Contains("%%NAME_FARMERHOUSE 1");
+		});
 
 		Assert.Equal("ironCollection/label: " + town.Amount(town.iron, EnumBuildingIds.g_TOWN_BUILDING_IRON, server.World.Ticks()),
 			Run("show ResourcesOSD/ironCollection"));
