@@ -96,7 +96,7 @@ public class MapJobTests : JobTest
 
 		Run("send " + TileName(other) + " OnObjectClicked");
 		RunUntil(() => Run("show mapTownDialog(Clone)/townPopulationLabel") == "townPopulationLabel: " + other.BuildingsFood());
-		Assert.Equal("townNameLabel: Zed", Run("show mapTownDialog(Clone)/townNameLabel"));
+		RunUntil(() => Run("show mapTownDialog(Clone)/townNameLabel") == "townNameLabel: Zed");
 		Assert.True(Host.Player.Find("mapTownDialog(Clone)/sendResourcesButton").activeSelf);
 
 		Run("send " + TileName(camp) + " OnObjectClicked");
